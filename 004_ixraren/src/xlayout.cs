@@ -1,0 +1,227 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Windows.Forms;
+using System.Drawing.Printing;
+using System.Collections;
+
+namespace ixraren
+{
+	/// <summary>
+	/// One form page: the background image, the items over it, and the print settings.
+	/// </summary>
+	[Serializable]
+	public class xlayout: ICloneable
+	{
+		public int bm_x = 0;
+		public int bm_y = 0;
+		public ArrayList xitems = new ArrayList ();
+		public string xname = ""; 
+		/// <summary>
+		/// Margins are in hundredths of an inch, so 100 is one inch on each side.
+		/// </summary>
+		public Margins margins = new Margins (100, 100, 100, 100);
+		public bool fit = true;
+		public Font default_font = new Font ("Arial", 10);
+		public bool bg = false;
+		public int scale = 100;
+		public string path = "";
+		public Bitmap bmorig = null;
+		public Bitmap bmzoom = null;
+		public PageSettings pgs = new PageSettings ();
+		public PrinterSettings prs = new PrinterSettings ();
+		public PrintDocument pd = new PrintDocument ();
+		public bool m_print_bg = true;
+		/// <summary>
+		/// The print document shares these settings objects, so later changes to pgs or prs reach
+		/// pd.
+		/// </summary>
+		public xlayout ()
+		{
+			pd.PrinterSettings = prs;
+			pd.DefaultPageSettings = pgs;
+		}
+
+		/// <summary>
+		/// Loads path/xname.img only when bg is set; on any failure both bitmaps are cleared and
+		/// false is returned.
+		/// </summary>
+		public bool load_image (Panel img_panel)
+		{
+		    if (bg == false) return false;
+		    try
+			{
+				if (System.IO.File.Exists (path + "/" + xname + ".img"))
+				{
+					System.IO.FileStream fs = System.IO.File.OpenRead (path + "/" + xname + ".img");
+					bmzoom = bmorig = new Bitmap (fs); 
+					fs.Close ();
+					Graphics g = img_panel.CreateGraphics ();
+					// Matching the screen DPI makes the image draw at its pixel size instead of
+					// its stored resolution.
+					bmorig.SetResolution (g.DpiX, g.DpiY);
+					bmzoom.SetResolution (g.DpiX, g.DpiY);
+				}
+				else
+				{
+					bmzoom = bmorig = null;
+					return false;
+			    }
+				zoom (img_panel);
+		    }
+		    catch (Exception)
+			{
+				bmzoom = bmorig = null;
+				return false;
+		    }
+		    return true;
+		}
+		/// <summary>
+		/// At zoom 20 the original bitmap is reused; otherwise a scaled copy is made, e.g. 1000x800
+		/// at zoom 30 gives 1500x1200.
+		/// </summary>
+		public void zoom (Panel img_panel)
+		{
+		    if (u.xo.zoom != 20)
+			{
+				bm_x = bmorig.Width * u.xo.zoom / 20;
+				bm_y = bmorig.Height * u.xo.zoom / 20;
+				bmzoom = new Bitmap (bm_x, bm_y, PixelFormat.Format32bppArgb);
+				Graphics g = Graphics.FromImage (bmzoom);
+				g.Clear (Color.White);
+				Rectangle dr = new Rectangle (0, 0, bm_x, bm_y);
+				g.DrawImage (bmorig, dr);
+		    }
+			else
+			{
+				bm_x = bmorig.Width;
+				bm_y = bmorig.Height;
+				bmzoom = bmorig;
+		    }
+		    Size sz = new Size (bm_x, bm_y);
+            img_panel.AutoScrollMinSize = sz;
+		    // Scrolling back to the origin keeps the view valid after the scroll area changes
+		    // size.
+		    img_panel.AutoScrollPosition = new Point (0, 0);
+		}
+		public void pd_PrintPage (object sender, PrintPageEventArgs e)
+		{
+		    Graphics g = e.Graphics;
+		    // The background is drawn only when an image is loaded, enabled for the layout and
+		    // chosen for printing.
+		    if (bmorig != null && this.bg && this.PrintBackground)
+			{
+				Rectangle dr = new Rectangle (
+					margins.Left,
+					margins.Top,
+					bmorig.Width * scale / 100,
+					bmorig.Height * scale / 100);
+				g.DrawImage (bmorig, dr);
+			}
+			else
+			{
+				g.Clear (Color.White);
+		    }
+		    foreach (iitem itx in xitems)
+			{
+				itx.print (g);
+		    }
+		}
+		/// <summary>
+		/// With fit on, picks the scale in percent so the image fills the printable width or
+		/// height, whichever limits first.
+		/// </summary>
+		public void calc_scale ()
+		{
+		    if (this.fit)
+			{
+				int page_x = pgs.PaperSize.Width - (margins.Left + margins.Right);
+				int page_y = pgs.PaperSize.Height - (margins.Top + margins.Bottom);
+				// Aspect ratios are compared as integers times 100 to stay in integer arithmetic.
+				if (bmorig.Width * 100 / bmorig.Height > page_x * 100 / page_y)
+				{
+					this.scale = 100 * page_x / bmorig.Width;
+				}
+				else
+				{
+					this.scale = 100 * page_y / bmorig.Height;
+				}
+			}
+		}
+		#region iitem
+		/// <summary>
+		/// Items, margins, fonts and settings are copied, but both bitmaps and the print document
+		/// are shared with the original.
+		/// </summary>
+		public virtual object Clone ()
+		{
+			xlayout it = new xlayout ();
+
+			it.xitems = new ArrayList ();
+			foreach (iitem itx in xitems) it.xitems.Add (itx.Clone ());
+			it.xname = (string)xname.Clone ();
+			it.margins = (Margins)margins.Clone ();
+			it.fit = fit;
+			it.default_font = (Font)default_font.Clone ();
+			it.bg = bg;
+			it.scale = scale;
+			it.path = (string)path.Clone ();
+			it.bmorig = bmorig;
+			it.bmzoom = bmzoom;
+			it.bm_x = bm_x;
+			it.bm_y = bm_y;
+			it.pgs = (PageSettings)pgs.Clone ();
+			it.prs = (PrinterSettings)prs.Clone ();
+			it.pd = pd;
+			it.m_print_bg = m_print_bg;
+			return it;
+		}
+		#endregion
+
+		#region General Properties
+		/// <summary>
+		/// Get/Set the name of this layout
+		/// </summary>
+		[System.ComponentModel.ReadOnly(true)]
+		public string LayoutName
+		{
+			get { return this.xname; }
+			set { this.xname = value; }
+		}
+		/// <summary>
+		/// Get/Set the size of the page margins
+		/// </summary>
+		public Margins PrintMargins
+		{
+			get { return this.margins; }
+			set { this.margins = value; }
+		}
+		/// <summary>
+		/// Indicates if the layout ars is forced into the printable area of the page
+		/// </summary>
+		[System.ComponentModel.DefaultValue(true)]
+		public bool FitToPage
+		{
+			get { return this.fit; }
+			set { this.fit = value; }
+		}
+		public Font DefaultFont
+		{
+			get { return this.default_font; }
+			set { this.default_font = value; }
+		}
+		/// <summary>
+		/// Indicates if Background should be printed together with the form or not.
+		/// </summary>
+		[System.ComponentModel.DefaultValue(true),
+		System.ComponentModel.Description("Print Background Image together with form fields")]
+		public bool PrintBackground
+		{
+			get { return this.m_print_bg; }
+			set { m_print_bg = value; }
+		}
+		#endregion
+	}
+	
+}
