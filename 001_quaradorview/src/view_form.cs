@@ -110,8 +110,8 @@ namespace quaradorview
 			//
 			InitializeComponent();
 
-			u.init();
-			xl=u.xo.xl;
+			Utils.Initialize();
+			xl=Utils.CurrentOptions.xl;
 
 			// by default, use the same directory as the main
 			// form viewer, and the same file name as the CSV
@@ -123,11 +123,10 @@ namespace quaradorview
 			} else 
 			if (args.Length==1) {
 				xl.path=args[0];
-				// This splits a full file path at the last backslash and drops the extension, so
-				// C:\forms\tax.csv gives path C:\forms and xname tax. A name without an extension,
-				// or a path with forward slashes, does not match, and the whole argument stays in
-				// path.
-				Regex rx=new Regex(@"^(.*)\\([^\\]+)\.([^\\^\.]+)$");
+				// This splits a full file path at the last backslash or slash and drops the
+				// extension, so C:\forms\tax.csv gives path C:\forms and xname tax. A name
+				// without an extension does not match, and the whole argument stays in path.
+				Regex rx=new Regex(@"^(.*)[\\/]([^\\/]+)\.([^\\/^\.]+)$");
           			Match mc=rx.Match(xl.path);
           			if (mc.Success) {
           				xl.path=mc.Groups[1].ToString();
@@ -136,16 +135,16 @@ namespace quaradorview
 			}
 			else {
 				// nothing set, maybe loading alone:
-				xl.path=u.datapath;
+				xl.path=Utils.datapath;
 				xl.xname="layout";
 			}
 
 	              	// This is subscribed once, here. Adding it again would run the handler twice
 	              	// for every page.
-	              	xl.pd.PrintPage+=new PrintPageEventHandler(
-	              			u.xo.xl.pd_PrintMultiPage);
-	              	xl.pd.PrinterSettings.PrinterName=xl.prs.PrinterName;
-	              	xl.pd.DefaultPageSettings =xl.pgs;
+	              	xl.PrintDoc.PrintPage+=new PrintPageEventHandler(
+	              			Utils.CurrentOptions.xl.pd_PrintMultiPage);
+	              	xl.PrintDoc.PrinterSettings.PrinterName=xl.PrinterConfig.PrinterName;
+	              	xl.PrintDoc.DefaultPageSettings =xl.PageSetup;
 
 			dt=new DataTable();
 		}
@@ -829,12 +828,12 @@ namespace quaradorview
 		private void layout_load()
 		{
 			// load layout from xname
-			xl=u.load_layout(xl.path, xl.xname);
+			xl=Utils.load_layout(xl.path, xl.xname);
 
 			// load background image
-			if (xl.bg)
+			if (xl.HasBackground)
 				if (!(xl.load_image(img_panel)))
-					u.mb_ok("Cannot load background image '"+xl.path+"/"+xl.xname+".img'");
+					Utils.ShowOk("Cannot load background image '"+xl.path+"/"+xl.xname+".img'");
 
 			// position correct
 			current_record=(c_firstline.Checked) ? 1 : 0;
@@ -855,7 +854,7 @@ namespace quaradorview
 			ShowPrintBG();
 
 			// set toolbar zoom button to zoom from layout
-			zoom_to_toolbar(u.xo.xl.xzoom);
+			zoom_to_toolbar(Utils.CurrentOptions.xl.ZoomPercent);
 		}
 
 		private void check_status()
@@ -874,8 +873,8 @@ namespace quaradorview
 			// add all controls to the right panel
 			xfield tf;
 			foreach (iitem o in xl.xitems) {
-				o.to_panel+=img_panel;
-				if (o.xtype==2) {
+				o.add_to_panel(img_panel);
+				if (o.get_xtype()==2) {
 					tf=(xfield)o;
 					tf.xcontrol.AllowDrop=true;
 					tf.xcontrol.DragDrop += new System.Windows.Forms.DragEventHandler(this.x_DragDrop);
@@ -891,12 +890,12 @@ namespace quaradorview
 
 		private void img_panel_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
 		{
-			if (xl.bmzoom == null)
+			if (xl.ZoomedImage == null)
 				return;
 			Graphics g = e.Graphics;
 			// if we have an image and are using it, draw it out:
-			if (xl.bg)
-				g.DrawImageUnscaled(xl.bmzoom, img_panel.AutoScrollPosition.X,img_panel.AutoScrollPosition.Y );
+			if (xl.HasBackground)
+				g.DrawImageUnscaled(xl.ZoomedImage, img_panel.AutoScrollPosition.X,img_panel.AutoScrollPosition.Y );
 			else
 				g.Clear(Color.White);
 		}
@@ -927,7 +926,7 @@ namespace quaradorview
 			save_record();
 			zoom_to_toolbar(a_zoom);
 			if (xl.bmorig!=null) {
-				u.xo.xl.xzoom=a_zoom;
+				Utils.CurrentOptions.xl.ZoomPercent=a_zoom;
 				xl.zoom(img_panel);
 			}
 			// The scroll position is reset so the redrawn image and the fields start from the same
@@ -984,14 +983,14 @@ namespace quaradorview
 				save_record();
 
 				// print only current record
-				xl.prs.FromPage=current_record;
-				xl.prs.ToPage  =current_record;
+				xl.PrinterConfig.FromPage=current_record;
+				xl.PrinterConfig.ToPage  =current_record;
 
 				// ask about printer
 				if (a_with_dialog) {
 					printDialog1 = new PrintDialog();
-					printDialog1.Document=xl.pd;
-					printDialog1.PrinterSettings=xl.prs;
+					printDialog1.Document=xl.PrintDoc;
+					printDialog1.PrinterSettings=xl.PrinterConfig;
 					printDialog1.AllowSomePages=false;
 					DialogResult result = printDialog1.ShowDialog();
 					if (result != DialogResult.OK)
@@ -999,17 +998,17 @@ namespace quaradorview
 				}
 				xl.print_page=current_record;
 				xl.print_diff=0;
-				xl.dt=dt;
-				xl.pd.Print();
+				xl.Data=dt;
+				xl.PrintDoc.Print();
 			}
 		}
 
 		private void f_page_setup_Click(object sender, System.EventArgs e)
 		{
 			pageSetupDialog1 = new PageSetupDialog();
-			pageSetupDialog1.PageSettings=xl.pgs;
-			pageSetupDialog1.PrinterSettings=xl.prs;
-			pageSetupDialog1.Document=xl.pd;
+			pageSetupDialog1.PageSettings=xl.PageSetup;
+			pageSetupDialog1.PrinterSettings=xl.PrinterConfig;
+			pageSetupDialog1.Document=xl.PrintDoc;
 			pageSetupDialog1.ShowNetwork=true;
 			pageSetupDialog1.ShowDialog();
 		}
@@ -1051,16 +1050,16 @@ namespace quaradorview
 				// save everything first
 				save_record();
 
-				xpp pp=new xpp();
+				PrintPreviewForm pp = new PrintPreviewForm();
 
-				pp.ppc.Document=xl.pd;
+				pp.PreviewControl.Document=xl.PrintDoc;
 
 				// print only the current record
-				xl.prs.FromPage=current_record;
-				xl.prs.ToPage  =current_record;
+				xl.PrinterConfig.FromPage=current_record;
+				xl.PrinterConfig.ToPage  =current_record;
 				xl.print_page=current_record;
 				xl.print_diff=0;
-				xl.dt=dt;
+				xl.Data=dt;
 				pp.ShowDialog();
 			}
 		}
@@ -1086,7 +1085,7 @@ namespace quaradorview
 
 		private void h_help_Click(object sender, System.EventArgs e)
 		{
-			u.show_help("quaradorviewer.htm");
+			Utils.show_help("quaradorviewer.htm");
 		}
 
 		private void d_save_Click(object sender, System.EventArgs e)
@@ -1148,7 +1147,7 @@ namespace quaradorview
 			if (openFileDialog1.ShowDialog()== DialogResult.OK) {
 				csv_file=openFileDialog1.FileName;
 				if (! load_csv(csv_file)) {
-					u.mb_ok("'"+csv_file+"' is not a valid CSV file");
+					Utils.ShowOk("'"+csv_file+"' is not a valid CSV file");
 					csv_file="";
 				} else
 					csv_loaded=true;
@@ -1248,7 +1247,7 @@ namespace quaradorview
 					sw_output.WriteLine(csv);
 				}
 			} catch (System.Exception) {
-				u.mb_ok("Cannot save to file '"+fn_out+"'");
+				Utils.ShowOk("Cannot save to file '"+fn_out+"'");
 			} finally {
 				if (sw_output != null)
 					sw_output.Close();
@@ -1441,7 +1440,7 @@ namespace quaradorview
 
 					// use it in every control with the same index
 					foreach (iitem o in xl.xitems)
-					if (o.xtype==2) {
+					if (o.get_xtype()==2) {
 						xfield df=(xfield)o;
 						if (df.xorder==tf.xorder) {
 							df.text=tf.text;
@@ -1468,7 +1467,7 @@ namespace quaradorview
 		{
 			// change the background color of all controls
 				foreach (iitem o in xl.xitems)
-				if (o.xtype==2) {
+				if (o.get_xtype()==2) {
 					xfield tf=(xfield)o;
 					if (tf.xorder==l_columns.SelectedIndex) {
 						tf.xcontrol.BackColor=System.Drawing.Color.AntiqueWhite;
@@ -1488,7 +1487,7 @@ namespace quaradorview
 		{
 			if (current_record>=0 && current_record<dt.Rows.Count) {
 				foreach (iitem o in xl.xitems)
-				if (o.xtype==2) {
+				if (o.get_xtype()==2) {
 					xfield tf=(xfield)o;
 					if (tf.xorder>=0 && tf.xorder<dt.Columns.Count)
 						if (dt.Rows[current_record][tf.xorder]!=null &&
@@ -1519,7 +1518,7 @@ namespace quaradorview
 
 			if (current_record>=0 && current_record<dt.Rows.Count)
 				foreach (iitem o in xl.xitems)
-				if (o.xtype==2) {
+				if (o.get_xtype()==2) {
 					xfield tf=(xfield)o;
 					// Fields mapped past the last column are skipped here and in
 					// show_current_record, and keep whatever text they already show.
@@ -1555,7 +1554,7 @@ namespace quaradorview
 				// each unused iitem rns to the next column
 				j=0;
 				foreach (iitem x in xl.xitems)
-					if (x.xtype==2) {
+					if (x.get_xtype()==2) {
 						x.xorder=j;
 						j++;
 					}
@@ -1567,7 +1566,7 @@ namespace quaradorview
 		private void clear()
 		{
 			foreach (iitem o in xl.xitems)
-			if (o.xtype==2) {
+			if (o.get_xtype()==2) {
 				xfield tf=(xfield)o;
 				tf.text="";
 				tf.xcontrol.Text="";
@@ -1579,10 +1578,10 @@ namespace quaradorview
 			// A changed mapping is saved without asking. Data is offered for saving only once a
 			// file was loaded or a record was added.
 			if (xl_changed)
-				u.save_layout(xl);
+				Utils.save_layout(xl);
 			// If no file was chosen yet, d_save_Click opens the file dialog, and cancelling it
 			// leaves the data unsaved.
-			if (csv_loaded && csv_changed && u.mb_ok_cancel("Save Data?"))
+			if (csv_loaded && csv_changed && Utils.mb_ok_cancel("Save Data?"))
 				d_save_Click(sender,e);
 		}
 
@@ -1631,8 +1630,8 @@ namespace quaradorview
 				int last=dt.Rows.Count-skip;
 
 				// print all records
-				xl.prs.FromPage=1;
-				xl.prs.ToPage  =last;
+				xl.PrinterConfig.FromPage=1;
+				xl.PrinterConfig.ToPage  =last;
 
 				// save everything first
 				save_record();
@@ -1640,8 +1639,8 @@ namespace quaradorview
 				// ask about printer
 				if (a_with_dialog) {
 					printDialog1 = new PrintDialog();
-					printDialog1.Document=xl.pd;
-					printDialog1.PrinterSettings=xl.prs;
+					printDialog1.Document=xl.PrintDoc;
+					printDialog1.PrinterSettings=xl.PrinterConfig;
 					printDialog1.AllowSomePages=true;
 					DialogResult result = printDialog1.ShowDialog();
 					if (result != DialogResult.OK)
@@ -1653,11 +1652,11 @@ namespace quaradorview
 				// 4 are printed and print_diff is 0. Without a header, pages 1 to 5 are printed
 				// and print_diff is -1.
 				xl.print_diff=skip-1;
-				xl.dt=dt;
-				xl.pd.Print();
+				xl.Data=dt;
+				xl.PrintDoc.Print();
 
 				// restore state before storing
-				xl.dt_to_xl(current_record);
+				xl.FillFieldsFromRow(current_record);
 			}
 		}
 
@@ -1687,18 +1686,18 @@ namespace quaradorview
 
 		private void menuItem16_Click(object sender, System.EventArgs e)
 		{
-			u.show_help("quaradorviewera.htm");
+			Utils.show_help("quaradorviewera.htm");
 		}
 
 		private void f_print_bg_Click(object sender, System.EventArgs e)
 		{
-			u.xo.xl.PrintBackground=!u.xo.xl.PrintBackground;
+			Utils.CurrentOptions.xl.PrintBackground=!Utils.CurrentOptions.xl.PrintBackground;
 			ShowPrintBG();
 		}
 
 		private void ShowPrintBG()
 		{
-			f_print_bg.Checked=u.xo.xl.PrintBackground;
+			f_print_bg.Checked=Utils.CurrentOptions.xl.PrintBackground;
 		}
 	}
 }

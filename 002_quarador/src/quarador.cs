@@ -1179,49 +1179,49 @@ namespace quarador
 		
 		private void init_form()
 		{
-			u.xo.xl.bmorig = null;
-			u.xo.xl.bmzoom = null;
-			u.xo.xl.xname = "";
+			Utils.CurrentOptions.xl.bmorig = null;
+			Utils.CurrentOptions.xl.ZoomedImage = null;
+			Utils.CurrentOptions.xl.xname = "";
 			image_changed = false;
 
 			// create layout folder if not exists
-			if (!Directory.Exists(u.datapath)) {
-				u.mb_ok("Cannot find Layout folder. It is recommended to re-install the Gartalia Form");
+			if (!Directory.Exists(Utils.datapath)) {
+				Utils.ShowOk("Cannot find Layout folder. It is recommended to re-install the Gartalia Form");
 				try {
-					Directory.CreateDirectory(u.datapath);
+					Directory.CreateDirectory(Utils.datapath);
 				} catch (Exception) {
-					u.mb_ok("Cannot create layout folder "+u.datapath);
+					Utils.ShowOk("Cannot create layout folder "+Utils.datapath);
 					Application.Exit();
 				}
 			}
 
-			u.xo.xl.xitems.Clear();
-			zoom_to_toolbar(u.xo.xl.xzoom);
+			Utils.CurrentOptions.xl.xitems.Clear();
+			zoom_to_toolbar(Utils.CurrentOptions.xl.ZoomPercent);
 			
 			mode = 'N';
 			changed = false;
 			unselect();
 			
-			u.xo.xl.pd.PrintPage += new System.Drawing.Printing.PrintPageEventHandler(u.xo.xl.pd_PrintPage);
-			u.xo.xl.pd.PrinterSettings.PrinterName = u.xo.xl.prs.PrinterName;
-			u.xo.xl.pd.DefaultPageSettings = u.xo.xl.pgs;
+			Utils.CurrentOptions.xl.PrintDoc.PrintPage += new System.Drawing.Printing.PrintPageEventHandler(Utils.CurrentOptions.xl.pd_PrintPage);
+			Utils.CurrentOptions.xl.PrintDoc.PrinterSettings.PrinterName = Utils.CurrentOptions.xl.PrinterConfig.PrinterName;
+			Utils.CurrentOptions.xl.PrintDoc.DefaultPageSettings = Utils.CurrentOptions.xl.PageSetup;
 
 			check_status ();
 		}
 
 		private bool import_image (string a_fn) 
 		{
-			if (!u.test_image_file (a_fn)) return false;
+			if (!Utils.test_image_file (a_fn)) return false;
 
 	       	// The current bitmaps are kept so they can be put back if the new image cannot be
 	       	// copied or loaded.
-	       	Bitmap bmzoom = u.xo.xl.bmzoom;
-			Bitmap bmorig = u.xo.xl.bmorig;
+	       	Bitmap bmzoom = Utils.CurrentOptions.xl.ZoomedImage;
+			Bitmap bmorig = Utils.CurrentOptions.xl.bmorig;
 			try {
-				u.xo.xl.bmzoom	=
-				u.xo.xl.bmorig	= null;
+				Utils.CurrentOptions.xl.ZoomedImage	=
+				Utils.CurrentOptions.xl.bmorig	= null;
 
-				if (File.Exists (u.datapath+"/"+u.xo.xl.xname+".img")) File.Delete (u.datapath+"/"+u.xo.xl.xname+".img");
+				if (File.Exists (Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img")) File.Delete (Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img");
 				FileAttributes fa = File.GetAttributes (a_fn);
 		
 				if ((fa | FileAttributes.ReadOnly) != 0) {
@@ -1229,23 +1229,23 @@ namespace quarador
 					// The background is copied into the data folder as <name>.img, replacing any
 					// earlier copy. It is then set to Archive so a read-only source does not yield
 					// a read-only copy.
-					File.Copy (a_fn, u.datapath+"/"+u.xo.xl.xname+".img", true);
-					File.SetAttributes (u.datapath+"/"+u.xo.xl.xname+".img", fa);
+					File.Copy (a_fn, Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img", true);
+					File.SetAttributes (Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img", fa);
 				}
-				else File.Copy (a_fn, u.datapath+"/"+u.xo.xl.xname+".img");
+				else File.Copy (a_fn, Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img");
 
-				u.xo.xl.bg = true;
+				Utils.CurrentOptions.xl.HasBackground = true;
 				// A load failure is turned into an exception so the restore path in the catch
 				// block runs.
-				if (!u.xo.xl.load_image (img_panel)) {
+				if (!Utils.CurrentOptions.xl.load_image (img_panel)) {
 					img.Invalidate();
 					throw new Exception();
 				}
-				u.xo.xl.bg = true;
+				Utils.CurrentOptions.xl.HasBackground = true;
 			} 
 			catch (Exception) {
-				u.xo.xl.bmorig	= bmorig;
-				u.xo.xl.bmzoom	= bmzoom;
+				Utils.CurrentOptions.xl.bmorig	= bmorig;
+				Utils.CurrentOptions.xl.ZoomedImage	= bmzoom;
 				return false;
 			}
 			return true;
@@ -1283,21 +1283,21 @@ namespace quarador
 			else if (e.Button.Tag.ToString() == "run") save_and_run ();		
 
 			else if (e.Button.Tag.ToString() == "cw") { // rotate right
-				u.xo.xl.rotate_cw (img_panel);
+				Utils.CurrentOptions.xl.rotate_cw (img_panel);
 				img.Invalidate ();
 				image_changed = true;
 				changed = true;
 				// Rotating replaces the image, so the undo history is dropped and undo never steps
 				// back across an image change.
-				u.xo.undo.Clear();
+				Utils.CurrentOptions.undo.Clear();
 			}
 
 			else if (e.Button.Tag.ToString() == "ccw") { // rotate left
-				u.xo.xl.rotate_ccw (img_panel);
+				Utils.CurrentOptions.xl.rotate_ccw (img_panel);
 				img.Invalidate ();
 				image_changed = true;
 				changed = true;
-				u.xo.undo.Clear();
+				Utils.CurrentOptions.undo.Clear();
 			}
 
 			else if (e.Button.Tag.ToString() == "undo") e_undo_Click (sender,e);
@@ -1306,7 +1306,7 @@ namespace quarador
 
 			else if (e.Button.Tag.ToString() == "tleft") {
 
-				u.xo.xl.align = HorizontalAlignment.Left;
+				Utils.CurrentOptions.xl.set_align(HorizontalAlignment.Left);
 				img.Invalidate ();
 				image_changed = true;
 				changed = true;
@@ -1314,7 +1314,7 @@ namespace quarador
 
 			else if (e.Button.Tag.ToString() == "tright") {
 
-				u.xo.xl.align = HorizontalAlignment.Right;
+				Utils.CurrentOptions.xl.set_align(HorizontalAlignment.Right);
 				img.Invalidate ();
 				image_changed = true;
 				changed = true;
@@ -1322,7 +1322,7 @@ namespace quarador
 
 			else if (e.Button.Tag.ToString() == "tcenter") {
 
-				u.xo.xl.align = HorizontalAlignment.Center;
+				Utils.CurrentOptions.xl.set_align(HorizontalAlignment.Center);
 				img.Invalidate ();
 				image_changed = true;
 				changed = true;
@@ -1345,8 +1345,8 @@ namespace quarador
 			check_status ();
 
 			// The history starts from a single snapshot of the fresh layout.
-			u.xo.undo.Clear();
-			u.xo.undo.Save();
+			Utils.CurrentOptions.undo.Clear();
+			Utils.CurrentOptions.undo.Save();
 		}
 
 		private void layout_load () {
@@ -1356,38 +1356,38 @@ namespace quarador
 			f.ShowDialog();
 			
 			if (f.DialogResult == DialogResult.OK) {
-				u.load_layout(f.xname);
+				Utils.load_layout(f.xname);
 				// An image is loaded only for layouts that have a background. Zoom is applied
 				// afterwards so the bitmap and item view match the stored zoom.
-				if (u.xo.xl.bg && u.xo.xl.load_image (img_panel)) img.Invalidate();
-				apply_zoom (u.xo.xl.xzoom);
+				if (Utils.CurrentOptions.xl.HasBackground && Utils.CurrentOptions.xl.load_image (img_panel)) img.Invalidate();
+				apply_zoom (Utils.CurrentOptions.xl.ZoomPercent);
 			}
 	       	check_status ();
 			set_pg (); 
 			
-			u.xo.undo.Clear();
-			u.xo.undo.Save();
+			Utils.CurrentOptions.undo.Clear();
+			Utils.CurrentOptions.undo.Save();
 		}
 		
 		private void check_status () {
 			// A status above 2 calls expired() first. Any status above 2 or below 0 closes the
 			// main window.
-			if (u.xo.xl.status > 2) u.xo.xl.expired();
-			if (u.xo.xl.status > 2 || u.xo.xl.status < 0) Close();
+			if (Utils.CurrentOptions.xl.status > 2) Utils.CurrentOptions.xl.expired();
+			if (Utils.CurrentOptions.xl.status > 2 || Utils.CurrentOptions.xl.status < 0) Close();
 		}
 		
 		private void layout_save () {
-			if (u.xo.xl.xname == "") u.mb_ok ("Please create or load a form");
+			if (Utils.CurrentOptions.xl.xname == "") Utils.ShowOk ("Please create or load a form");
 			else {
-				u.save_layout (u.xo.xl);
+				Utils.save_layout (Utils.CurrentOptions.xl);
 				
-				if (image_changed) u.xo.xl.save_image ();
+				if (image_changed) Utils.CurrentOptions.xl.save_image ();
 				changed = false;
 				image_changed = false;
 			}
 		}
 		private bool background_select () {
-			if (u.xo.xl.xname == "" && !layout_name()) return false;
+			if (Utils.CurrentOptions.xl.xname == "" && !layout_name()) return false;
 			openImageDialog.Multiselect = false;
 			openImageDialog.Title = "Select Image file"; 
 			openImageDialog.Filter = "Image Files(*.BMP;*.JPG;*.JPEG;*.GIF,*.PNG,*.TIF,*.TIFF)|*.BMP;*.JPG;*.JPEG;*.GIF;*.PNG;*.TIF;*.TIFF|All files (*.*)|*.*"; 
@@ -1395,22 +1395,22 @@ namespace quarador
 			if (openImageDialog.ShowDialog() == DialogResult.OK) { // import image
 				fn = openImageDialog.FileName;
 				if (!import_image (fn)) {
-					u.mb_ok ("'"+fn+"' is not a valid image file");
+					Utils.ShowOk ("'"+fn+"' is not a valid image file");
 					// The current directory is reset to the program folder on every exit path,
 					// since the file dialog can change it.
-					Environment.CurrentDirectory = u.exepath;
+					Environment.CurrentDirectory = Utils.exepath;
 					return false;
 				}
 			}
 			else {
-				Environment.CurrentDirectory = u.exepath;
+				Environment.CurrentDirectory = Utils.exepath;
 				return false;
 			}
 
 			changed = true;				
 			invalidate ();
 
-			Environment.CurrentDirectory = u.exepath;
+			Environment.CurrentDirectory = Utils.exepath;
 			return true;
        	}
 
@@ -1418,7 +1418,7 @@ namespace quarador
 			LayoutNameForm f = new LayoutNameForm ();
 			f.ShowDialog();
 			if (f.DialogResult != DialogResult.OK) return false;
-			u.xo.xl.xname = f.xname;
+			Utils.CurrentOptions.xl.xname = f.xname;
 			changed = true;
 			return true;
 		}
@@ -1453,19 +1453,19 @@ namespace quarador
 		}
 		private void apply_zoom (int a_zoom) {
 	       	zoom_to_toolbar (a_zoom);
-			if (u.xo.xl.bmorig != null) {
+			if (Utils.CurrentOptions.xl.bmorig != null) {
 				// xzoom is updated only when a background bitmap exists. Without one, only the
 				// toolbar icon changes.
-				u.xo.xl.xzoom = a_zoom;
-				u.xo.xl.zoom (img_panel);
+				Utils.CurrentOptions.xl.ZoomPercent = a_zoom;
+				Utils.CurrentOptions.xl.zoom (img_panel);
 				Graphics g = img_panel.CreateGraphics();
 				// The bitmaps take the panel's DPI so DrawImageUnscaled draws them one image pixel
 				// per screen pixel.
-				u.xo.xl.bmorig.SetResolution(g.DpiX,g.DpiY);
-				if (u.xo.xl.bmzoom != null) u.xo.xl.bmzoom.SetResolution(g.DpiX,g.DpiY);
+				Utils.CurrentOptions.xl.bmorig.SetResolution(g.DpiX,g.DpiY);
+				if (Utils.CurrentOptions.xl.ZoomedImage != null) Utils.CurrentOptions.xl.ZoomedImage.SetResolution(g.DpiX,g.DpiY);
 
 			}
-			u.xo.xl.zoom (img_panel);
+			Utils.CurrentOptions.xl.zoom (img_panel);
 			invalidate ();
 		}
 
@@ -1517,20 +1517,20 @@ namespace quarador
 		private void l_background_Click(object sender, System.EventArgs e)
 		{
 			background_select();
-			u.xo.undo.Clear();
+			Utils.CurrentOptions.undo.Clear();
 		}
 
 		private void l_save_as_Click(object sender, System.EventArgs e)
 		{
-			string a = u.xo.xl.xname;
+			string a = Utils.CurrentOptions.xl.xname;
 			if (!layout_name()) return;
 			// layout_save writes the image only when image_changed is set, so an unchanged
 			// background has to be copied under the new name here. File.Copy throws if an image of
 			// that name already exists.
-			if (u.xo.xl.bg && !image_changed) {
-				File.Copy (u.datapath+"/"+a+".img", u.datapath+"/"+u.xo.xl.xname+".img");
+			if (Utils.CurrentOptions.xl.HasBackground && !image_changed) {
+				File.Copy (Utils.datapath+"/"+a+".img", Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img");
 				FileAttributes fa = FileAttributes.Archive;
-				File.SetAttributes (u.datapath+"/"+u.xo.xl.xname+".img", fa);
+				File.SetAttributes (Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img", fa);
 			}	
 			layout_save();
 		}
@@ -1542,16 +1542,16 @@ namespace quarador
 
 		private void img_panel_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			if (u.xo.xl.xname == "" || u.xo.xl.bmorig == null) return;
+			if (Utils.CurrentOptions.xl.xname == "" || Utils.CurrentOptions.xl.bmorig == null) return;
 
 			// Mouse positions arrive in zoomed screen pixels and are turned into unzoomed image
 			// coordinates, which is what item rectangles are stored in. At 50% zoom, e.X = 120
 			// gives x = 120 * 100 / 50 = 240. Integer division truncates.
-			int x = e.X * 100 / u.xo.xl.xzoom;
-			int y = e.Y * 100 / u.xo.xl.xzoom;
+			int x = e.X * 100 / Utils.CurrentOptions.xl.ZoomPercent;
+			int y = e.Y * 100 / Utils.CurrentOptions.xl.ZoomPercent;
 
 			if (mode == 'N') {
-				foreach (iitem item in u.xo.xl.xitems) {
+				foreach (iitem item in Utils.CurrentOptions.xl.xitems) {
 					c_type = item.check (x,y);
 					if (c_type >=0) {
 						// Ctrl toggles the clicked item into or out of the selection. A plain
@@ -1559,8 +1559,8 @@ namespace quarador
 						// group can be dragged together.
 						bool addsel = (ModifierKeys & Keys.Control) == Keys.Control;
 						
-						if (!item.is_sel && !addsel) u.xo.xl.unselect_all();
-						if (item.is_sel && !addsel) { 	}
+						if (!item.IsSelected && !addsel) Utils.CurrentOptions.xl.unselect_all();
+						if (item.IsSelected && !addsel) { 	}
 						else toggle_select (item);
 
 						m_x0 = x;
@@ -1601,11 +1601,11 @@ namespace quarador
 			}
 			else return;
 			
-			a_item.is_sel = true;
-			a_item.rect = new Rectangle (x,y,1,1);
+			a_item.IsSelected = true;
+			a_item.Bounds = new Rectangle (x,y,1,1);
 			m_x0 = x;
 			m_y0 = y;
-			u.xo.xl.xitems.Add (a_item);
+			Utils.CurrentOptions.xl.xitems.Add (a_item);
 			capture = true;
 			c_type = 4;
 			set_pg();
@@ -1613,8 +1613,8 @@ namespace quarador
 		}
 		private void img_panel_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			int x = e.X * 100 / u.xo.xl.xzoom;
-			int y = e.Y * 100 / u.xo.xl.xzoom;
+			int x = e.X * 100 / Utils.CurrentOptions.xl.ZoomPercent;
+			int y = e.Y * 100 / Utils.CurrentOptions.xl.ZoomPercent;
 
 			if (selecting) {
 				do_select(x,y);
@@ -1630,7 +1630,7 @@ namespace quarador
 				}
 			}
 			else if (mode == 'N') {
-				foreach (iitem item in u.xo.xl.xitems) {
+				foreach (iitem item in Utils.CurrentOptions.xl.xitems) {
 					c_type = item.check (x,y);
 					if (c_type >=0) {
 						if (c_type == 1 || c_type == 4) 
@@ -1652,18 +1652,18 @@ namespace quarador
 
 		private void img_panel_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			if (u.xo.xl.xname == "" || u.xo.xl.bmorig == null) return;
+			if (Utils.CurrentOptions.xl.xname == "" || Utils.CurrentOptions.xl.bmorig == null) return;
 
 			if (capture) {
-				int x = e.X * 100 / u.xo.xl.xzoom;
-				int y = e.Y * 100 / u.xo.xl.xzoom;
+				int x = e.X * 100 / Utils.CurrentOptions.xl.ZoomPercent;
+				int y = e.Y * 100 / Utils.CurrentOptions.xl.ZoomPercent;
 				do_move(x,y);
 				invalidate();
 				capture = false;
 				// After any drag the tool returns to the pointer, so each field or label button
 				// press places a single item. Each finished drag records one undo step.
 				mode  = 'N';
-				u.xo.undo.Save();
+				Utils.CurrentOptions.undo.Save();
 			}
 			
 			// The layout is marked changed on every release once a form and image are loaded, even
@@ -1693,9 +1693,9 @@ namespace quarador
 			bool sel_changed = false;
 			// The rubber band only adds items and never deselects any while it is dragged. The
 			// property grid is refreshed only when something new was picked up.
-			foreach (iitem item in u.xo.xl.xitems)  if (!item.is_sel) {
-				if (item.rect.IntersectsWith(r1)) {
-					item.is_sel = true;
+			foreach (iitem item in Utils.CurrentOptions.xl.xitems)  if (!item.IsSelected) {
+				if (item.Bounds.IntersectsWith(r1)) {
+					item.IsSelected = true;
 					sel_changed = true;
 				}
 			}
@@ -1707,13 +1707,13 @@ namespace quarador
 			// by the same offset.
 			int ox = (x - m_x0);
 			int oy = (y - m_y0);
-			foreach (iitem item in u.xo.xl.xitems) {
-				if (!item.is_sel) {
+			foreach (iitem item in Utils.CurrentOptions.xl.xitems) {
+				if (!item.IsSelected) {
 					m_x0 = x;
 					m_y0 = y;
 					continue;
 				}
-				Rectangle r = item.rect;
+				Rectangle r = item.Bounds;
 				switch (c_type) {
 					// c_type comes from item.check: 0 moves the item, 1 to 4 are the nw, ne, sw
 					// and se corners, 5 to 8 are the west, north, east and south edges.
@@ -1789,8 +1789,8 @@ namespace quarador
 				if (r.X < 1) r.X = 1;
 				if (r.Y < 1) r.Y = 1;
 
-				int iw = ((System.Drawing.Image)u.xo.xl.bmorig).Width;
-				int ih = ((System.Drawing.Image)u.xo.xl.bmorig).Height;
+				int iw = ((System.Drawing.Image)Utils.CurrentOptions.xl.bmorig).Width;
+				int ih = ((System.Drawing.Image)Utils.CurrentOptions.xl.bmorig).Height;
 
 				if (r.X > iw-2) r.X = iw-2;
 				if (r.Y > ih-2) r.Y = ih-2;
@@ -1800,7 +1800,7 @@ namespace quarador
 				if (r.X+r.Width  >= iw-1) r.Width  = iw-1 - r.X;
 				if (r.Y+r.Height >= ih-1) r.Height = ih-1 - r.Y;
 
-				item.rect = r;
+				item.Bounds = r;
 			}
 			// The reference point moves to the current position so the next call applies only the
 			// new motion, not the whole drag again.
@@ -1809,31 +1809,31 @@ namespace quarador
 		}
 		void toggle_select (iitem a_item)
 		{
-			a_item.is_sel = !a_item.is_sel;
+			a_item.IsSelected = !a_item.IsSelected;
 			set_pg();
 		}
 
 		void select (iitem a_item)
 		{
-			a_item.is_sel = true;
+			a_item.IsSelected = true;
 			set_pg();
 		}
 
 		void unselect ()
 		{
-	       	u.xo.xl.unselect_all();
-			pg.SelectedObject = u.xo.xl;
+	       	Utils.CurrentOptions.xl.unselect_all();
+			pg.SelectedObject = Utils.CurrentOptions.xl;
 			enable_align_toolbar (false);
 		}
 
 		void set_pg()
 		{
-			int count = u.xo.xl.count_sel();
+			int count = Utils.CurrentOptions.xl.count_sel();
 			// The grid shows one item only when exactly one is selected. With none or several
 			// selected it shows the layout itself, and the align tools need at least two.
-			if (count == 0 || count > 1) pg.SelectedObject = u.xo.xl;
+			if (count == 0 || count > 1) pg.SelectedObject = Utils.CurrentOptions.xl;
 			else {
-				foreach (iitem item in u.xo.xl.xitems)  if (item.is_sel) {
+				foreach (iitem item in Utils.CurrentOptions.xl.xitems)  if (item.IsSelected) {
 					pg.SelectedObject = item;
 					break;
 				}
@@ -1843,16 +1843,16 @@ namespace quarador
 
 		private void img_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
 		{
-			if (u.xo.xl.bmzoom == null) return;
+			if (Utils.CurrentOptions.xl.ZoomedImage == null) return;
 
 			Graphics g = e.Graphics;
-			if (u.xo.xl.bg) g.DrawImageUnscaled (u.xo.xl.bmzoom,0,0);
+			if (Utils.CurrentOptions.xl.HasBackground) g.DrawImageUnscaled (Utils.CurrentOptions.xl.ZoomedImage,0,0);
 			else 			g.Clear(Color.White);
 
    			iitem	item;
-			foreach (object i in u.xo.xl.xitems) {
+			foreach (object i in Utils.CurrentOptions.xl.xitems) {
 				item = (iitem) i;
-				item.draw (g,u.xo.xl.xzoom,true);
+				item.Draw (g,Utils.CurrentOptions.xl.ZoomPercent,true);
 			}
 
 			if (selecting) {
@@ -1860,10 +1860,10 @@ namespace quarador
 				Pen p = new Pen (c);
 				// Paint converts the other way, from image coordinates to screen pixels. At 50%
 				// zoom, an x of 240 is drawn at 50 * 240 / 100 = 120.
-				int x0 = u.xo.xl.xzoom*Math.Min(s_x0, m_x0)/100;
-				int y0 = u.xo.xl.xzoom*Math.Min(s_y0, m_y0)/100;
-				int w = u.xo.xl.xzoom*Math.Abs(s_x0 - m_x0)/100;			
-				int h = u.xo.xl.xzoom*Math.Abs(s_y0 - m_y0)/100;	
+				int x0 = Utils.CurrentOptions.xl.ZoomPercent*Math.Min(s_x0, m_x0)/100;
+				int y0 = Utils.CurrentOptions.xl.ZoomPercent*Math.Min(s_y0, m_y0)/100;
+				int w = Utils.CurrentOptions.xl.ZoomPercent*Math.Abs(s_x0 - m_x0)/100;			
+				int h = Utils.CurrentOptions.xl.ZoomPercent*Math.Abs(s_y0 - m_y0)/100;	
 				Rectangle r = new Rectangle (x0,y0,w,h);
 				g.DrawRectangle(p,r);
 			}
@@ -1891,8 +1891,8 @@ namespace quarador
 				removed = false;
 				// Only one item is removed per pass, then the scan starts over. This way the
 				// foreach never continues over a collection it has just changed.
-				foreach (iitem item in u.xo.xl.xitems)  if (item.is_sel) {
-					u.xo.xl.xitems.Remove(item);
+				foreach (iitem item in Utils.CurrentOptions.xl.xitems)  if (item.IsSelected) {
+					Utils.CurrentOptions.xl.xitems.Remove(item);
 					count++;
 					removed = true;
 					break;
@@ -1911,23 +1911,23 @@ namespace quarador
 
 		private void save_and_run()
 		{
-			if (u.xo.xl.xname == "") u.mb_ok ("Please create or load a form");
+			if (Utils.CurrentOptions.xl.xname == "") Utils.ShowOk ("Please create or load a form");
 			else {
 				layout_save();
-				Environment.CurrentDirectory = u.exepath;
+				Environment.CurrentDirectory = Utils.exepath;
 				// Both arguments are quoted so a data path or layout name containing spaces
 				// reaches the viewer as one argument each.
-				string u1 =u.exepath+ "\\miraformview.exe";
-				System.Diagnostics.Process.Start (u1, "\""+u.datapath+"\" "+"\""+u.xo.xl.xname+"\"");
+				string u1 =Utils.exepath+ "/miraformview.exe";
+				System.Diagnostics.Process.Start (u1, "\""+Utils.datapath+"\" "+"\""+Utils.CurrentOptions.xl.xname+"\"");
 			}
 		}
 		private void save_and_run_lite()
 		{
-			if (u.xo.xl.xname == "") u.mb_ok ("Please create or load a form");
+			if (Utils.CurrentOptions.xl.xname == "") Utils.ShowOk ("Please create or load a form");
 			else {
 				layout_save();
-				string u1 =u.exepath+ "\\lite\\miraformviewlite.exe";
-				System.Diagnostics.Process.Start (u1, "\""+u.datapath+"\" "+"\""+u.xo.xl.xname+"\"");
+				string u1 =Utils.exepath+ "/lite/miraformviewlite.exe";
+				System.Diagnostics.Process.Start (u1, "\""+Utils.datapath+"\" "+"\""+Utils.CurrentOptions.xl.xname+"\"");
 			}
 		}
 		
@@ -1942,37 +1942,37 @@ namespace quarador
 		}
 
 		private void check_changes () {
-			if (changed) if (u.mb_ok_cancel ("Unsaved changes. Save?")) layout_save();
+			if (changed) if (Utils.mb_ok_cancel ("Unsaved changes. Save?")) layout_save();
 		}
 
 		private void print_preview () {
-			if (u.xo.xl.xname == "") u.mb_ok ("Please create or load a form");
+			if (Utils.CurrentOptions.xl.xname == "") Utils.ShowOk ("Please create or load a form");
 			else {
-				xpp pp = new xpp();
-				pp.ppc.Document = u.xo.xl.pd;
+				PrintPreviewForm pp = new PrintPreviewForm();
+				pp.PreviewControl.Document = Utils.CurrentOptions.xl.PrintDoc;
 				pp.ShowDialog();
 			}
 		}
 
 		private void print (bool a_with_dialog) {
-			if (u.xo.xl.xname == "") u.mb_ok ("Please create or load a form");
+			if (Utils.CurrentOptions.xl.xname == "") Utils.ShowOk ("Please create or load a form");
 			else {
 				if (a_with_dialog) {
 					printDialog1 = new PrintDialog();	
-					printDialog1.Document = u.xo.xl.pd;
-					printDialog1.PrinterSettings = u.xo.xl.prs;
+					printDialog1.Document = Utils.CurrentOptions.xl.PrintDoc;
+					printDialog1.PrinterSettings = Utils.CurrentOptions.xl.PrinterConfig;
 					DialogResult result = printDialog1.ShowDialog();
 					if (result != DialogResult.OK) return;
 				}
-				u.xo.xl.pd.Print();
+				Utils.CurrentOptions.xl.PrintDoc.Print();
 			}
 		}
 		private void p_setup_Click(object sender, System.EventArgs e)
 		{
 			pageSetupDialog1 = new PageSetupDialog();	
-			pageSetupDialog1.PageSettings = u.xo.xl.pgs;
-			pageSetupDialog1.PrinterSettings = u.xo.xl.prs;
-			pageSetupDialog1.Document = u.xo.xl.pd;
+			pageSetupDialog1.PageSettings = Utils.CurrentOptions.xl.PageSetup;
+			pageSetupDialog1.PrinterSettings = Utils.CurrentOptions.xl.PrinterConfig;
+			pageSetupDialog1.Document = Utils.CurrentOptions.xl.PrintDoc;
 			pageSetupDialog1.ShowNetwork = true;
 			pageSetupDialog1.ShowDialog();
 		}
@@ -1989,12 +1989,12 @@ namespace quarador
 
 		private void m_export_Click(object sender, System.EventArgs e)
 		{
-			if (u.xo.xl.xname == "") {
-				u.mb_ok ("Please create or load a form");
+			if (Utils.CurrentOptions.xl.xname == "") {
+				Utils.ShowOk ("Please create or load a form");
 				return;
 			}
-			ExportDialog.InitialDirectory = "\\";
-			ExportDialog.FileName = u.xo.xl.xname;
+			ExportDialog.InitialDirectory = "/";
+			ExportDialog.FileName = Utils.CurrentOptions.xl.xname;
 			ExportDialog.CheckPathExists = true;
 			ExportDialog.CheckFileExists = false;
 			ExportDialog.AddExtension = false;
@@ -2006,17 +2006,17 @@ namespace quarador
 				// The layout is renamed to layout.xml and layout.img. File.Copy does not
 				// overwrite, so exporting into a folder that already holds these files throws.
 				Directory.CreateDirectory(fn);
-				Directory.CreateDirectory(fn+"\\layout");
-				Directory.CreateDirectory(fn+"\\help");
-				File.Copy (u.exepath+"\\lite\\miraformviewlite.exe", fn+"\\miraformviewlite.exe");
-				File.Copy (u.exepath+"\\lite\\miraformviewlite.exe.config", fn+"\\miraformviewlite.exe.config");
-				File.Copy (u.exepath+"\\lite\\ixraren.dll", fn+"\\ixraren.dll");
-				File.Copy (u.exepath+"\\lite\\help\\miraformviewerlite.htm", fn+"\\help\\miraformviewerlite.htm");
-				File.Copy (u.datapath+"\\"+u.xo.xl.xname+".xml", fn+"\\layout\\layout.xml");
-				if (u.xo.xl.bg) File.Copy (u.datapath+"\\"+u.xo.xl.xname+".img", fn+"\\layout\\layout.img");
+				Directory.CreateDirectory(fn+"/layout");
+				Directory.CreateDirectory(fn+"/help");
+				File.Copy (Utils.exepath+"/lite/miraformviewlite.exe", fn+"/miraformviewlite.exe");
+				File.Copy (Utils.exepath+"/lite/miraformviewlite.exe.config", fn+"/miraformviewlite.exe.config");
+				File.Copy (Utils.exepath+"/lite/ixraren.dll", fn+"/ixraren.dll");
+				File.Copy (Utils.exepath+"/lite/help/miraformviewerlite.htm", fn+"/help/miraformviewerlite.htm");
+				File.Copy (Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".xml", fn+"/layout/layout.xml");
+				if (Utils.CurrentOptions.xl.HasBackground) File.Copy (Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img", fn+"/layout/layout.img");
 			}
 
-			Environment.CurrentDirectory = u.exepath;
+			Environment.CurrentDirectory = Utils.exepath;
 		}
 
 		private void h_about_Click(object sender, System.EventArgs e)
@@ -2027,50 +2027,50 @@ namespace quarador
 
 		private void h_help_Click(object sender, System.EventArgs e)
 		{
-			u.show_help ("quaradordesigner.htm");
+			Utils.show_help ("quaradordesigner.htm");
 		}
 
 		private void e_cw_Click(object sender, System.EventArgs e)
 		{
-			u.xo.xl.rotate_cw (img_panel);
+			Utils.CurrentOptions.xl.rotate_cw (img_panel);
 			img.Invalidate ();
 			image_changed = true;
 			changed = true;
-			u.xo.undo.Clear();
+			Utils.CurrentOptions.undo.Clear();
 		}
 
 		private void e_ccw_Click(object sender, System.EventArgs e)
 		{
-			u.xo.xl.rotate_ccw (img_panel);
+			Utils.CurrentOptions.xl.rotate_ccw (img_panel);
 			img.Invalidate ();
 			image_changed = true;
 			changed = true;
-			u.xo.undo.Clear();
+			Utils.CurrentOptions.undo.Clear();
 		}
 
 		private void align_toolBar_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
 		{
 			// Alignment and sizing need at least two selected items. Each toolbar action records
 			// an undo step.
-			if (u.xo.xl.count_sel() < 2) return;
+			if (Utils.CurrentOptions.xl.count_sel() < 2) return;
 			
-			if (e.Button.Tag.ToString() == "ar") { u.xo.xl.ar();  u.xo.undo.Save();}
+			if (e.Button.Tag.ToString() == "ar") { Utils.CurrentOptions.xl.AlignRight();  Utils.CurrentOptions.undo.Save();}
 			
-			else if (e.Button.Tag.ToString() == "al") {u.xo.xl.al();  u.xo.undo.Save();}
+			else if (e.Button.Tag.ToString() == "al") {Utils.CurrentOptions.xl.AlignLeft();  Utils.CurrentOptions.undo.Save();}
 			
-			else if (e.Button.Tag.ToString() == "at") {u.xo.xl.at();  u.xo.undo.Save();}
+			else if (e.Button.Tag.ToString() == "at") {Utils.CurrentOptions.xl.AlignTop();  Utils.CurrentOptions.undo.Save();}
 			
-			else if (e.Button.Tag.ToString() == "ab") {u.xo.xl.ab();  u.xo.undo.Save();}
+			else if (e.Button.Tag.ToString() == "ab") {Utils.CurrentOptions.xl.AlignBottom();  Utils.CurrentOptions.undo.Save();}
 			
-			else if (e.Button.Tag.ToString() == "sw") {u.xo.xl.sw();  u.xo.undo.Save();}
+			else if (e.Button.Tag.ToString() == "sw") {Utils.CurrentOptions.xl.SameWidthMax();  Utils.CurrentOptions.undo.Save();}
 			
-			else if (e.Button.Tag.ToString() == "sn") {u.xo.xl.sn();  u.xo.undo.Save();}
+			else if (e.Button.Tag.ToString() == "sn") {Utils.CurrentOptions.xl.SameWidthMin();  Utils.CurrentOptions.undo.Save();}
 			
-			else if (e.Button.Tag.ToString() == "sh") {u.xo.xl.sh();  u.xo.undo.Save();}
+			else if (e.Button.Tag.ToString() == "sh") {Utils.CurrentOptions.xl.SameHeightMax();  Utils.CurrentOptions.undo.Save();}
 			
 			else if (e.Button.Tag.ToString() == "sl") {
-				u.xo.xl.sl();
-				u.xo.undo.Save();
+				Utils.CurrentOptions.xl.SameHeightMin();
+				Utils.CurrentOptions.undo.Save();
 				}
 
 			changed = true;
@@ -2080,8 +2080,8 @@ namespace quarador
 
 		private void e_al_Click(object sender, System.EventArgs e)
 		{
-			if (u.xo.xl.count_sel() > 1) {
-				u.xo.xl.al();
+			if (Utils.CurrentOptions.xl.count_sel() > 1) {
+				Utils.CurrentOptions.xl.AlignLeft();
 				changed = true;
 				invalidate();
 			}
@@ -2089,8 +2089,8 @@ namespace quarador
 
 		private void e_ar_Click(object sender, System.EventArgs e)
 		{
-			if (u.xo.xl.count_sel() > 1) {
-				u.xo.xl.ar();
+			if (Utils.CurrentOptions.xl.count_sel() > 1) {
+				Utils.CurrentOptions.xl.AlignRight();
 				changed = true;
 				invalidate();
 			}		
@@ -2098,8 +2098,8 @@ namespace quarador
 
 		private void e_at_Click(object sender, System.EventArgs e)
 		{
-			if (u.xo.xl.count_sel() > 1) {
-				u.xo.xl.at();
+			if (Utils.CurrentOptions.xl.count_sel() > 1) {
+				Utils.CurrentOptions.xl.AlignTop();
 				changed = true;
 				invalidate();
 			}		
@@ -2107,8 +2107,8 @@ namespace quarador
 
 		private void e_ab_Click(object sender, System.EventArgs e)
 		{
-			if (u.xo.xl.count_sel() > 1) {
-				u.xo.xl.ab();
+			if (Utils.CurrentOptions.xl.count_sel() > 1) {
+				Utils.CurrentOptions.xl.AlignBottom();
 				changed = true;
 				invalidate();
 			}		
@@ -2116,8 +2116,8 @@ namespace quarador
 
 		private void e_sw_Click(object sender, System.EventArgs e)
 		{
-			if (u.xo.xl.count_sel() > 1) {
-				u.xo.xl.sw();
+			if (Utils.CurrentOptions.xl.count_sel() > 1) {
+				Utils.CurrentOptions.xl.SameWidthMax();
 				changed = true;
 				invalidate();
 			}		
@@ -2125,8 +2125,8 @@ namespace quarador
 
 		private void e_sn_Click(object sender, System.EventArgs e)
 		{
-			if (u.xo.xl.count_sel() > 1) {
-				u.xo.xl.sn();
+			if (Utils.CurrentOptions.xl.count_sel() > 1) {
+				Utils.CurrentOptions.xl.SameWidthMin();
 				changed = true;
 				invalidate();
 			}		
@@ -2134,8 +2134,8 @@ namespace quarador
 
 		private void e_sh_Click(object sender, System.EventArgs e)
 		{
-			if (u.xo.xl.count_sel() > 1) {
-				u.xo.xl.sh();
+			if (Utils.CurrentOptions.xl.count_sel() > 1) {
+				Utils.CurrentOptions.xl.SameHeightMax();
 				changed = true;
 				invalidate();
 			}		
@@ -2144,8 +2144,8 @@ namespace quarador
 		private void e_sl_Click(object sender, System.EventArgs e)
 		{
 
-			if (u.xo.xl.count_sel() > 1) {
-				u.xo.xl.sl();
+			if (Utils.CurrentOptions.xl.count_sel() > 1) {
+				Utils.CurrentOptions.xl.SameHeightMin();
 				changed = true;
 				invalidate();
 			}		
@@ -2153,7 +2153,7 @@ namespace quarador
 
 		private void h_register_Click(object sender, System.EventArgs e)
 		{
-	       	u.xo.xl.register();
+	       	Utils.CurrentOptions.xl.register();
 		}
 
 		private void menuItem6_Click_1(object sender, System.EventArgs e)
@@ -2162,12 +2162,12 @@ namespace quarador
 		}
 
 		private void Quarador_Load(object sender, System.EventArgs e) {
-			u.init ();
-			u.xo.xl.path = u.datapath;
+			Utils.Initialize ();
+			Utils.CurrentOptions.xl.path = Utils.datapath;
 
 			init_form();
 			// A status of exactly 2 at start-up opens registration.
-			if (u.xo.xl.status == 2) u.xo.xl.register();
+			if (Utils.CurrentOptions.xl.status == 2) Utils.CurrentOptions.xl.register();
 			enable_align_toolbar (false);
 		}
 
@@ -2176,23 +2176,23 @@ namespace quarador
 		/// </summary>
 		private void menuItem10_Click(object sender, System.EventArgs e)
 		{
-			u.show_help ("quaradordesignera.htm");
+			Utils.show_help ("quaradordesignera.htm");
 		}
 
 		private void e_undo_Click(object sender, System.EventArgs e) {
-			u.xo.undo.Undo();
+			Utils.CurrentOptions.undo.Undo();
 			invalidate_undo();
 		}
 		
 		private void e_redo_Click(object sender, System.EventArgs e) {
-			u.xo.undo.Redo();
+			Utils.CurrentOptions.undo.Redo();
 			invalidate_undo();
 		}
 		
 		private void invalidate_undo() {
 			// After undo or redo the grid shows the layout, since a previously shown item object
 			// may no longer be part of it.
-			pg.SelectedObject = u.xo.xl;
+			pg.SelectedObject = Utils.CurrentOptions.xl;
 			invalidate ();
 		}
 
@@ -2201,7 +2201,7 @@ namespace quarador
 		/// </summary>
 		private void pg_PropertyValueChanged(object s, System.Windows.Forms.PropertyValueChangedEventArgs e)
 		{
-			u.xo.undo.Save();
+			Utils.CurrentOptions.undo.Save();
 		}
 
 		private void pg_Click(object sender, System.EventArgs e)
@@ -2210,8 +2210,8 @@ namespace quarador
 
 		private void r_export_pdf_Click(object sender, System.EventArgs e)
 		{
-			if (u.xo.xl.xname == "") u.mb_ok ("Please create or load a form");
-			else u.xo.xl.ExportToPDF();
+			if (Utils.CurrentOptions.xl.xname == "") Utils.ShowOk ("Please create or load a form");
+			else Utils.CurrentOptions.xl.ExportToPDF();
 		}
 
 		private void f_export_layout_Click(object sender, System.EventArgs e)
@@ -2232,7 +2232,7 @@ namespace quarador
 
 		private void f_aquire_twain_Click(object sender, System.EventArgs e)
 		{
-			if (u.xo.xl.xname == "" && !layout_name()) return;
+			if (Utils.CurrentOptions.xl.xname == "" && !layout_name()) return;
 
 			init_twain ();
 			if (!tw.IsSourceSelected) return;	// source not selected, can't acquire from it
@@ -2281,14 +2281,14 @@ namespace quarador
 					IntPtr img = (IntPtr)pics[i];
 					acquired_bmp = TwainLib.Twain.Dib2Bitmap(img);
 					if (acquired_bmp != null) {
-						String tpath = u.exepath + "\\scanned.png";
+						String tpath = Utils.exepath + "/scanned.png";
 						util_image.SavePNG (acquired_bmp, tpath);
 	     				import_image (tpath);
 						changed = true;
 						invalidate ();
 						// A scanned background replaces the image, so the undo history is cleared
 						// as with a rotation.
-						u.xo.undo.Clear();
+						Utils.CurrentOptions.undo.Clear();
 					}
 					break;
 				}

@@ -356,7 +356,7 @@ namespace fenberia
 
 		private void b_print_Click(object sender, EventArgs e)
 		{
-			Utils.CurrentOptions.xl.pd.Print();
+			Utils.CurrentOptions.xl.PrintDoc.Print();
 		}
 
 		/// <summary>

@@ -627,8 +627,9 @@ namespace fenberia
 				return l;
 			}
 			// Groups are folder, base name and extension. Only names with exactly one dot and a
-			// lowercase "xml" extension are listed, so "a.b.xml" and "a.XML" are left out.
-			Regex pa = new Regex(@"(.*)\\([^\.]+)\.([^\.]+)");
+			// lowercase "xml" extension are listed, so "a.b.xml" and "a.XML" are left out. The
+			// folder ends at a backslash or, under Mono, a slash.
+			Regex pa = new Regex(@"(.*)[\\/]([^\.]+)\.([^\.]+)");
 
 			string sn;
 			foreach(string fn in s)
@@ -657,7 +658,7 @@ namespace fenberia
 				// computed yet.
 				if (m_datapath != "") return m_datapath;
 
-				m_datapath = exepath + @"\layout";
+				m_datapath = exepath + "/layout";
 				return m_datapath;
 			}
 		}
@@ -674,9 +675,9 @@ namespace fenberia
 				if (m_exepath != "") return m_exepath;
 
 				string path = System.Windows.Forms.Application.ExecutablePath;
-				// Keeps everything before the last backslash, the folder of the executable.
-				// Without a backslash the whole path is used.
-				Regex pa = new Regex(@"^(.*)\\([^\\]+)$");
+				// Keeps everything before the last backslash or slash, the folder of the
+				// executable. Without either the whole path is used.
+				Regex pa = new Regex(@"^(.*)[\\/]([^\\/]+)$");
 				Match m = pa.Match(path);
 				if (m.Success)
 					m_exepath = m.Groups[1].ToString();
@@ -740,7 +741,7 @@ namespace fenberia
 		public static bool show_help(string a_file)
 		{
 			bool b = true;
-			string h = exepath + @"\help\" + a_file;
+			string h = exepath + "/help/" + a_file;
 			try
 			{
 				// The shell opens the file with its associated program. Any failure is reported as

@@ -22,11 +22,11 @@ namespace fenberia
         {
             TextBox tb = new TextBox();
             Rectangle r = new Rectangle(
-                rect.X * Utils.CurrentOptions.xl.xzoom / 100, 
-                rect.Y * Utils.CurrentOptions.xl.xzoom / 100, 
-                rect.Width * Utils.CurrentOptions.xl.xzoom / 100, 
-                rect.Height * Utils.CurrentOptions.xl.xzoom / 100);
-            float x_font_size = (float)(font.Size * (Utils.CurrentOptions.xl.xzoom)) / 100;
+                rect.X * Utils.CurrentOptions.xl.ZoomPercent / 100, 
+                rect.Y * Utils.CurrentOptions.xl.ZoomPercent / 100, 
+                rect.Width * Utils.CurrentOptions.xl.ZoomPercent / 100, 
+                rect.Height * Utils.CurrentOptions.xl.ZoomPercent / 100);
+            float x_font_size = (float)(font.Size * (Utils.CurrentOptions.xl.ZoomPercent)) / 100;
             System.Drawing.Font xfont = new System.Drawing.Font(font.FontFamily, x_font_size, font.Style, font.Unit, font.GdiCharSet, font.GdiVerticalFont);
 
             // The TextBox is made multiline so it can take the full stored height. A single-line

@@ -165,7 +165,7 @@ namespace fenberia
             Brush xbrush = new SolidBrush(color);
             // The font is scaled by the global zoom percent, so a 10 pt font at zoom 150 is drawn
             // at 15 pt. The font's unit, charset and vertical flag are kept.
-            float x_font_size = (float)(font.Size * (Utils.CurrentOptions.xl.xzoom)) / 100;
+            float x_font_size = (float)(font.Size * (Utils.CurrentOptions.xl.ZoomPercent)) / 100;
             System.Drawing.Font f = new System.Drawing.Font(font.FontFamily, x_font_size, font.Style, font.Unit, font.GdiCharSet, font.GdiVerticalFont);
             StringFormat sf = new StringFormat();
             sf.Alignment = Utils.horizontal_to_string(m_align);
@@ -215,11 +215,11 @@ namespace fenberia
             // Integer division truncates here. With X = 205 and zoom 150, 205 * 150 / 100 gives
             // 307, not 307.5.
             Rectangle r = new Rectangle(
-                rect.X * Utils.CurrentOptions.xl.xzoom / 100, 
-                rect.Y * Utils.CurrentOptions.xl.xzoom / 100, 
-                rect.Width * Utils.CurrentOptions.xl.xzoom / 100, 
-                rect.Height * Utils.CurrentOptions.xl.xzoom / 100);
-            float x_font_size = (float)(font.Size * (Utils.CurrentOptions.xl.xzoom)) / 100;
+                rect.X * Utils.CurrentOptions.xl.ZoomPercent / 100, 
+                rect.Y * Utils.CurrentOptions.xl.ZoomPercent / 100, 
+                rect.Width * Utils.CurrentOptions.xl.ZoomPercent / 100, 
+                rect.Height * Utils.CurrentOptions.xl.ZoomPercent / 100);
+            float x_font_size = (float)(font.Size * (Utils.CurrentOptions.xl.ZoomPercent)) / 100;
             System.Drawing.Font xfont = new System.Drawing.Font(font.FontFamily, x_font_size, font.Style, font.Unit, font.GdiCharSet, font.GdiVerticalFont);
 
             label1.Bounds = r;

@@ -63,7 +63,7 @@ namespace fenberia
 				// ignore it.
 				foreach(iitem xi in xitems)
 				{
-					if (xi.is_sel)
+					if (xi.IsSelected)
 					{
 						if (xi.get_xtype()==1 || xi.get_xtype() == 2) 
 							((xlabel) xi).color = Color.FromArgb(default_color.ToArgb());
@@ -84,7 +84,7 @@ namespace fenberia
 				default_font = value;
 				foreach(iitem xi in xitems)
 				{
-					if (xi.is_sel)
+					if (xi.IsSelected)
 					{
 						// Each item gets its own clone of the font, so later changes to the
 						// default font do not reach items already set.
@@ -369,7 +369,7 @@ namespace fenberia
 			foreach(object o in xitems)
 			{
 				iitem xi = (iitem) o;
-				if (xi.is_sel) k++;
+				if (xi.IsSelected) k++;
 			}
 			return k;
 		}
@@ -389,7 +389,7 @@ namespace fenberia
 	public void unselect_all()
 		{
 			foreach(iitem xi in xitems)
-				xi.is_sel = false;
+				xi.IsSelected = false;
 		}
 
 		public void AlignRight()
@@ -399,17 +399,17 @@ namespace fenberia
 			//ищем самый правый выбранный
 			foreach(iitem xi in xitems)
 			{
-				if (xi.is_sel) x = System.Math.Max(x,xi.rect.Right);
+				if (xi.IsSelected) x = System.Math.Max(x,xi.Bounds.Right);
 			}
 
 			foreach(iitem xi in xitems)
 			{
-				if (xi.is_sel) 
+				if (xi.IsSelected) 
 				{
-					int dd = x - xi.rect.Right;
-					Rectangle rr = xi.rect;
+					int dd = x - xi.Bounds.Right;
+					Rectangle rr = xi.Bounds;
 					rr.Offset(dd,0);
-					xi.rect = rr;
+					xi.Bounds = rr;
 				}
 			}
 		}
@@ -422,17 +422,17 @@ namespace fenberia
 			//ищем самый левый выбранный
 			foreach(iitem xi in xitems)
 			{
-				if (xi.is_sel) x = System.Math.Min(x,xi.rect.X);
+				if (xi.IsSelected) x = System.Math.Min(x,xi.Bounds.X);
 			}
 
 			foreach(iitem xi in xitems)
 			{
-				if (xi.is_sel)
+				if (xi.IsSelected)
 				{
-					int dd = xi.rect.X - x;
-					Rectangle rr = xi.rect;
+					int dd = xi.Bounds.X - x;
+					Rectangle rr = xi.Bounds;
 					rr.Offset(-dd,0);
-					xi.rect = rr;
+					xi.Bounds = rr;
 				}
 			}			
 		}
@@ -444,17 +444,17 @@ namespace fenberia
 			//ищем самый верхний выбранный
 			foreach(iitem xi in xitems)
 			{
-				if (xi.is_sel) x = System.Math.Min(x,xi.rect.Y);
+				if (xi.IsSelected) x = System.Math.Min(x,xi.Bounds.Y);
 			}
 
 			foreach(iitem xi in xitems)
 			{
-				if (xi.is_sel)
+				if (xi.IsSelected)
 				{
-					int dd = xi.rect.Y - x;
-					Rectangle rr = xi.rect;
+					int dd = xi.Bounds.Y - x;
+					Rectangle rr = xi.Bounds;
 					rr.Offset(0,-dd);
-					xi.rect = rr;
+					xi.Bounds = rr;
 				}
 			}			
 		}
@@ -465,17 +465,17 @@ namespace fenberia
 			//ищем самый нижний выбранный
 			foreach(iitem xi in xitems)
 			{
-				if (xi.is_sel) x = System.Math.Max(x,xi.rect.Bottom);
+				if (xi.IsSelected) x = System.Math.Max(x,xi.Bounds.Bottom);
 			}
 
 			foreach(iitem xi in xitems)
 			{
-				if (xi.is_sel)
+				if (xi.IsSelected)
 				{
-					int dd = x - xi.rect.Bottom;
-					Rectangle rr = xi.rect;
+					int dd = x - xi.Bounds.Bottom;
+					Rectangle rr = xi.Bounds;
 					rr.Offset(0,dd);
-					xi.rect = rr;
+					xi.Bounds = rr;
 				}
 			}			
 		}
@@ -487,18 +487,18 @@ namespace fenberia
 			//ищем самый широкий выбранный
 			foreach(iitem xi in xitems)
 			{
-				if (xi.is_sel) x = System.Math.Max(x,xi.rect.Width);
+				if (xi.IsSelected) x = System.Math.Max(x,xi.Bounds.Width);
 			}
 
 			foreach(iitem xi in xitems)
 			{
-				if (xi.is_sel)
+				if (xi.IsSelected)
 				{
-					Rectangle rr = xi.rect;
+					Rectangle rr = xi.Bounds;
 					rr.Width = x;
 					if (rr.Right >= bmorig.Width - 1)
 						rr.Width  -=  (1 + rr.Right - bmorig.Width);							
-					xi.rect = rr;
+					xi.Bounds = rr;
 				}
 			}			
 		}
@@ -509,16 +509,16 @@ namespace fenberia
 			//ищем самый узкий выбранный
 			foreach(iitem xi in xitems)
 			{
-				if (xi.is_sel) x = System.Math.Min(x,xi.rect.Width);
+				if (xi.IsSelected) x = System.Math.Min(x,xi.Bounds.Width);
 			}
 
 			foreach(iitem xi in xitems)
 			{
-				if (xi.is_sel)
+				if (xi.IsSelected)
 				{
-					Rectangle rr = xi.rect;
+					Rectangle rr = xi.Bounds;
 					rr.Width = x;
-					xi.rect = rr;
+					xi.Bounds = rr;
 				}
 			}					
 		}
@@ -531,19 +531,19 @@ namespace fenberia
 			//ищем самый высокий выбранный
 			foreach(iitem xi in xitems)
 			{
-				if (xi.is_sel) x = System.Math.Max(x,xi.rect.Height);
+				if (xi.IsSelected) x = System.Math.Max(x,xi.Bounds.Height);
 			}
 
 			foreach(iitem xi in xitems)
 			{
-				if (xi.is_sel)
+				if (xi.IsSelected)
 				{
-					Rectangle rr = xi.rect;
+					Rectangle rr = xi.Bounds;
 					rr.Height = x;
 					// This is the same clamp applied to the bottom edge against the image height.
 					if (rr.Bottom >= bmorig.Height - 1)
 						rr.Height  -=  (1 + rr.Bottom - bmorig.Height);										
-					xi.rect = rr;
+					xi.Bounds = rr;
 				}
 				}			
 		}
@@ -554,16 +554,16 @@ namespace fenberia
 			//ищем самый низкий выбранный
 			foreach(iitem xi in xitems)
 			{
-				if (xi.is_sel) x = System.Math.Min(x,xi.rect.Height);
+				if (xi.IsSelected) x = System.Math.Min(x,xi.Bounds.Height);
 			}
 
 			foreach(iitem xi in xitems)
 			{
-				if (xi.is_sel)
+				if (xi.IsSelected)
 				{
-					Rectangle rr = xi.rect;
+					Rectangle rr = xi.Bounds;
 					rr.Height = x;
-					xi.rect = rr;
+					xi.Bounds = rr;
 				}
 			}					
 		}
@@ -621,7 +621,7 @@ namespace fenberia
 			{
 				// Type 1 items are burned into the JPEG background. Type 2 fields are added
 				// separately as PDF text below.
-				if (xi.get_xtype()==1) xi.draw(g,100,false);
+				if (xi.get_xtype()==1) xi.Draw(g,100,false);
 			}
 
 			g.Dispose();
@@ -675,7 +675,7 @@ namespace fenberia
 		{
 			foreach(iitem xi in xitems)
 			{
-				if (xi.is_sel)
+				if (xi.IsSelected)
 					if (xi.get_xtype()==1 || xi.get_xtype()==2)
 				{
 					xlabel xx = (xlabel) xi;

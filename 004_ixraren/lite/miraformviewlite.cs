@@ -1,0 +1,77 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using ixraren;
+
+namespace miraformviewlite
+{
+	/// <summary>
+	/// The lite viewer: shows a layout's picture and fields, and prints what was typed into them.
+	/// Started with "path" "name", else on layout/layout beside it.
+	/// </summary>
+	public class lite_form : Form
+	{
+		public Panel img_panel = new Panel ();
+
+		public lite_form (string[] args)
+		{
+			string exepath = Path.GetDirectoryName (Application.ExecutablePath);
+			Text = "Gartalia Form Viewer Lite";
+			ClientSize = new Size (800, 600);
+			img_panel.Dock = DockStyle.Fill;
+			img_panel.AutoScroll = true;
+			img_panel.BackColor = Color.White;
+			img_panel.Paint += new PaintEventHandler (img_panel_Paint);
+			Controls.Add (img_panel);
+
+			MenuItem file = new MenuItem ("File");
+			file.MenuItems.Add ("Print Preview", delegate { print_preview (); });
+			file.MenuItems.Add ("Print", delegate { print (); });
+			file.MenuItems.Add ("Exit", delegate { Close (); });
+			MenuItem help = new MenuItem ("Help");
+			help.MenuItems.Add ("Help", delegate {
+				try { System.Diagnostics.Process.Start (exepath + "/help/miraformviewerlite.htm"); }
+				catch (Exception) { u.mb_ok ("Cannot find help file"); }
+			});
+			Menu = new MainMenu (new MenuItem[] { file, help });
+
+			xlayout xl = u.load_layout (args.Length >= 2 ? args[0] : exepath + "/layout", args.Length >= 2 ? args[1] : "layout");
+			xl.pd.PrintPage += new System.Drawing.Printing.PrintPageEventHandler (xl.pd_PrintPage);
+			xl.load_image (img_panel);
+			foreach (iitem it in xl.xitems) it.add_to_panel (img_panel);
+		}
+
+		private void img_panel_Paint (object sender, PaintEventArgs e)
+		{
+			if (u.xo.xl.bmzoom != null && u.xo.xl.bg)
+				e.Graphics.DrawImageUnscaled (u.xo.xl.bmzoom, img_panel.AutoScrollPosition.X, img_panel.AutoScrollPosition.Y);
+		}
+
+		// what was typed goes into the items before they are printed
+		private void form_to_xl ()
+		{
+			foreach (iitem it in u.xo.xl.xitems) it.from_form ();
+		}
+
+		public void print_preview ()
+		{
+			form_to_xl ();
+			PrintPreviewForm pp = new PrintPreviewForm ();
+			pp.PreviewControl.Document = u.xo.xl.pd;
+			pp.ShowDialog ();
+		}
+
+		public void print ()
+		{
+			form_to_xl ();
+			u.xo.xl.pd.Print ();
+		}
+
+		[STAThread]
+		static void Main (string[] args)
+		{
+			Application.Run (new lite_form (args));
+		}
+	}
+}
