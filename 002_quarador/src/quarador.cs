@@ -765,7 +765,8 @@ namespace quarador
             this.b_sh,
             this.b_sl});
             this.align_toolBar.ButtonSize = new System.Drawing.Size(23, 23);
-            this.align_toolBar.Dock = System.Windows.Forms.DockStyle.Fill;
+            // Docked to the top: under Mono a toolbar docked to fill its panel resizes itself without end
+            this.align_toolBar.Dock = System.Windows.Forms.DockStyle.Top;
             this.align_toolBar.DropDownArrows = true;
             this.align_toolBar.ImageList = this.tb2_imageList;
             this.align_toolBar.Location = new System.Drawing.Point(0, 0);
@@ -890,7 +891,8 @@ namespace quarador
             this.b_cw,
             this.b_ccw});
             this.main_toolBar.ButtonSize = new System.Drawing.Size(23, 23);
-            this.main_toolBar.Dock = System.Windows.Forms.DockStyle.Fill;
+            // Docked to the top: under Mono a toolbar docked to fill its panel resizes itself without end
+            this.main_toolBar.Dock = System.Windows.Forms.DockStyle.Top;
             this.main_toolBar.DropDownArrows = true;
             this.main_toolBar.ImageList = this.tb_imageList;
             this.main_toolBar.Location = new System.Drawing.Point(0, 0);
