@@ -2,7 +2,6 @@ using System;
 using Xunit;
 using fenberia;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public class fenberia_tests
 {

@@ -746,7 +746,7 @@ namespace fenberia
 			{
 				// The shell opens the file with its associated program. Any failure is reported as
 				// a missing file.
-				System.Diagnostics.Process.Start(h);
+				open_document(h);
 			}
 			catch(Exception) 
 			{
@@ -754,6 +754,22 @@ namespace fenberia
 				b = false;
 			}
 			return b;
+		}
+
+		/// <summary>
+		/// open_document opens a document with its associated program. Under Mono, which does
+		/// not hand documents to the desktop, xdg-open opens it; a missing file throws as on
+		/// Windows.
+		/// </summary>
+		/// <param name="a_fn"></param>
+		public static void open_document(string a_fn)
+		{
+			if (Path.DirectorySeparatorChar == '\\')
+				System.Diagnostics.Process.Start(a_fn);
+			else if (!File.Exists(a_fn))
+				throw new FileNotFoundException(a_fn);
+			else
+				System.Diagnostics.Process.Start("xdg-open", "\"" + a_fn + "\"");
 		}
 
 		/// <summary>

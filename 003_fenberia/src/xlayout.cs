@@ -222,6 +222,10 @@ namespace fenberia
 		public void pd_PrintMultiPage(object sender, PrintPageEventArgs e)
 		{
 			e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
+			// Hundredths of an inch, as points scaled by 0.72: the printer's own unit on Windows,
+			// and under Mono it keeps printed text where the shapes are.
+			e.Graphics.PageUnit = GraphicsUnit.Point;
+			e.Graphics.ScaleTransform(0.72f, 0.72f);
 			// A negative print_page means the job is starting, so counting begins at the printer's
 			// FromPage.
 			if (print_page <0) print_page = PrinterConfig.FromPage;
@@ -273,6 +277,10 @@ namespace fenberia
 		public void pd_PrintPage(object sender, PrintPageEventArgs e)
 		{
 			e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
+			// Hundredths of an inch, as points scaled by 0.72: the printer's own unit on Windows,
+			// and under Mono it keeps printed text where the shapes are.
+			e.Graphics.PageUnit = GraphicsUnit.Point;
+			e.Graphics.ScaleTransform(0.72f, 0.72f);
 			int xsize = bmorig.Width * scale / 100;
 			int ysize = bmorig.Height * scale / 100;
 			for (int j=0;j<repeat_y;j++)
@@ -663,7 +671,7 @@ namespace fenberia
 
 			try
 			{
-				Process.Start(s);
+				Utils.open_document(s);
 			}
 			catch(Exception)
 			{

@@ -31,8 +31,11 @@ namespace miraformviewlite
 			file.MenuItems.Add ("Exit", delegate { Close (); });
 			MenuItem help = new MenuItem ("Help");
 			help.MenuItems.Add ("Help", delegate {
-				try { System.Diagnostics.Process.Start (exepath + "/help/miraformviewerlite.htm"); }
-				catch (Exception) { u.mb_ok ("Cannot find help file"); }
+				// Mono hands no document to the desktop: xdg-open opens it there
+				string h = exepath + "/help/miraformviewerlite.htm";
+				if (!File.Exists (h)) u.mb_ok ("Cannot find help file " + h);
+				else if (Path.DirectorySeparatorChar == '/') System.Diagnostics.Process.Start ("xdg-open", "\"" + h + "\"");
+				else System.Diagnostics.Process.Start (h);
 			});
 			Menu = new MainMenu (new MenuItem[] { file, help });
 

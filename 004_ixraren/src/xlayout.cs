@@ -108,6 +108,10 @@ namespace ixraren
 		public void pd_PrintPage (object sender, PrintPageEventArgs e)
 		{
 		    Graphics g = e.Graphics;
+		    // Hundredths of an inch, as points scaled by 0.72: the printer's own unit on Windows,
+		    // and under Mono it keeps printed text where the shapes are.
+		    g.PageUnit = GraphicsUnit.Point;
+		    g.ScaleTransform (0.72f, 0.72f);
 		    // The background is drawn only when an image is loaded, enabled for the layout and
 		    // chosen for printing.
 		    if (bmorig != null && this.bg && this.PrintBackground)

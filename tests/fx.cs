@@ -1,0 +1,127 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using fenberia;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Test helpers: a fresh layout folder, the licence answer set by the test's own call, and
+/// the programs' private handlers.
+/// </summary>
+public static class fx
+{
+	public static string bin = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(fx).Assembly.Location), "../../../bin"));
+
+	// a fresh folder that stands for the program folder, with an empty layout/ in it
+	public static string begin()
+	{
+		MIRASUBPROLib.SubLibProClass.set_answer_for_test(1);
+		string dir = Path.Combine(Path.GetTempPath(), "qtest_" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir + "/layout");
+		set(typeof(Utils), "m_exepath", dir);
+		set(typeof(Utils), "m_datapath", dir + "/layout");
+		Environment.CurrentDirectory = dir;
+		Utils.Initialize();
+		return dir;
+	}
+
+	public static string image(string fn, int w, int h)
+	{
+		using (Bitmap bm = new Bitmap(w, h))
+		{
+			using (Graphics g = Graphics.FromImage(bm)) { g.Clear(Color.White); g.DrawRectangle(Pens.Black, 10, 10, w - 20, h - 20); }
+			bm.Save(fn, System.Drawing.Imaging.ImageFormat.Png);
+		}
+		return fn;
+	}
+
+	public static object call(object o, string name, params object[] args)
+	{
+		Type t = o as Type ?? o.GetType();
+		MethodInfo m = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+		try { return m.Invoke(o is Type ? null : o, args); }
+		catch (TargetInvocationException e) { throw e.InnerException; }
+	}
+
+	public static object get(object o, string name)
+	{
+		Type t = o as Type ?? o.GetType();
+		return t.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o is Type ? null : o);
+	}
+
+	public static void set(object o, string name, object value)
+	{
+		Type t = o as Type ?? o.GetType();
+		t.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(o is Type ? null : o, value);
+	}
+
+	// answers the next dialog of type T that opens: a_answer fills it, then it closes with OK
+	public static void answer<T>(Action<T> a_answer, DialogResult a_result = DialogResult.OK) where T : Form
+	{
+		EventHandler h = null;
+		h = delegate {
+			foreach (Form f in Application.OpenForms)
+				if (f is T && f.Visible)
+				{
+					Application.Idle -= h;
+					a_answer((T)f);
+					f.DialogResult = a_result;
+					return;
+				}
+		};
+		Application.Idle += h;
+	}
+
+	public static MouseEventArgs mouse(int x, int y)
+	{
+		return new MouseEventArgs(MouseButtons.Left, 1, x, y, 0);
+	}
+}
+
+public static class dialogs
+{
+	// answers the next message box: OK, or Cancel where a_ok is false
+	public static void message_box(bool a_ok = true)
+	{
+		EventHandler h = null;
+		h = delegate {
+			foreach (Form f in Application.OpenForms)
+				if (f.GetType().Name == "MessageBoxForm" && f.Visible)
+				{
+					Application.Idle -= h;
+					f.DialogResult = a_ok ? DialogResult.OK : DialogResult.Cancel;
+					return;
+				}
+		};
+		Application.Idle += h;
+	}
+
+	// answers the next file dialog with a_path, as if typed into its name box and confirmed
+	public static void file(string a_path)
+	{
+		EventHandler h = null;
+		h = delegate {
+			foreach (Form f in Application.OpenForms)
+				if (f.GetType().Name == "DialogForm" && f.Visible)
+				{
+					Application.Idle -= h;
+					foreach (Control c in all(f))
+						if (c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown) c.Text = a_path;
+					foreach (Control c in all(f))
+						if (c is Button && (c.Text.Contains("Save") || c.Text.Contains("Open"))) { ((Button)c).PerformClick(); return; }
+					return;
+				}
+		};
+		Application.Idle += h;
+	}
+
+	static System.Collections.Generic.List<Control> all(Control p)
+	{
+		var l = new System.Collections.Generic.List<Control>();
+		foreach (Control c in p.Controls) { l.Add(c); l.AddRange(all(c)); }
+		return l;
+	}
+}
