@@ -13,7 +13,9 @@ using fenberia;
 /// </summary>
 public static class fx
 {
-	public static string bin = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(fx).Assembly.Location), "../../../bin"));
+	// the programs' folder, bin/ beside tests/
+	public static string bin = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source()), "../bin"));
+	static string source([System.Runtime.CompilerServices.CallerFilePath] string a_path = "") { return a_path; }
 
 	// a fresh folder that stands for the program folder, with an empty layout/ in it
 	public static string begin()
@@ -123,5 +125,56 @@ public static class dialogs
 		var l = new System.Collections.Generic.List<Control>();
 		foreach (Control c in p.Controls) { l.Add(c); l.AddRange(all(c)); }
 		return l;
+	}
+}
+
+public static class files
+{
+	// a script that stands for the desktop's browser: xdg-open hands it each document it opens
+	public static string browser(string dir)
+	{
+		string sh = dir + "/browser.sh";
+		File.WriteAllText(sh, "#!/bin/sh\necho \"$1\" >> \"" + dir + "/opened.log\"\n");
+		System.Diagnostics.Process.Start("chmod", "+x \"" + sh + "\"").WaitForExit();
+		Environment.SetEnvironmentVariable("BROWSER", sh);
+		return dir + "/opened.log";
+	}
+
+	// waits until a_cond holds, pumping window messages, up to a_seconds
+	public static bool wait(Func<bool> a_cond, int a_seconds = 15)
+	{
+		DateTime end = DateTime.Now.AddSeconds(a_seconds);
+		while (!a_cond() && DateTime.Now < end) { Application.DoEvents(); System.Threading.Thread.Sleep(100); }
+		return a_cond();
+	}
+
+	// the PDFs that the cups-pdf printer has written
+	public static int printed()
+	{
+		string d = Environment.GetEnvironmentVariable("HOME") + "/PDF";
+		return Directory.Exists(d) ? Directory.GetFiles(d, "*.pdf").Length : 0;
+	}
+
+	// the mono processes running a_exe with a_arg on their command line
+	public static System.Collections.Generic.List<int> processes(string a_exe, string a_arg)
+	{
+		var l = new System.Collections.Generic.List<int>();
+		foreach (string p in Directory.GetDirectories("/proc"))
+		{
+			int pid;
+			if (!int.TryParse(Path.GetFileName(p), out pid)) continue;
+			try
+			{
+				string cmd = File.ReadAllText(p + "/cmdline").Replace('\0', ' ');
+				if (cmd.Contains(a_exe) && cmd.Contains(a_arg)) l.Add(pid);
+			}
+			catch (Exception) {}
+		}
+		return l;
+	}
+
+	public static void kill(System.Collections.Generic.List<int> pids)
+	{
+		foreach (int pid in pids) try { System.Diagnostics.Process.GetProcessById(pid).Kill(); } catch (Exception) {}
 	}
 }
