@@ -13,7 +13,7 @@ public class viewer_tests
 	static xlayout xl { get { return Utils.CurrentOptions.xl; } }
 
 	// a layout "form" saved as the designer saves it: fields on columns 0, 1 and again 0, and a label
-	static string layout()
+	internal static string layout()
 	{
 		string dir = fx.begin();
 		xl.xname = "form";
