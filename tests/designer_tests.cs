@@ -322,7 +322,7 @@ public class designer_tests
 		Quarador q = start(out dir);
 		((xlabel)item(new xfield(), 50, 60, 70, 20, false)).text = "name";
 		bool shown = false;
-		fx.answer<PrintPreviewForm>(f => shown = f.PreviewControl.Document == xl.PrintDoc);
+		fx.answer<PrintPreviewForm>(f => { f.PreviewControl.Refresh(); shown = f.PreviewControl.Document == xl.PrintDoc; });
 		fx.call(q, "print_preview");
 		Assert.True(shown);
 		int before = files.printed();

@@ -31,7 +31,7 @@ public class lite_tests
 		boxes[1].Text = "typed";
 
 		bool shown = false;
-		fx.answer<ixraren.PrintPreviewForm>(p => shown = p.PreviewControl.Document == xl.pd);
+		fx.answer<ixraren.PrintPreviewForm>(p => { p.PreviewControl.Refresh(); shown = p.PreviewControl.Document == xl.pd; });
 		f.print_preview();
 		Assert.True(shown);
 		Assert.Contains(xl.xitems.OfType<ixraren.xfield>(), it => it.text == "typed");

@@ -186,7 +186,7 @@ public class viewer_tests
 		((CheckBox)fx.get(v, "c_firstline")).Checked = true;
 		fx.call(v, "v_next_Click", v, EventArgs.Empty);
 		bool shown = false;
-		fx.answer<PrintPreviewForm>(f => shown = f.PreviewControl.Document == xl.PrintDoc);
+		fx.answer<PrintPreviewForm>(f => { f.PreviewControl.Refresh(); shown = f.PreviewControl.Document == xl.PrintDoc; });
 		fx.call(v, "print_preview");
 		Assert.True(shown);
 		Assert.Equal(2, xl.PrinterConfig.FromPage);

@@ -356,7 +356,23 @@ namespace fenberia
 
 		private void b_print_Click(object sender, EventArgs e)
 		{
+			printer_controller();
 			Utils.CurrentOptions.xl.PrintDoc.Print();
+		}
+
+		/// <summary>
+		/// Under Mono the preview leaves its own controller on the document, so a later print
+		/// would only make preview pages: the document prints to the printer again.
+		/// </summary>
+		private void printer_controller()
+		{
+			Utils.CurrentOptions.xl.PrintDoc.PrintController = new System.Drawing.Printing.StandardPrintController();
+		}
+
+		protected override void OnClosed(EventArgs e)
+		{
+			printer_controller();
+			base.OnClosed(e);
 		}
 
 		/// <summary>

@@ -274,7 +274,23 @@ namespace ixraren
 
 		private void b_print_Click(object sender, System.EventArgs e)
 		{
+			printer_controller();
 			u.xo.xl.pd.Print();
+		}
+
+		/// <summary>
+		/// Under Mono the preview leaves its own controller on the document, so a later print
+		/// would only make preview pages: the document prints to the printer again.
+		/// </summary>
+		private void printer_controller()
+		{
+			u.xo.xl.pd.PrintController = new StandardPrintController();
+		}
+
+		protected override void OnClosed(System.EventArgs e)
+		{
+			printer_controller();
+			base.OnClosed(e);
 		}
 
 		/// <summary>
