@@ -20,6 +20,9 @@ public static class fx
 	// a fresh folder that stands for the program folder, with an empty layout/ in it
 	public static string begin()
 	{
+		// answers that an earlier test left waiting are dropped
+		foreach (EventHandler h in waiting) Application.Idle -= h;
+		waiting.Clear();
 		MIRASUBPROLib.SubLibProClass.set_answer_for_test(1);
 		string dir = Path.Combine(Path.GetTempPath(), "qtest_" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir + "/layout");
@@ -74,6 +77,14 @@ public static class fx
 					return;
 				}
 		};
+		fx.wait_idle(h);
+	}
+
+	static System.Collections.Generic.List<EventHandler> waiting = new System.Collections.Generic.List<EventHandler>();
+
+	public static void wait_idle(EventHandler h)
+	{
+		waiting.Add(h);
 		Application.Idle += h;
 	}
 
@@ -98,7 +109,7 @@ public static class dialogs
 					return;
 				}
 		};
-		Application.Idle += h;
+		fx.wait_idle(h);
 	}
 
 	// answers the next file dialog with a_path, as if typed into its name box and confirmed
@@ -117,7 +128,7 @@ public static class dialogs
 					return;
 				}
 		};
-		Application.Idle += h;
+		fx.wait_idle(h);
 	}
 
 	static System.Collections.Generic.List<Control> all(Control p)
