@@ -325,6 +325,8 @@ public class designer_tests
 		fx.answer<PrintPreviewForm>(f => { f.PreviewControl.Refresh(); shown = f.PreviewControl.Document == xl.PrintDoc; });
 		fx.call(q, "print_preview");
 		Assert.True(shown);
+		dialogs.ok();
+		fx.call(q, "p_setup_Click", q, EventArgs.Empty);
 		int before = files.printed();
 		fx.call(q, "print", false);
 		Assert.True(files.wait(() => files.printed() > before), "no PDF from the printer");

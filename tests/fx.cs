@@ -112,6 +112,22 @@ public static class dialogs
 		fx.wait_idle(h);
 	}
 
+	// confirms the next dialog of the common kind (page setup, print) as it stands
+	public static void ok()
+	{
+		EventHandler h = null;
+		h = delegate {
+			foreach (Form f in Application.OpenForms)
+				if (f.GetType().Name == "DialogForm" && f.Visible)
+				{
+					Application.Idle -= h;
+					f.DialogResult = DialogResult.OK;
+					return;
+				}
+		};
+		fx.wait_idle(h);
+	}
+
 	// answers the next file dialog with a_path, as if typed into its name box and confirmed
 	public static void file(string a_path)
 	{

@@ -191,6 +191,8 @@ public class viewer_tests
 		Assert.True(shown);
 		Assert.Equal(2, xl.PrinterConfig.FromPage);
 
+		dialogs.ok();
+		fx.call(v, "f_page_setup_Click", v, EventArgs.Empty);
 		int before = files.printed();
 		fx.call(v, "print_all", false);
 		Assert.Equal(1, xl.PrinterConfig.FromPage);
