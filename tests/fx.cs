@@ -64,26 +64,26 @@ public static class fx
 	}
 
 	// answers the next dialog of type T that opens: a_answer fills it, then it closes with OK
-	public static void answer<T>(Action<T> a_answer, DialogResult a_result = DialogResult.OK) where T : Form
+	public static void answer<T>(Action<T> a_answer) where T : Form
 	{
-		EventHandler h = null;
-		h = delegate {
-			foreach (Form f in Application.OpenForms)
-				if (f is T && f.Visible)
-				{
-					Application.Idle -= h;
-					a_answer((T)f);
-					f.DialogResult = a_result;
-					return;
-				}
-		};
-		fx.wait_idle(h);
+		when_open(f => f is T, f => { a_answer((T)f); f.DialogResult = DialogResult.OK; });
 	}
 
 	static System.Collections.Generic.List<EventHandler> waiting = new System.Collections.Generic.List<EventHandler>();
 
-	public static void wait_idle(EventHandler h)
+	// runs a_answer once on the next visible form that a_match picks
+	public static void when_open(Func<Form, bool> a_match, Action<Form> a_answer)
 	{
+		EventHandler h = null;
+		h = delegate {
+			foreach (Form f in Application.OpenForms)
+				if (a_match(f) && f.Visible)
+				{
+					Application.Idle -= h;
+					a_answer(f);
+					return;
+				}
+		};
 		waiting.Add(h);
 		Application.Idle += h;
 	}
@@ -99,52 +99,24 @@ public static class dialogs
 	// answers the next message box: OK, or Cancel where a_ok is false
 	public static void message_box(bool a_ok = true)
 	{
-		EventHandler h = null;
-		h = delegate {
-			foreach (Form f in Application.OpenForms)
-				if (f.GetType().Name == "MessageBoxForm" && f.Visible)
-				{
-					Application.Idle -= h;
-					f.DialogResult = a_ok ? DialogResult.OK : DialogResult.Cancel;
-					return;
-				}
-		};
-		fx.wait_idle(h);
+		fx.when_open(f => f.GetType().Name == "MessageBoxForm", f => f.DialogResult = a_ok ? DialogResult.OK : DialogResult.Cancel);
 	}
 
 	// confirms the next dialog of the common kind (page setup, print) as it stands
 	public static void ok()
 	{
-		EventHandler h = null;
-		h = delegate {
-			foreach (Form f in Application.OpenForms)
-				if (f.GetType().Name == "DialogForm" && f.Visible)
-				{
-					Application.Idle -= h;
-					f.DialogResult = DialogResult.OK;
-					return;
-				}
-		};
-		fx.wait_idle(h);
+		fx.when_open(f => f.GetType().Name == "DialogForm", f => f.DialogResult = DialogResult.OK);
 	}
 
 	// answers the next file dialog with a_path, as if typed into its name box and confirmed
 	public static void file(string a_path)
 	{
-		EventHandler h = null;
-		h = delegate {
-			foreach (Form f in Application.OpenForms)
-				if (f.GetType().Name == "DialogForm" && f.Visible)
-				{
-					Application.Idle -= h;
-					foreach (Control c in all(f))
-						if (c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown) c.Text = a_path;
-					foreach (Control c in all(f))
-						if (c is Button && (c.Text.Contains("Save") || c.Text.Contains("Open"))) { ((Button)c).PerformClick(); return; }
-					return;
-				}
-		};
-		fx.wait_idle(h);
+		fx.when_open(f => f.GetType().Name == "DialogForm", f => {
+			foreach (Control c in all(f))
+				if (c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown) c.Text = a_path;
+			foreach (Control c in all(f))
+				if (c is Button && (c.Text.Contains("Save") || c.Text.Contains("Open"))) { ((Button)c).PerformClick(); return; }
+		});
 	}
 
 	static System.Collections.Generic.List<Control> all(Control p)
