@@ -31,6 +31,13 @@ public class designer_tests
 		return it;
 	}
 
+	// a press at x0, y0 and a release at x1, y1 on the picture
+	static void drag(Quarador q, int x0, int y0, int x1, int y1)
+	{
+		fx.call(q, "img_panel_MouseDown", q, fx.mouse(x0, y0));
+		fx.call(q, "img_panel_MouseUp", q, fx.mouse(x1, y1));
+	}
+
 	static void button(Quarador q, string handler, string tag)
 	{
 		ToolBarButton b = new ToolBarButton();
@@ -98,11 +105,9 @@ public class designer_tests
 		string dir;
 		Quarador q = start(out dir);
 		button(q, "toolBar1_ButtonClick", "field");
-		fx.call(q, "img_panel_MouseDown", q, fx.mouse(50, 50));
-		fx.call(q, "img_panel_MouseUp", q, fx.mouse(150, 80));
+		drag(q, 50, 50, 150, 80);
 		button(q, "toolBar1_ButtonClick", "label");
-		fx.call(q, "img_panel_MouseDown", q, fx.mouse(200, 200));
-		fx.call(q, "img_panel_MouseUp", q, fx.mouse(260, 220));
+		drag(q, 200, 200, 260, 220);
 		Assert.Equal(2, xl.xitems.Count);
 		iitem f = (iitem)xl.xitems[0], l = (iitem)xl.xitems[1];
 		Assert.Equal(2, f.get_xtype());
@@ -123,8 +128,7 @@ public class designer_tests
 		iitem c = item(new xfield(), 300, 200, 40, 20, false);
 
 		// a click inside an item selects it alone, and dragging it moves it
-		fx.call(q, "img_panel_MouseDown", q, fx.mouse(60, 60));
-		fx.call(q, "img_panel_MouseUp", q, fx.mouse(70, 65));
+		drag(q, 60, 60, 70, 65);
 		Assert.True(a.IsSelected);
 		Assert.Equal(new Rectangle(60, 55, 40, 20), a.Bounds);
 
@@ -283,8 +287,7 @@ public class designer_tests
 		string dir;
 		Quarador q = start(out dir);
 		q.mode = 'F';
-		fx.call(q, "img_panel_MouseDown", q, fx.mouse(50, 50));
-		fx.call(q, "img_panel_MouseUp", q, fx.mouse(150, 80));
+		drag(q, 50, 50, 150, 80);
 		fx.call(q, "e_undo_Click", q, EventArgs.Empty);
 		Assert.Empty(xl.xitems);
 		fx.call(q, "e_redo_Click", q, EventArgs.Empty);
@@ -427,8 +430,7 @@ public class designer_tests
 		string dir;
 		Quarador q = start(out dir);
 		q.mode = 'F';
-		fx.call(q, "img_panel_MouseDown", q, fx.mouse(50, 50));
-		fx.call(q, "img_panel_MouseUp", q, fx.mouse(150, 80));
+		drag(q, 50, 50, 150, 80);
 		dialogs.message_box();
 		fx.call(q, "Quarador_Closing", q, new System.ComponentModel.CancelEventArgs());
 		Assert.True(File.Exists(dir + "/layout/form.xml"));
