@@ -71,6 +71,24 @@ public class designer_tests
 		File.WriteAllText(dir + "/bad.png", "no picture");
 		Assert.False((bool)fx.call(q, "import_image", dir + "/bad.png"));
 		Assert.Equal(200, xl.bmorig.Width);
+		using (Bitmap bm = new Bitmap(dir + "/layout/form.img")) Assert.Equal(200, bm.Width);
+	}
+
+	[Fact]
+	public void zoom_and_a_layout_whose_picture_is_unreadable_leave_the_designer_running()
+	{
+		string dir = fx.begin();
+		Quarador q = new Quarador();
+		fx.call(q, "Quarador_Load", null, EventArgs.Empty);
+		fx.call(q, "z_50_Click", q, EventArgs.Empty);
+		Assert.Equal(100, xl.ZoomPercent);
+
+		File.WriteAllText(dir + "/layout/form.xml", "<Layout bg=\"True\" />");
+		File.WriteAllText(dir + "/layout/form.img", "no picture");
+		fx.answer<LoadForm>(f => {});
+		fx.call(q, "layout_load");
+		Assert.Equal("form", xl.xname);
+		Assert.Null(xl.bmorig);
 	}
 
 	[Fact]
@@ -236,6 +254,12 @@ public class designer_tests
 		Assert.Equal(60, a.Bounds.Width);
 		fx.call(q, "e_ab_Click", q, EventArgs.Empty);
 		Assert.Equal(120, a.Bounds.Bottom);
+
+		// the widest reaches past the picture's right edge: it is cut back to the edge
+		a.Bounds = new Rectangle(380, 50, 40, 20);
+		fx.call(q, "e_sw_Click", q, EventArgs.Empty);
+		Assert.Equal(399, a.Bounds.Right);
+		Assert.Equal(60, b.Bounds.Width);
 	}
 
 	[Fact]
@@ -293,6 +317,12 @@ public class designer_tests
 		fx.call(q, "e_redo_Click", q, EventArgs.Empty);
 		Assert.Single(xl.xitems);
 		Assert.Equal(new Rectangle(50, 50, 101, 31), ((iitem)xl.xitems[0]).Bounds);
+
+		// a new edit after an undo ends what could be redone
+		fx.call(q, "e_undo_Click", q, EventArgs.Empty);
+		q.mode = 'L';
+		drag(q, 200, 200, 260, 220);
+		Assert.False(Utils.CurrentOptions.undo.CanRedo());
 	}
 
 	[Fact]
@@ -318,21 +348,67 @@ public class designer_tests
 		Assert.True(File.Exists(dir + "/layout/copy.img"));
 	}
 
+	// where an item stands on a printed page: the margins, and its place at the layout's scale
+	static Rectangle on_page(iitem it)
+	{
+		Rectangle r = it.Bounds;
+		return new Rectangle(xl.margins.Left + r.X * xl.scale / 100, xl.margins.Top + r.Y * xl.scale / 100, r.Width * xl.scale / 100, r.Height * xl.scale / 100);
+	}
+
+	static void text_in_box(Bitmap a_page, xlabel it)
+	{
+		pages.text_in_box(a_page, on_page(it), it.text, it.font, it.font.Size * xl.scale / 100);
+	}
+
 	[Fact]
-	public void page_is_previewed_and_printed_on_the_printer()
+	public void page_is_set_up_previewed_and_printed_on_the_printer()
 	{
 		string dir;
 		Quarador q = start(out dir);
-		((xlabel)item(new xfield(), 50, 60, 70, 20, false)).text = "name";
-		bool shown = false;
-		fx.answer<PrintPreviewForm>(f => { f.PreviewControl.Refresh(); shown = f.PreviewControl.Document == xl.PrintDoc; });
-		fx.call(q, "print_preview");
-		Assert.True(shown);
-		dialogs.ok();
+		xlabel f = (xlabel)item(new xfield(), 50, 60, 100, 20, false);
+		f.text = "Q" + Guid.NewGuid().ToString("N").Substring(0, 8);
+		xlabel l = (xlabel)item(new xlabel(), 50, 120, 100, 20, false);
+		l.text = "label";
+		dialogs.ok("andscape");
 		fx.call(q, "p_setup_Click", q, EventArgs.Empty);
-		int before = files.printed();
+		Assert.True(xl.PageSetup.Landscape);
+
+		Bitmap[] shown = null;
+		fx.answer<PrintPreviewForm>(p => shown = pages.shown(p.PreviewControl));
+		fx.call(q, "print_preview");
+		Assert.Single(shown);
+		text_in_box(shown[0], f);
+		text_in_box(shown[0], l);
+		xl.TileX = 2;
+		fx.answer<PrintPreviewForm>(p => shown = pages.shown(p.PreviewControl));
+		fx.call(q, "print_preview");
+		text_in_box(shown[0], f);
+		xl.TileX = 1;
+
 		fx.call(q, "print", false);
-		Assert.True(files.wait(() => files.printed() > before), "no PDF from the printer");
+		Bitmap[] p = pages.printed(f.text);
+		Assert.Single(p);
+		text_in_box(p[0], f);
+		text_in_box(p[0], l);
+	}
+
+	[Fact]
+	public void print_after_undo_shows_the_layout_as_on_screen()
+	{
+		string dir;
+		Quarador q = start(out dir);
+		item(new xfield(), 50, 60, 100, 20, false);
+		((xlabel)xl.xitems[0]).text = "name";
+		Utils.CurrentOptions.undo.Save();
+		drag(q, 60, 65, 260, 165);
+		fx.call(q, "e_undo_Click", q, EventArgs.Empty);
+		xlabel f = (xlabel)xl.xitems[0];
+		Assert.Equal(new Point(50, 60), f.Bounds.Location);
+
+		Bitmap[] p = pages.render(xl.PrintDoc, () => fx.call(q, "print", false));
+		Assert.Single(p);
+		text_in_box(p[0], f);
+		Assert.True(pages.ink(p[0], on_page(new xfield { Bounds = new Rectangle(250, 160, 100, 20) })).IsEmpty);
 	}
 
 	[Fact]
@@ -350,19 +426,36 @@ public class designer_tests
 		Assert.True(files.wait(() => File.Exists(opened) && File.ReadAllText(opened).Contains("form.pdf")));
 	}
 
+	// the designer on a layout whose picture is filled with a_fill, and one field
+	static Quarador start_filled(out string dir, Color a_fill)
+	{
+		Quarador q = start(out dir);
+		Assert.True((bool)fx.call(q, "import_image", fx.image(dir + "/filled.png", 400, 300, a_fill)));
+		item(new xfield(), 50, 60, 100, 20, false);
+		fx.set(typeof(Utils), "m_exepath", fx.bin);
+		return q;
+	}
+
 	[Fact]
 	public void save_and_fill_starts_the_viewers_on_the_layout()
 	{
 		string dir;
-		Quarador q = start(out dir);
-		fx.set(typeof(Utils), "m_exepath", fx.bin);
+		Color fill = Color.FromArgb(40, 160, 80);
+		Quarador q = start_filled(out dir, fill);
 		try
 		{
 			fx.call(q, "save_and_run");
 			Assert.True(files.wait(() => files.processes("/miraformview.exe", dir + "/layout").Count > 0));
+			// what it was handed opens the layout in the viewer
+			string cmd = File.ReadAllText("/proc/" + files.processes("/miraformview.exe", dir + "/layout")[0] + "/cmdline");
+			string[] args = cmd.Substring(cmd.IndexOf("miraformview.exe") + 17).TrimEnd('\0').Split('\0');
 			fx.call(q, "save_and_run_lite");
-			Assert.True(files.wait(() => files.processes("lite/miraformviewlite.exe", dir + "/layout").Count > 0));
-			Assert.True(File.Exists(dir + "/layout/form.xml"));
+			Assert.True(files.wait(() => files.screen_shows(fill, new Rectangle(50, 60, 100, 20))), "the lite viewer shows no field over the picture");
+
+			quaradorview.view_form v = new quaradorview.view_form(args);
+			fx.call(v, "view_form_Load", null, EventArgs.Empty);
+			Assert.Single(Utils.CurrentOptions.xl.xitems);
+			Assert.Equal(400, Utils.CurrentOptions.xl.bmorig.Width);
 		}
 		finally
 		{
@@ -374,11 +467,10 @@ public class designer_tests
 	public void runnable_layout_is_exported_and_its_viewer_starts_there()
 	{
 		string dir;
-		Quarador q = start(out dir);
-		fx.call(q, "layout_save");
+		Color fill = Color.FromArgb(200, 60, 150);
+		Quarador q = start_filled(out dir, fill);
 		fx.set(q, "image_changed", true);
 		fx.call(q, "layout_save");
-		fx.set(typeof(Utils), "m_exepath", fx.bin);
 		dialogs.file(dir + "/runnable");
 		fx.call(q, "f_export_layout_Click", q, EventArgs.Empty);
 		foreach (string f in new string[] { "miraformviewlite.exe", "miraformviewlite.exe.config", "ixraren.dll", "help/miraformviewerlite.htm", "layout/layout.xml", "layout/layout.img" })
@@ -387,7 +479,7 @@ public class designer_tests
 		System.Diagnostics.Process p = System.Diagnostics.Process.Start("mono", "\"" + dir + "/runnable/miraformviewlite.exe\"");
 		try
 		{
-			Assert.False(p.WaitForExit(4000), "the exported viewer did not stay up");
+			Assert.True(files.wait(() => files.screen_shows(fill, new Rectangle(50, 60, 100, 20))), "the exported viewer shows no field over the picture");
 		}
 		finally { if (!p.HasExited) p.Kill(); }
 	}
@@ -401,8 +493,7 @@ public class designer_tests
 		fx.set(typeof(Utils), "m_exepath", fx.bin);
 		fx.call(q, "h_help_Click", q, EventArgs.Empty);
 		fx.call(q, "menuItem10_Click", q, EventArgs.Empty);
-		Assert.True(files.wait(() => File.Exists(opened) && File.ReadAllText(opened).Contains("help/quaradordesignera.htm")));
-		Assert.Contains("help/quaradordesigner.htm", File.ReadAllText(opened));
+		Assert.True(files.wait(() => File.Exists(opened) && File.ReadAllText(opened).Contains("help/quaradordesignera.htm") && File.ReadAllText(opened).Contains("help/quaradordesigner.htm")));
 
 		bool about = false;
 		fx.answer<AboutForm>(f => about = true);
@@ -415,13 +506,14 @@ public class designer_tests
 		Assert.False(Utils.CurrentOptions.xl.register());
 		Assert.Equal(1, xl.status);
 
-		// without the test's answer the key file is missing: the message, and the window closes
+		// without the test's answer the key file is missing: the message, and the window that
+		// was being shown closes
 		MIRASUBPROLib.SubLibProClass.set_answer_for_test(-1);
 		Quarador q2 = new Quarador();
 		dialogs.message_box();
-		fx.call(q2, "Quarador_Load", null, EventArgs.Empty);
+		q2.Show();
 		Assert.Equal(-1, xl.status);
-		Assert.True(q2.IsDisposed);
+		Assert.True(files.wait(() => q2.IsDisposed));
 	}
 
 	[Fact]

@@ -33,11 +33,11 @@ public static class fx
 		return dir;
 	}
 
-	public static string image(string fn, int w, int h)
+	public static string image(string fn, int w, int h, Color? a_fill = null)
 	{
 		using (Bitmap bm = new Bitmap(w, h))
 		{
-			using (Graphics g = Graphics.FromImage(bm)) { g.Clear(Color.White); g.DrawRectangle(Pens.Black, 10, 10, w - 20, h - 20); }
+			using (Graphics g = Graphics.FromImage(bm)) { g.Clear(a_fill ?? Color.White); g.DrawRectangle(Pens.Black, 10, 10, w - 20, h - 20); }
 			bm.Save(fn, System.Drawing.Imaging.ImageFormat.Png);
 		}
 		return fn;
@@ -102,10 +102,16 @@ public static class dialogs
 		fx.when_open(f => f.GetType().Name == "MessageBoxForm", f => f.DialogResult = a_ok ? DialogResult.OK : DialogResult.Cancel);
 	}
 
-	// confirms the next dialog of the common kind (page setup, print) as it stands
-	public static void ok()
+	// confirms the next dialog of the common kind (page setup, print) with its OK button, after
+	// ticking the choice whose text holds a_choice, if any
+	public static void ok(string a_choice = null)
 	{
-		fx.when_open(f => f.GetType().Name == "DialogForm", f => f.DialogResult = DialogResult.OK);
+		fx.when_open(f => f.GetType().Name == "DialogForm", f => {
+			foreach (Control c in all(f))
+				if (a_choice != null && c is RadioButton && c.Text.Contains(a_choice)) ((RadioButton)c).Checked = true;
+			foreach (Control c in all(f))
+				if (c is Button && c.Text == "OK") { ((Button)c).PerformClick(); return; }
+		});
 	}
 
 	// answers the next file dialog with a_path, as if typed into its name box and confirmed
@@ -147,11 +153,32 @@ public static class files
 		return a_cond();
 	}
 
-	// the PDFs that the cups-pdf printer has written
-	public static int printed()
+	// a window on the screen shows a picture filled with a_fill and, over it, a field box at
+	// a_field (picture pixels): the field's place holds none of the fill, left of it is fill
+	public static bool screen_shows(Color a_fill, Rectangle a_field)
 	{
-		string d = Environment.GetEnvironmentVariable("HOME") + "/PDF";
-		return Directory.Exists(d) ? Directory.GetFiles(d, "*.pdf").Length : 0;
+		Size s = Screen.PrimaryScreen.Bounds.Size;
+		int[] px = new int[s.Width * s.Height];
+		using (Bitmap bm = new Bitmap(s.Width, s.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb))
+		{
+			using (Graphics g = Graphics.FromImage(bm)) g.CopyFromScreen(0, 0, 0, 0, s);
+			System.Drawing.Imaging.BitmapData d = bm.LockBits(new Rectangle(Point.Empty, s), System.Drawing.Imaging.ImageLockMode.ReadOnly, bm.PixelFormat);
+			System.Runtime.InteropServices.Marshal.Copy(d.Scan0, px, 0, px.Length);
+			bm.UnlockBits(d);
+		}
+		Func<int, int, bool> fill = (x, y) => {
+			Color c = Color.FromArgb(px[y * s.Width + x]);
+			return Math.Abs(c.R - a_fill.R) + Math.Abs(c.G - a_fill.G) + Math.Abs(c.B - a_fill.B) < 24;
+		};
+		// the picture's top left is the first pixel of its fill
+		int at = -1;
+		for (int i = 0; i < px.Length && at < 0; i++) if (fill(i % s.Width, i / s.Width)) at = i;
+		if (at < 0) return false;
+		int x0 = at % s.Width, y0 = at / s.Width;
+		for (int y = a_field.Top; y < a_field.Bottom; y++)
+			for (int x = a_field.Left; x < a_field.Right; x++)
+				if (fill(x0 + x, y0 + y)) return false;
+		return fill(x0 + a_field.Left - 5, y0 + a_field.Top + a_field.Height / 2);
 	}
 
 	// the mono processes running a_exe with a_arg on their command line
@@ -175,5 +202,91 @@ public static class files
 	public static void kill(System.Collections.Generic.List<int> pids)
 	{
 		foreach (int pid in pids) try { System.Diagnostics.Process.GetProcessById(pid).Kill(); } catch (Exception) {}
+	}
+}
+
+public static class pages
+{
+	// the pages that a_print sends through the document's own handler, as images
+	public static Bitmap[] render(System.Drawing.Printing.PrintDocument a_doc, Action a_print)
+	{
+		System.Drawing.Printing.PreviewPrintController pc = new System.Drawing.Printing.PreviewPrintController();
+		a_doc.PrintController = pc;
+		a_print();
+		return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(pc.GetPreviewPageInfo(), p => (Bitmap)p.Image));
+	}
+
+	// copies of the pages that a preview control shows
+	public static Bitmap[] shown(PrintPreviewControl a_preview)
+	{
+		a_preview.Refresh();
+		var l = (System.Drawing.Printing.PreviewPageInfo[])fx.get(a_preview, "page_infos");
+		return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(l, p => new Bitmap(p.Image)));
+	}
+
+	// the box around the dark pixels inside a_area, empty where there are none
+	public static Rectangle ink(Bitmap a_bm, Rectangle a_area)
+	{
+		int x0 = int.MaxValue, y0 = int.MaxValue, x1 = -1, y1 = -1;
+		for (int y = Math.Max(0, a_area.Top); y < Math.Min(a_bm.Height, a_area.Bottom); y++)
+			for (int x = Math.Max(0, a_area.Left); x < Math.Min(a_bm.Width, a_area.Right); x++)
+			{
+				Color c = a_bm.GetPixel(x, y);
+				if (c.R + c.G + c.B < 384) { x0 = Math.Min(x0, x); y0 = Math.Min(y0, y); x1 = Math.Max(x1, x); y1 = Math.Max(y1, y); }
+			}
+		return x1 < 0 ? Rectangle.Empty : Rectangle.FromLTRB(x0, y0, x1 + 1, y1 + 1);
+	}
+
+	// a_text in a_font at a_size stands inside a_box of the page, as high as it is drawn alone
+	// at the page's resolution
+	public static void text_in_box(Bitmap a_page, Rectangle a_box, string a_text, Font a_font, float a_size)
+	{
+		Rectangle got = ink(a_page, a_box);
+		Xunit.Assert.False(got.IsEmpty, "no text \"" + a_text + "\" in " + a_box);
+		using (Font f = new Font(a_font.Name, a_size, a_font.Style))
+		using (Bitmap bm = new Bitmap(800, 200))
+		{
+			if (a_page.HorizontalResolution > 0) bm.SetResolution(a_page.HorizontalResolution, a_page.VerticalResolution);
+			using (Graphics g = Graphics.FromImage(bm))
+			{
+				g.Clear(Color.White);
+				g.DrawString(a_text, f, Brushes.Black, 0, 0);
+			}
+			int h = ink(bm, new Rectangle(0, 0, 800, 200)).Height;
+			Xunit.Assert.InRange(got.Height, h - 1, h + 1);
+		}
+	}
+
+	// the pages of the PDF that the printer wrote with a_mark in its text, as images of 100
+	// pixels an inch: a pixel is a hundredth of an inch, as on the layout's page
+	public static Bitmap[] printed(string a_mark)
+	{
+		string d = Environment.GetEnvironmentVariable("HOME") + "/PDF", found = null;
+		files.wait(() => {
+			if (Directory.Exists(d))
+				foreach (string pdf in Directory.GetFiles(d, "*.pdf"))
+					if (run("pdftotext", "\"" + pdf + "\" -").Contains(a_mark)) found = pdf;
+			return found != null;
+		}, 30);
+		Xunit.Assert.True(found != null, "no PDF from the printer with " + a_mark);
+		string dir = Path.Combine(Path.GetTempPath(), "pages_" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		run("pdftoppm", "-r 100 -png \"" + found + "\" \"" + dir + "/p\"");
+		string[] png = Directory.GetFiles(dir, "*.png");
+		Array.Sort(png);
+		return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(png, f => new Bitmap(f)));
+	}
+
+	static string run(string a_exe, string a_args)
+	{
+		System.Diagnostics.ProcessStartInfo si = new System.Diagnostics.ProcessStartInfo(a_exe, a_args);
+		si.UseShellExecute = false;
+		si.RedirectStandardOutput = true;
+		using (System.Diagnostics.Process p = System.Diagnostics.Process.Start(si))
+		{
+			string s = p.StandardOutput.ReadToEnd();
+			p.WaitForExit();
+			return s;
+		}
 	}
 }

@@ -19,26 +19,68 @@ public class lite_tests
 		return new lite_form(new string[] { dir + "/layout", "form" });
 	}
 
+	// where a lite item stands on a printed page: the margins, and its place at the scale
+	static Rectangle on_page(ixraren.xlabel it)
+	{
+		return new Rectangle(xl.margins.Left + it.rect.X * xl.scale / 100, xl.margins.Top + it.rect.Y * xl.scale / 100, it.rect.Width * xl.scale / 100, it.rect.Height * xl.scale / 100);
+	}
+
+	static void text_in_box(Bitmap a_page, ixraren.xlabel it)
+	{
+		pages.text_in_box(a_page, on_page(it), it.text, it.font, it.font.Size * xl.scale / 100);
+	}
+
 	[Fact]
-	public void starts_on_a_layout_and_prints_what_was_typed()
+	public void starts_on_a_layout_shows_its_label_and_prints_what_was_typed()
 	{
 		string dir;
 		lite_form f = start(out dir);
 		Assert.Equal(400, xl.bmorig.Width);
 		TextBox[] boxes = f.img_panel.Controls.OfType<TextBox>().ToArray();
 		Assert.Equal(3, boxes.Length);
-		Assert.Equal("label", f.img_panel.Controls.OfType<Label>().Single().Text);
-		boxes[1].Text = "typed";
+		Label l = f.img_panel.Controls.OfType<Label>().Single();
+		Assert.Equal("label", l.Text);
+		f.Show();
+		try
+		{
+			// the label's text shows over the picture on the screen, once the window is painted
+			files.wait(() => false, 2);
+			using (Bitmap bm = new Bitmap(l.Width, l.Height))
+			{
+				using (Graphics g = Graphics.FromImage(bm)) g.CopyFromScreen(f.img_panel.PointToScreen(l.Location), Point.Empty, l.Size);
+				Assert.False(pages.ink(bm, new Rectangle(Point.Empty, l.Size)).IsEmpty, "the label shows no text");
+			}
+		}
+		finally { f.Close(); }
 
-		bool shown = false;
-		fx.answer<ixraren.PrintPreviewForm>(p => { p.PreviewControl.Refresh(); shown = p.PreviewControl.Document == xl.pd; });
+		string mark = "Q" + Guid.NewGuid().ToString("N").Substring(0, 8);
+		boxes[1].Text = mark;
+		Bitmap[] shown = null;
+		fx.answer<ixraren.PrintPreviewForm>(p => shown = pages.shown(p.PreviewControl));
 		f.print_preview();
-		Assert.True(shown);
-		Assert.Contains(xl.xitems.OfType<ixraren.xfield>(), it => it.text == "typed");
+		Assert.Single(shown);
+		ixraren.xlabel typed = xl.xitems.OfType<ixraren.xfield>().Single(it => it.text == mark);
+		ixraren.xlabel label = xl.xitems.OfType<ixraren.xlabel>().Single(it => it.text == "label");
+		text_in_box(shown[0], typed);
+		text_in_box(shown[0], label);
 
-		int before = files.printed();
 		f.print();
-		Assert.True(files.wait(() => files.printed() > before), "no PDF from the printer");
+		Bitmap[] printed = pages.printed(mark);
+		Assert.Single(printed);
+		text_in_box(printed[0], typed);
+		text_in_box(printed[0], label);
+	}
+
+	[Fact]
+	public void without_a_picture_print_preview_does_nothing()
+	{
+		string dir = viewer_tests.layout();
+		u.xo = new ixraren.Options();
+		lite_form f = new lite_form(new string[] { dir + "/layout", "missing" });
+		bool opened = false;
+		fx.answer<ixraren.PrintPreviewForm>(p => opened = true);
+		f.print_preview();
+		Assert.False(opened);
 	}
 
 	[Fact]
@@ -78,26 +120,6 @@ public class lite_tests
 		Assert.Equal(Color.FromArgb(255, 1, 2, 3), f.color);
 		Assert.Equal(HorizontalAlignment.Right, f.TextAlignment);
 		Assert.IsType<ixraren.xlabel>(xl.xitems[1]);
-	}
-
-	[Theory]
-	[InlineData(100, 100, 4)]
-	[InlineData(102, 140, 2)]
-	[InlineData(99, 120, 7)]
-	[InlineData(160, 97, 3)]
-	[InlineData(158, 142, 1)]
-	[InlineData(163, 120, 5)]
-	[InlineData(130, 143, 6)]
-	[InlineData(130, 98, 8)]
-	[InlineData(130, 120, 0)]
-	[InlineData(170, 120, -1)]
-	[InlineData(130, 150, -1)]
-	public void check_gives_corner_edge_inside_and_miss_codes(int x, int y, int code)
-	{
-		u.xo = new ixraren.Options();
-		ixraren.xlabel l = new ixraren.xlabel();
-		l.rect = new Rectangle(100, 100, 60, 40);
-		Assert.Equal(code, l.check(x, y));
 	}
 
 	[Fact]

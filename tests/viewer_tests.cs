@@ -139,18 +139,28 @@ public class viewer_tests
 		Assert.Equal("Paris", dt.Rows[1][1]);
 	}
 
-	[Fact]
-	public void column_dragged_onto_a_field_maps_it_and_the_layout_keeps_it()
+	static string order(string a_xml, int i)
 	{
+		System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+		doc.Load(a_xml);
+		return doc.SelectNodes("/Layout/xfield/order")[i].InnerText;
+	}
+
+	[Fact]
+	public void column_dragged_onto_a_field_maps_it_and_the_layout_it_came_from_keeps_it()
+	{
+		// a layout in a folder of its own, opened by its file's path
 		string dir = layout();
-		view_form v = start(dir + "/layout", "form");
+		Directory.CreateDirectory(dir + "/forms");
+		foreach (string ext in new string[] { ".xml", ".img" }) File.Copy(dir + "/layout/form" + ext, dir + "/forms/f2" + ext);
+		view_form v = start(dir + "/forms/f2.xml");
 		DataObject data = new DataObject(DataFormats.Text, "1");
 		fx.call(v, "x_DragDrop", box(2), new DragEventArgs(data, 0, 0, 0, DragDropEffects.Link, DragDropEffects.Link));
 		Assert.Equal(1, ((xfield)xl.xitems[2]).xorder);
 		fx.call(v, "view_form_Closing", v, new System.ComponentModel.CancelEventArgs());
-		System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
-		doc.Load(dir + "/layout/form.xml");
-		Assert.Equal("1", doc.SelectNodes("/Layout/xfield/order")[2].InnerText);
+		Assert.Equal("1", order(dir + "/forms/f2.xml", 2));
+		Assert.False(File.Exists(dir + "/layout/f2.xml"));
+		Assert.Equal("0", order(dir + "/layout/form.xml", 2));
 	}
 
 	[Fact]
@@ -178,31 +188,87 @@ public class viewer_tests
 		Assert.Equal("\"Name\",\"City\"", File.ReadAllLines(dir + "/copy.csv")[0]);
 	}
 
+	// where item i stands on a printed page: the margins, and its place at the layout's scale
+	static Rectangle on_page(int i, int a_tile)
+	{
+		Rectangle r = ((iitem)xl.xitems[i]).Bounds;
+		return new Rectangle(xl.margins.Left + (a_tile * xl.bmorig.Width + r.X) * xl.scale / 100, xl.margins.Top + r.Y * xl.scale / 100, r.Width * xl.scale / 100, r.Height * xl.scale / 100);
+	}
+
+	// each field of tile a_tile shows its record's text and the label its own, in its box at its size
+	static void page_shows(Bitmap a_page, string a_name, string a_city, int a_tile = 0)
+	{
+		string[] texts = { a_name, a_city, a_name, "label" };
+		for (int i = 0; i < 4; i++)
+		{
+			xlabel it = (xlabel)xl.xitems[i];
+			pages.text_in_box(a_page, on_page(i, a_tile), texts[i], it.font, it.font.Size * xl.scale / 100);
+		}
+	}
+
 	[Fact]
 	public void print_all_prints_every_record_and_preview_the_current_one()
 	{
 		string dir, csv;
 		view_form v = with_csv(out dir, out csv);
 		((CheckBox)fx.get(v, "c_firstline")).Checked = true;
-		fx.call(v, "v_next_Click", v, EventArgs.Empty);
-		bool shown = false;
-		fx.answer<PrintPreviewForm>(f => { f.PreviewControl.Refresh(); shown = f.PreviewControl.Document == xl.PrintDoc; });
-		fx.call(v, "print_preview");
-		Assert.True(shown);
-		Assert.Equal(2, xl.PrinterConfig.FromPage);
+		Bitmap[] p = pages.render(xl.PrintDoc, () => fx.call(v, "print_all", false));
+		Assert.Equal(3, p.Length);
+		page_shows(p[0], "Ann", "Paris");
+		page_shows(p[1], "Bob, Jr", "Rome");
+		page_shows(p[2], "Cy", "Oslo");
+		Assert.Equal("Ann", box(0).Text);
 
-		dialogs.ok();
-		fx.call(v, "f_page_setup_Click", v, EventArgs.Empty);
-		int before = files.printed();
-		fx.call(v, "print_all", false);
-		Assert.Equal(1, xl.PrinterConfig.FromPage);
-		Assert.Equal(3, xl.PrinterConfig.ToPage);
-		Assert.True(files.wait(() => files.printed() > before), "no PDF from the printer");
-		Assert.Equal("Bob, Jr", box(0).Text);
-
+		// without the picture, two tiles a page
 		fx.call(v, "f_print_bg_Click", v, EventArgs.Empty);
 		Assert.False(xl.PrintBackground);
 		Assert.False(((MenuItem)fx.get(v, "f_print_bg")).Checked);
+		xl.TileX = 2;
+		p = pages.render(xl.PrintDoc, () => fx.call(v, "print_all", false));
+		Assert.Equal(2, p.Length);
+		page_shows(p[0], "Ann", "Paris");
+		page_shows(p[0], "Bob, Jr", "Rome", 1);
+		page_shows(p[1], "Cy", "Oslo");
+		xl.TileX = 1;
+
+		// the preview shows the current record, and its Print prints that record
+		fx.call(v, "v_next_Click", v, EventArgs.Empty);
+		string mark = "Q" + Guid.NewGuid().ToString("N").Substring(0, 8);
+		box(1).Text = mark;
+		Bitmap[] shown = null;
+		fx.answer<PrintPreviewForm>(f => { shown = pages.shown(f.PreviewControl); fx.call(f, "b_print_Click", f, EventArgs.Empty); });
+		fx.call(v, "print_preview");
+		Assert.Single(shown);
+		page_shows(shown[0], "Bob, Jr", mark);
+		page_shows(pages.printed(mark)[0], "Bob, Jr", mark);
+	}
+
+	[Fact]
+	public void printed_records_keep_their_place_and_size_on_every_page_and_a_preview_follows()
+	{
+		string dir, csv;
+		view_form v = with_csv(out dir, out csv);
+		((CheckBox)fx.get(v, "c_firstline")).Checked = true;
+		string mark = "Q" + Guid.NewGuid().ToString("N").Substring(0, 8);
+		box(1).Text = mark;
+		dialogs.ok();
+		fx.call(v, "f_print_Click", v, EventArgs.Empty);
+		Bitmap[] p = pages.printed(mark);
+		Assert.Equal(3, p.Length);
+		page_shows(p[0], "Ann", mark);
+		page_shows(p[1], "Bob, Jr", "Rome");
+		page_shows(p[2], "Cy", "Oslo");
+
+		// a preview after the print dialog shows the record on screen, not on the printer
+		Bitmap[] shown = null;
+		fx.answer<PrintPreviewForm>(f => shown = pages.shown(f.PreviewControl));
+		fx.call(v, "print_preview");
+		Assert.Single(shown);
+		page_shows(shown[0], "Ann", mark);
+
+		dialogs.ok("andscape");
+		fx.call(v, "f_page_setup_Click", v, EventArgs.Empty);
+		Assert.True(xl.PageSetup.Landscape);
 	}
 
 	// one page of a print: the rows its tiles were filled from, and whether more pages follow
@@ -273,8 +339,7 @@ public class viewer_tests
 		fx.set(typeof(Utils), "m_exepath", fx.bin);
 		fx.call(v, "h_help_Click", v, EventArgs.Empty);
 		fx.call(v, "menuItem16_Click", v, EventArgs.Empty);
-		Assert.True(files.wait(() => File.Exists(opened) && File.ReadAllText(opened).Contains("help/quaradorviewera.htm")));
-		Assert.Contains("help/quaradorviewer.htm", File.ReadAllText(opened));
+		Assert.True(files.wait(() => File.Exists(opened) && File.ReadAllText(opened).Contains("help/quaradorviewera.htm") && File.ReadAllText(opened).Contains("help/quaradorviewer.htm")));
 
 		bool about = false;
 		fx.answer<AboutForm>(f => about = true);
@@ -286,11 +351,13 @@ public class viewer_tests
 		fx.call(v, "h_register_Click", v, EventArgs.Empty);
 		Assert.Equal(1, xl.status);
 
+		// without the test's answer the key file is missing: the message, and the window that
+		// was being shown closes
 		MIRASUBPROLib.SubLibProClass.set_answer_for_test(-1);
 		dialogs.message_box();
 		view_form v2 = new view_form(new string[] { dir + "/layout", "form" });
-		fx.call(v2, "view_form_Load", null, EventArgs.Empty);
+		v2.Show();
 		Assert.Equal(-1, xl.status);
-		Assert.True(v2.IsDisposed);
+		Assert.True(files.wait(() => v2.IsDisposed));
 	}
 }

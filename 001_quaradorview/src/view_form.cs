@@ -143,6 +143,8 @@ namespace quaradorview
 	              	// for every page.
 	              	xl.PrintDoc.PrintPage+=new PrintPageEventHandler(
 	              			Utils.CurrentOptions.xl.pd_PrintMultiPage);
+	              	// Each print, and each rendering of a preview, starts at the first page of its range.
+	              	xl.PrintDoc.BeginPrint+=new PrintEventHandler(pd_BeginPrint);
 	              	xl.PrintDoc.PrinterSettings.PrinterName=xl.PrinterConfig.PrinterName;
 	              	xl.PrintDoc.DefaultPageSettings =xl.PageSetup;
 
@@ -863,9 +865,10 @@ namespace quaradorview
 			if (xl.status>2)
 				xl.expired();
 			// A status above 2 runs expired() before the form closes. A negative status closes the
-			// form without it.
+			// form without it, once the message loop runs: under Mono a form closed from its own
+			// Load ends in an exception.
 			if (xl.status>2 || xl.status<0)
-				this.Close();
+				this.BeginInvoke(new MethodInvoker(this.Close));
 		}
 
 		private void add_to_panel()
@@ -1003,6 +1006,11 @@ namespace quaradorview
 			}
 		}
 
+		private void pd_BeginPrint(object sender, PrintEventArgs e)
+		{
+			xl.print_page=-1;
+		}
+
 		private void f_page_setup_Click(object sender, System.EventArgs e)
 		{
 			pageSetupDialog1 = new PageSetupDialog();
@@ -1050,7 +1058,7 @@ namespace quaradorview
 				// save everything first
 				save_record();
 
-				PrintPreviewForm pp = new PrintPreviewForm();
+				PrintPreviewForm pp=new PrintPreviewForm();
 
 				pp.PreviewControl.Document=xl.PrintDoc;
 
@@ -1578,7 +1586,7 @@ namespace quaradorview
 			// A changed mapping is saved without asking. Data is offered for saving only once a
 			// file was loaded or a record was added.
 			if (xl_changed)
-				Utils.save_layout(xl);
+				Utils.save_layout(xl, xl.path);
 			// If no file was chosen yet, d_save_Click opens the file dialog, and cancelling it
 			// leaves the data unsaved.
 			if (csv_loaded && csv_changed && Utils.mb_ok_cancel("Save Data?"))

@@ -21,7 +21,6 @@ namespace quarador
 			l_layouts.Bounds = new Rectangle(8, 8, 244, 210);
 			foreach (object o in Utils.get_layout_list()) l_layouts.Items.Add(o);
 			if (l_layouts.Items.Count > 0) l_layouts.SelectedIndex = 0;
-			l_layouts.DoubleClick += delegate { DialogResult = DialogResult.OK; };
 			Controls.Add(l_layouts);
 			AcceptButton = Dialogs.add_button(this, "OK", DialogResult.OK, 92, 226);
 			CancelButton = Dialogs.add_button(this, "Cancel", DialogResult.Cancel, 177, 226);

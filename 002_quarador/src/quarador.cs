@@ -1204,11 +1204,19 @@ namespace quarador
 			changed = false;
 			unselect();
 			
-			Utils.CurrentOptions.xl.PrintDoc.PrintPage += new System.Drawing.Printing.PrintPageEventHandler(Utils.CurrentOptions.xl.pd_PrintPage);
+			// One handler, which prints the layout of the moment: Undo and Redo put a copy that
+			// shares this document in its place.
+			Utils.CurrentOptions.xl.PrintDoc.PrintPage -= new System.Drawing.Printing.PrintPageEventHandler(pd_PrintPage);
+			Utils.CurrentOptions.xl.PrintDoc.PrintPage += new System.Drawing.Printing.PrintPageEventHandler(pd_PrintPage);
 			Utils.CurrentOptions.xl.PrintDoc.PrinterSettings.PrinterName = Utils.CurrentOptions.xl.PrinterConfig.PrinterName;
 			Utils.CurrentOptions.xl.PrintDoc.DefaultPageSettings = Utils.CurrentOptions.xl.PageSetup;
 
 			check_status ();
+		}
+
+		private void pd_PrintPage(object sender, System.Drawing.Printing.PrintPageEventArgs e)
+		{
+			Utils.CurrentOptions.xl.pd_PrintPage(sender, e);
 		}
 
 		private bool import_image (string a_fn) 
@@ -1373,9 +1381,10 @@ namespace quarador
 		
 		private void check_status () {
 			// A status above 2 calls expired() first. Any status above 2 or below 0 closes the
-			// main window.
+			// main window, once the message loop runs: under Mono a form closed from its own Load
+			// ends in an exception.
 			if (Utils.CurrentOptions.xl.status > 2) Utils.CurrentOptions.xl.expired();
-			if (Utils.CurrentOptions.xl.status > 2 || Utils.CurrentOptions.xl.status < 0) Close();
+			if (Utils.CurrentOptions.xl.status > 2 || Utils.CurrentOptions.xl.status < 0) BeginInvoke(new MethodInvoker(Close));
 		}
 		
 		private void layout_save () {
@@ -1456,7 +1465,7 @@ namespace quarador
 		private void apply_zoom (int a_zoom) {
 	       	zoom_to_toolbar (a_zoom);
 			if (Utils.CurrentOptions.xl.bmorig != null) {
-				// xzoom is updated only when a background bitmap exists. Without one, only the
+				// ZoomPercent is updated only when a background bitmap exists. Without one, only the
 				// toolbar icon changes.
 				Utils.CurrentOptions.xl.ZoomPercent = a_zoom;
 				Utils.CurrentOptions.xl.zoom (img_panel);
@@ -1467,7 +1476,7 @@ namespace quarador
 				if (Utils.CurrentOptions.xl.ZoomedImage != null) Utils.CurrentOptions.xl.ZoomedImage.SetResolution(g.DpiX,g.DpiY);
 
 			}
-			Utils.CurrentOptions.xl.zoom (img_panel);
+			if (Utils.CurrentOptions.xl.bmorig != null) Utils.CurrentOptions.xl.zoom (img_panel);
 			invalidate ();
 		}
 

@@ -16,7 +16,6 @@ namespace fenberia
 			ClientSize = new Size(320, 100);
 			Dialogs.add_label(this, "The trial period of Gartalia Form has ended. Please register to go on using it.", new Rectangle(8, 10, 300, 50));
 			AcceptButton = Dialogs.add_button(this, "OK", DialogResult.OK, 150, 65);
-			CancelButton = Dialogs.add_button(this, "Cancel", DialogResult.Cancel, 235, 65);
 		}
 	}
 }

@@ -42,6 +42,9 @@ namespace fenberia
 			InitializeComponent();
 			// Runs after InitializeComponent because it writes into the controls created there.
 			xl_to_screen();
+			// Mono's print dialog leaves its printing controller on the document, which a preview
+			// would keep and print through: the preview starts from a plain one and sets its own.
+			printer_controller();
 		}
 		/// <summary>
 		/// Clean up any resources being used.

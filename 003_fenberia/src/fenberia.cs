@@ -227,11 +227,18 @@ namespace fenberia
 		/// <param name="xl"></param>
 		public static void save_layout(xlayout xl)
 		{
+			save_layout(xl, Utils.datapath);
+		}
+		/// <summary>
+		/// save_layout write xml layout file into specified path
+		/// </summary>
+		public static void save_layout(xlayout xl, string a_path)
+		{
 			//On empty name return immediately
 			if (xl.xname=="") return;
 
 			// The name is used as given in the file path. No characters are stripped.
-			string fn = Utils.datapath + "/" + xl.xname + ".xml";
+			string fn = a_path + "/" + xl.xname + ".xml";
 
 			XmlDocument doc=new XmlDocument();
 
@@ -787,6 +794,8 @@ namespace fenberia
 					// Constructing the Bitmap is the check itself: an unreadable image throws and
 					// returns false. If it throws, the stream is not closed.
 					Bitmap bm  = new Bitmap(fs);
+					// Under Mono data that is no image still makes a Bitmap, whose size then throws.
+					Size size = bm.Size;
 					fs.Close();
 				}
 				else

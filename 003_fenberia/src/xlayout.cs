@@ -222,10 +222,7 @@ namespace fenberia
 		public void pd_PrintMultiPage(object sender, PrintPageEventArgs e)
 		{
 			e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
-			// Hundredths of an inch, as points scaled by 0.72: the printer's own unit on Windows,
-			// and under Mono it keeps printed text where the shapes are.
-			e.Graphics.PageUnit = GraphicsUnit.Point;
-			e.Graphics.ScaleTransform(0.72f, 0.72f);
+			mono_printer_units(e.Graphics);
 			// A negative print_page means the job is starting, so counting begins at the printer's
 			// FromPage.
 			if (print_page <0) print_page = PrinterConfig.FromPage;
@@ -257,6 +254,18 @@ namespace fenberia
 			}
 			e.HasMorePages = print_page <= PrinterConfig.ToPage;
 		}
+		/// <summary>
+		/// Under Mono a printer's Graphics places text in points and shapes in hundredths of an
+		/// inch: as points scaled by 0.72 both are in hundredths of an inch, the unit that a
+		/// printer has on Windows. Mono hands one Graphics to every page, so the scale is set
+		/// anew, not added. A preview page is already in hundredths of an inch.
+		/// </summary>
+		void mono_printer_units(Graphics g)
+		{
+			if (Path.DirectorySeparatorChar == '\\' || PrintDoc.PrintController.IsPreview) return;
+			g.PageUnit = GraphicsUnit.Point;
+			g.Transform = new Matrix(0.72f, 0, 0, 0.72f, 0, 0);
+		}
 		public void FillFieldsFromRow(int id)
 		{
 			// Rows are only read when id is inside the table.
@@ -277,10 +286,7 @@ namespace fenberia
 		public void pd_PrintPage(object sender, PrintPageEventArgs e)
 		{
 			e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
-			// Hundredths of an inch, as points scaled by 0.72: the printer's own unit on Windows,
-			// and under Mono it keeps printed text where the shapes are.
-			e.Graphics.PageUnit = GraphicsUnit.Point;
-			e.Graphics.ScaleTransform(0.72f, 0.72f);
+			mono_printer_units(e.Graphics);
 			int xsize = bmorig.Width * scale / 100;
 			int ysize = bmorig.Height * scale / 100;
 			for (int j=0;j<repeat_y;j++)
@@ -299,7 +305,7 @@ namespace fenberia
 			}
 			else
 			{
-				g.Clear(Color.White);
+				g.FillRectangle(Brushes.White,x0,y0,xsize,ysize);
 			}
 		
 			foreach(object o in xitems)

@@ -42,6 +42,13 @@ namespace miraformviewlite
 			xlayout xl = u.load_layout (args.Length >= 2 ? args[0] : exepath + "/layout", args.Length >= 2 ? args[1] : "layout");
 			xl.pd.PrintPage += new System.Drawing.Printing.PrintPageEventHandler (xl.pd_PrintPage);
 			xl.load_image (img_panel);
+			// Under Mono a label shows no text over a picture of 24 bits a pixel, such as a JPEG:
+			// the picture is shown from a 32-bit copy, at the resolution that load_image gave it
+			if (xl.bmzoom != null)
+			{
+				xl.bmzoom = new Bitmap (xl.bmzoom);
+				xl.bmzoom.SetResolution (xl.bmorig.HorizontalResolution, xl.bmorig.VerticalResolution);
+			}
 			foreach (iitem it in xl.xitems) it.add_to_panel (img_panel);
 		}
 
@@ -57,8 +64,10 @@ namespace miraformviewlite
 			foreach (iitem it in u.xo.xl.xitems) it.from_form ();
 		}
 
+		// as in the viewer, nothing is printed while there is no picture
 		public void print_preview ()
 		{
+			if (u.xo.xl.bmorig == null) return;
 			form_to_xl ();
 			PrintPreviewForm pp = new PrintPreviewForm ();
 			pp.PreviewControl.Document = u.xo.xl.pd;
@@ -67,6 +76,7 @@ namespace miraformviewlite
 
 		public void print ()
 		{
+			if (u.xo.xl.bmorig == null) return;
 			form_to_xl ();
 			u.xo.xl.pd.Print ();
 		}

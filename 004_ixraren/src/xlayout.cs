@@ -108,10 +108,14 @@ namespace ixraren
 		public void pd_PrintPage (object sender, PrintPageEventArgs e)
 		{
 		    Graphics g = e.Graphics;
-		    // Hundredths of an inch, as points scaled by 0.72: the printer's own unit on Windows,
-		    // and under Mono it keeps printed text where the shapes are.
-		    g.PageUnit = GraphicsUnit.Point;
-		    g.ScaleTransform (0.72f, 0.72f);
+		    // Under Mono a printer's Graphics places text in points and shapes in hundredths of an
+		    // inch: as points scaled by 0.72 both are in hundredths of an inch, as on Windows. The
+		    // scale is set, not added, and a preview page is in hundredths of an inch already.
+		    if (Path.DirectorySeparatorChar == '/' && !pd.PrintController.IsPreview)
+			{
+				g.PageUnit = GraphicsUnit.Point;
+				g.Transform = new System.Drawing.Drawing2D.Matrix (0.72f, 0, 0, 0.72f, 0, 0);
+			}
 		    // The background is drawn only when an image is loaded, enabled for the layout and
 		    // chosen for printing.
 		    if (bmorig != null && this.bg && this.PrintBackground)
