@@ -365,11 +365,13 @@ namespace fenberia
 
 		/// <summary>
 		/// Under Mono the preview leaves its own controller on the document, so a later print
-		/// would only make preview pages: the document prints to the printer again.
+		/// would only make preview pages: the document prints to the printer again. Windows
+		/// needs nothing.
 		/// </summary>
 		private void printer_controller()
 		{
-			Utils.CurrentOptions.xl.PrintDoc.PrintController = new System.Drawing.Printing.StandardPrintController();
+			if (System.IO.Path.DirectorySeparatorChar == '/')
+				Utils.CurrentOptions.xl.PrintDoc.PrintController = new System.Drawing.Printing.StandardPrintController();
 		}
 
 		protected override void OnClosed(EventArgs e)

@@ -280,11 +280,13 @@ namespace ixraren
 
 		/// <summary>
 		/// Under Mono the preview leaves its own controller on the document, so a later print
-		/// would only make preview pages: the document prints to the printer again.
+		/// would only make preview pages: the document prints to the printer again. Windows
+		/// needs nothing.
 		/// </summary>
 		private void printer_controller()
 		{
-			u.xo.xl.pd.PrintController = new StandardPrintController();
+			if (System.IO.Path.DirectorySeparatorChar == '/')
+				u.xo.xl.pd.PrintController = new StandardPrintController();
 		}
 
 		protected override void OnClosed(System.EventArgs e)
