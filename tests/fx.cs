@@ -262,10 +262,11 @@ public static class pages
 	public static Bitmap[] printed(string a_mark)
 	{
 		string d = Environment.GetEnvironmentVariable("HOME") + "/PDF", found = null;
+		DateTime since = DateTime.Now.AddMinutes(-1);
 		files.wait(() => {
 			if (Directory.Exists(d))
 				foreach (string pdf in Directory.GetFiles(d, "*.pdf"))
-					if (run("pdftotext", "\"" + pdf + "\" -").Contains(a_mark)) found = pdf;
+					if (File.GetLastWriteTime(pdf) > since && run("pdftotext", "\"" + pdf + "\" -").Contains(a_mark)) found = pdf;
 			return found != null;
 		}, 30);
 		Xunit.Assert.True(found != null, "no PDF from the printer with " + a_mark);

@@ -50,25 +50,25 @@ public class lite_tests
 				using (Graphics g = Graphics.FromImage(bm)) g.CopyFromScreen(f.img_panel.PointToScreen(l.Location), Point.Empty, l.Size);
 				Assert.False(pages.ink(bm, new Rectangle(Point.Empty, l.Size)).IsEmpty, "the label shows no text");
 			}
+
+			string mark = "Q" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			boxes[1].Text = mark;
+			Bitmap[] shown = null;
+			fx.answer<ixraren.PrintPreviewForm>(p => shown = pages.shown(p.PreviewControl));
+			f.print_preview();
+			Assert.Single(shown);
+			ixraren.xlabel typed = xl.xitems.OfType<ixraren.xfield>().Single(it => it.text == mark);
+			ixraren.xlabel label = xl.xitems.OfType<ixraren.xlabel>().Single(it => it.text == "label");
+			text_in_box(shown[0], typed);
+			text_in_box(shown[0], label);
+
+			f.print();
+			Bitmap[] printed = pages.printed(mark);
+			Assert.Single(printed);
+			text_in_box(printed[0], typed);
+			text_in_box(printed[0], label);
 		}
 		finally { f.Close(); }
-
-		string mark = "Q" + Guid.NewGuid().ToString("N").Substring(0, 8);
-		boxes[1].Text = mark;
-		Bitmap[] shown = null;
-		fx.answer<ixraren.PrintPreviewForm>(p => shown = pages.shown(p.PreviewControl));
-		f.print_preview();
-		Assert.Single(shown);
-		ixraren.xlabel typed = xl.xitems.OfType<ixraren.xfield>().Single(it => it.text == mark);
-		ixraren.xlabel label = xl.xitems.OfType<ixraren.xlabel>().Single(it => it.text == "label");
-		text_in_box(shown[0], typed);
-		text_in_box(shown[0], label);
-
-		f.print();
-		Bitmap[] printed = pages.printed(mark);
-		Assert.Single(printed);
-		text_in_box(printed[0], typed);
-		text_in_box(printed[0], label);
 	}
 
 	[Fact]
