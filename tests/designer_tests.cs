@@ -348,11 +348,9 @@ public class designer_tests
 		Assert.True(File.Exists(dir + "/layout/copy.img"));
 	}
 
-	// where an item stands on a printed page: the margins, and its place at the layout's scale
 	static Rectangle on_page(iitem it)
 	{
-		Rectangle r = it.Bounds;
-		return new Rectangle(xl.margins.Left + r.X * xl.scale / 100, xl.margins.Top + r.Y * xl.scale / 100, r.Width * xl.scale / 100, r.Height * xl.scale / 100);
+		return pages.on_page(it.Bounds, xl.margins, xl.scale);
 	}
 
 	static void text_in_box(Bitmap a_page, xlabel it)
@@ -408,7 +406,7 @@ public class designer_tests
 		Bitmap[] p = pages.render(xl.PrintDoc, () => fx.call(q, "print", false));
 		Assert.Single(p);
 		text_in_box(p[0], f);
-		Assert.True(pages.ink(p[0], on_page(new xfield { Bounds = new Rectangle(250, 160, 100, 20) })).IsEmpty);
+		Assert.True(pages.ink(p[0], pages.on_page(new Rectangle(250, 160, 100, 20), xl.margins, xl.scale)).IsEmpty);
 	}
 
 	[Fact]

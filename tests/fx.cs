@@ -224,6 +224,12 @@ public static class pages
 		return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(l, p => new Bitmap(p.Image)));
 	}
 
+	// where a_rect of the layout stands on a printed page: the margins, and its place at a_scale percent
+	public static Rectangle on_page(Rectangle a_rect, System.Drawing.Printing.Margins a_margins, int a_scale)
+	{
+		return new Rectangle(a_margins.Left + a_rect.X * a_scale / 100, a_margins.Top + a_rect.Y * a_scale / 100, a_rect.Width * a_scale / 100, a_rect.Height * a_scale / 100);
+	}
+
 	// the box around the dark pixels inside a_area, empty where there are none
 	public static Rectangle ink(Bitmap a_bm, Rectangle a_area)
 	{

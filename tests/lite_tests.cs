@@ -19,15 +19,9 @@ public class lite_tests
 		return new lite_form(new string[] { dir + "/layout", "form" });
 	}
 
-	// where a lite item stands on a printed page: the margins, and its place at the scale
-	static Rectangle on_page(ixraren.xlabel it)
-	{
-		return new Rectangle(xl.margins.Left + it.rect.X * xl.scale / 100, xl.margins.Top + it.rect.Y * xl.scale / 100, it.rect.Width * xl.scale / 100, it.rect.Height * xl.scale / 100);
-	}
-
 	static void text_in_box(Bitmap a_page, ixraren.xlabel it)
 	{
-		pages.text_in_box(a_page, on_page(it), it.text, it.font, it.font.Size * xl.scale / 100);
+		pages.text_in_box(a_page, pages.on_page(it.rect, xl.margins, xl.scale), it.text, it.font, it.font.Size * xl.scale / 100);
 	}
 
 	[Fact]

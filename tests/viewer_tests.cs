@@ -188,11 +188,12 @@ public class viewer_tests
 		Assert.Equal("\"Name\",\"City\"", File.ReadAllLines(dir + "/copy.csv")[0]);
 	}
 
-	// where item i stands on a printed page: the margins, and its place at the layout's scale
+	// where item i of tile a_tile stands on a printed page
 	static Rectangle on_page(int i, int a_tile)
 	{
 		Rectangle r = ((iitem)xl.xitems[i]).Bounds;
-		return new Rectangle(xl.margins.Left + (a_tile * xl.bmorig.Width + r.X) * xl.scale / 100, xl.margins.Top + r.Y * xl.scale / 100, r.Width * xl.scale / 100, r.Height * xl.scale / 100);
+		r.Offset(a_tile * xl.bmorig.Width, 0);
+		return pages.on_page(r, xl.margins, xl.scale);
 	}
 
 	// each field of tile a_tile shows its record's text and the label its own, in its box at its size
