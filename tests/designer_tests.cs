@@ -281,6 +281,12 @@ public class designer_tests
 	{
 		string dir;
 		Quarador q = start(out dir);
+		// a picture of 24 bits a pixel, as a JPEG loads, painted once before it turns
+		using (Bitmap bm = new Bitmap(fx.image(dir + "/scan.png", 400, 300))) bm.Save(dir + "/scan.jpg", System.Drawing.Imaging.ImageFormat.Jpeg);
+		Assert.True((bool)fx.call(q, "import_image", dir + "/scan.jpg"));
+		using (Bitmap screen = new Bitmap(400, 300))
+		using (Graphics g = Graphics.FromImage(screen))
+			fx.call(q, "img_Paint", q, new PaintEventArgs(g, new Rectangle(0, 0, 400, 300)));
 		iitem a = item(new xfield(), 100, 200, 50, 30, false);
 		fx.call(q, "e_cw_Click", q, EventArgs.Empty);
 		Assert.Equal(new Size(300, 400), xl.bmorig.Size);
@@ -371,23 +377,22 @@ public class designer_tests
 		fx.call(q, "p_setup_Click", q, EventArgs.Empty);
 		Assert.True(xl.PageSetup.Landscape);
 
+		// printed with no preview before it, at the fit scale that the preview then shows
+		fx.call(q, "print", false);
+		Bitmap[] p = pages.printed(f.text);
 		Bitmap[] shown = null;
-		fx.answer<PrintPreviewForm>(p => shown = pages.shown(p.PreviewControl));
+		fx.answer<PrintPreviewForm>(pf => shown = pages.shown(pf.PreviewControl));
 		fx.call(q, "print_preview");
 		Assert.Single(shown);
 		text_in_box(shown[0], f);
 		text_in_box(shown[0], l);
-		xl.TileX = 2;
-		fx.answer<PrintPreviewForm>(p => shown = pages.shown(p.PreviewControl));
-		fx.call(q, "print_preview");
-		text_in_box(shown[0], f);
-		xl.TileX = 1;
-
-		fx.call(q, "print", false);
-		Bitmap[] p = pages.printed(f.text);
 		Assert.Single(p);
 		text_in_box(p[0], f);
 		text_in_box(p[0], l);
+		xl.TileX = 2;
+		fx.answer<PrintPreviewForm>(pf => shown = pages.shown(pf.PreviewControl));
+		fx.call(q, "print_preview");
+		text_in_box(shown[0], f);
 	}
 
 	[Fact]
@@ -415,12 +420,17 @@ public class designer_tests
 		string dir;
 		Quarador q = start(out dir);
 		string opened = files.browser(dir);
-		((xlabel)item(new xfield(), 50, 60, 70, 20, false)).text = "name";
-		item(new xlabel(), 50, 100, 70, 20, false);
+		xlabel f = (xlabel)item(new xfield(), 50, 60, 90, 30, false);
+		xlabel l = (xlabel)item(new xlabel(), 50, 100, 90, 30, false);
+		f.text = l.text = "Sign here";
+		f.font = l.font = new Font("Arial", 10);
 		dialogs.file(dir + "/form.pdf");
 		fx.call(q, "r_export_pdf_Click", q, EventArgs.Empty);
-		Assert.True(File.Exists(dir + "/form.pdf"));
-		Assert.StartsWith("%PDF", File.ReadAllText(dir + "/form.pdf"));
+		// a page unit is a picture pixel: the field's text stands in its box as high as the label's
+		Bitmap page = pages.of_pdf(dir + "/form.pdf", 72)[0];
+		Rectangle field = pages.ink(page, f.Bounds), label = pages.ink(page, l.Bounds);
+		Assert.False(field.IsEmpty, "no field text in the PDF");
+		Assert.InRange(field.Height, label.Height - 1, label.Height + 1);
 		Assert.True(files.wait(() => File.Exists(opened) && File.ReadAllText(opened).Contains("form.pdf")));
 	}
 

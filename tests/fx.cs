@@ -181,6 +181,17 @@ public static class files
 		return fill(x0 + a_field.Left - 5, y0 + a_field.Top + a_field.Height / 2);
 	}
 
+	// the control's text shows over the picture on the screen, once the window is painted
+	public static bool shows_text(Control a_control)
+	{
+		wait(() => false, 2);
+		using (Bitmap bm = new Bitmap(a_control.Width, a_control.Height))
+		{
+			using (Graphics g = Graphics.FromImage(bm)) g.CopyFromScreen(a_control.PointToScreen(Point.Empty), Point.Empty, a_control.Size);
+			return !pages.ink(bm, new Rectangle(Point.Empty, a_control.Size)).IsEmpty;
+		}
+	}
+
 	// the mono processes running a_exe with a_arg on their command line
 	public static System.Collections.Generic.List<int> processes(string a_exe, string a_arg)
 	{
@@ -276,9 +287,15 @@ public static class pages
 			return found != null;
 		}, 30);
 		Xunit.Assert.True(found != null, "no PDF from the printer with " + a_mark);
+		return of_pdf(found, 100);
+	}
+
+	// the pages of a_pdf as images of a_dpi pixels an inch
+	public static Bitmap[] of_pdf(string a_pdf, int a_dpi)
+	{
 		string dir = Path.Combine(Path.GetTempPath(), "pages_" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
-		run("pdftoppm", "-r 100 -png \"" + found + "\" \"" + dir + "/p\"");
+		run("pdftoppm", "-r " + a_dpi + " -png \"" + a_pdf + "\" \"" + dir + "/p\"");
 		string[] png = Directory.GetFiles(dir, "*.png");
 		Array.Sort(png);
 		return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(png, f => new Bitmap(f)));

@@ -37,16 +37,13 @@ public class lite_tests
 		f.Show();
 		try
 		{
-			// the label's text shows over the picture on the screen, once the window is painted
-			files.wait(() => false, 2);
-			using (Bitmap bm = new Bitmap(l.Width, l.Height))
-			{
-				using (Graphics g = Graphics.FromImage(bm)) g.CopyFromScreen(f.img_panel.PointToScreen(l.Location), Point.Empty, l.Size);
-				Assert.False(pages.ink(bm, new Rectangle(Point.Empty, l.Size)).IsEmpty, "the label shows no text");
-			}
+			Assert.True(files.shows_text(l), "the label shows no text");
 
+			// printed with no preview before it, at the fit scale that the preview then shows
 			string mark = "Q" + Guid.NewGuid().ToString("N").Substring(0, 8);
 			boxes[1].Text = mark;
+			f.print();
+			Bitmap[] printed = pages.printed(mark);
 			Bitmap[] shown = null;
 			fx.answer<ixraren.PrintPreviewForm>(p => shown = pages.shown(p.PreviewControl));
 			f.print_preview();
@@ -55,9 +52,6 @@ public class lite_tests
 			ixraren.xlabel label = xl.xitems.OfType<ixraren.xlabel>().Single(it => it.text == "label");
 			text_in_box(shown[0], typed);
 			text_in_box(shown[0], label);
-
-			f.print();
-			Bitmap[] printed = pages.printed(mark);
 			Assert.Single(printed);
 			text_in_box(printed[0], typed);
 			text_in_box(printed[0], label);

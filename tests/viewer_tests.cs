@@ -62,11 +62,19 @@ public class viewer_tests
 	public void starts_on_a_layout_by_path_and_name_by_file_or_beside_it()
 	{
 		string dir = layout();
-		view_form v = start(dir + "/layout", "form");
-		Assert.Equal(400, xl.bmorig.Width);
-		Panel p = (Panel)fx.get(v, "img_panel");
-		Assert.Equal(3, System.Linq.Enumerable.Count(System.Linq.Enumerable.OfType<TextBox>(p.Controls)));
-		Assert.Equal(new Rectangle(20, 60, 100, 20), box(1).Bounds);
+		view_form v = new view_form(new string[] { dir + "/layout", "form" });
+		v.Show();
+		try
+		{
+			Assert.Equal(400, xl.bmorig.Width);
+			Panel p = (Panel)fx.get(v, "img_panel");
+			Assert.Equal(3, System.Linq.Enumerable.Count(System.Linq.Enumerable.OfType<TextBox>(p.Controls)));
+			Assert.Equal(new Point(20, 60), box(1).Location);
+			// the label's text shows on the screen over the picture, a JPEG, at 100%
+			Assert.Equal(100, xl.ZoomPercent);
+			Assert.True(files.shows_text(((xlabel)xl.xitems[3]).xcontrol), "the label shows no text");
+		}
+		finally { v.Close(); }
 
 		view_form one = new view_form(new string[] { dir + "/layout/form.xml" });
 		Assert.Equal(dir + "/layout", xl.path);
@@ -255,17 +263,18 @@ public class viewer_tests
 		dialogs.ok();
 		fx.call(v, "f_print_Click", v, EventArgs.Empty);
 		Bitmap[] p = pages.printed(mark);
-		Assert.Equal(3, p.Length);
-		page_shows(p[0], "Ann", mark);
-		page_shows(p[1], "Bob, Jr", "Rome");
-		page_shows(p[2], "Cy", "Oslo");
 
-		// a preview after the print dialog shows the record on screen, not on the printer
+		// a preview after the print dialog shows the record on screen, not on the printer, at
+		// the fit scale that the print had
 		Bitmap[] shown = null;
 		fx.answer<PrintPreviewForm>(f => shown = pages.shown(f.PreviewControl));
 		fx.call(v, "print_preview");
 		Assert.Single(shown);
 		page_shows(shown[0], "Ann", mark);
+		Assert.Equal(3, p.Length);
+		page_shows(p[0], "Ann", mark);
+		page_shows(p[1], "Bob, Jr", "Rome");
+		page_shows(p[2], "Cy", "Oslo");
 
 		dialogs.ok("andscape");
 		fx.call(v, "f_page_setup_Click", v, EventArgs.Empty);

@@ -1661,6 +1661,8 @@ namespace quaradorview
 				// and print_diff is -1.
 				xl.print_diff=skip-1;
 				xl.Data=dt;
+				// with Fit to Page on, printed at the scale that the preview shows
+				xl.calc_scale();
 				xl.PrintDoc.Print();
 
 				// restore state before storing

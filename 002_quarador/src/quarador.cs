@@ -1975,6 +1975,8 @@ namespace quarador
 					DialogResult result = printDialog1.ShowDialog();
 					if (result != DialogResult.OK) return;
 				}
+				// with Fit to Page on, printed at the scale that the preview shows
+				Utils.CurrentOptions.xl.calc_scale();
 				Utils.CurrentOptions.xl.PrintDoc.Print();
 			}
 		}

@@ -152,6 +152,9 @@ namespace fenberia
 					// Both fields point to the same bitmap until zoom replaces ZoomedImage at a
 					// percentage other than 100.
 					ZoomedImage = bmorig = new System.Drawing.Bitmap(fs);
+					// Under Mono a picture of 24 bits a pixel (a JPEG) aborts RotateFlip once drawn
+					// and hides a label's text: a 32-bit copy is kept instead.
+					if (Path.DirectorySeparatorChar == '/' && bmorig.PixelFormat == PixelFormat.Format24bppRgb) ZoomedImage = bmorig = new Bitmap(bmorig);
 					fs.Close();
 					System.Drawing.Graphics g = img_panel.CreateGraphics();
 					

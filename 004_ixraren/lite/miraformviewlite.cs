@@ -78,6 +78,8 @@ namespace miraformviewlite
 		{
 			if (u.xo.xl.bmorig == null) return;
 			form_to_xl ();
+			// with Fit to Page on, printed at the scale that the preview shows
+			u.xo.xl.calc_scale ();
 			u.xo.xl.pd.Print ();
 		}
 

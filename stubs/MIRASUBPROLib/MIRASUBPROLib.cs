@@ -121,7 +121,9 @@ namespace MIRASUBPROLib
 		// and 2 italic, alignment 1 left, 2 center, 3 right
 		public void AddField(int x, int y, int w, int h, string a_text, string a_font, int a_size, int a_style, int a_align, uint a_color)
 		{
-			XFont font = new XFont(a_font, a_size, (XFontStyleEx)(a_style & 3));
+			// a page unit is a picture pixel: a point is 96/72 of them, as for the labels drawn
+			// into the picture at the screen's 96 pixels an inch
+			XFont font = new XFont(a_font, a_size * 96.0 / 72, (XFontStyleEx)(a_style & 3));
 			XStringFormat sf = new XStringFormat();
 			sf.Alignment = a_align == 2 ? XStringAlignment.Center : a_align == 3 ? XStringAlignment.Far : XStringAlignment.Near;
 			sf.LineAlignment = XLineAlignment.Near;
