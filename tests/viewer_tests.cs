@@ -69,7 +69,9 @@ public class viewer_tests
 			Assert.Equal(400, xl.bmorig.Width);
 			Panel p = (Panel)fx.get(v, "img_panel");
 			Assert.Equal(3, System.Linq.Enumerable.Count(System.Linq.Enumerable.OfType<TextBox>(p.Controls)));
+			// shown, Mono sets a one-line box's height by its font: the place and width are the layout's
 			Assert.Equal(new Point(20, 60), box(1).Location);
+			Assert.Equal(100, box(1).Width);
 			// the label's text shows on the screen over the picture, a JPEG, at 100%
 			Assert.Equal(100, xl.ZoomPercent);
 			Assert.True(files.shows_text(((xlabel)xl.xitems[3]).xcontrol), "the label shows no text");
