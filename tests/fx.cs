@@ -282,8 +282,9 @@ public static class pages
 		DateTime since = DateTime.Now.AddMinutes(-1);
 		files.wait(() => {
 			if (Directory.Exists(d))
+				// the printer's font joins "ff" into one letter: as ASCII pdftotext writes it as two
 				foreach (string pdf in Directory.GetFiles(d, "*.pdf"))
-					if (File.GetLastWriteTime(pdf) > since && run("pdftotext", "\"" + pdf + "\" -").Contains(a_mark)) found = pdf;
+					if (File.GetLastWriteTime(pdf) > since && run("pdftotext", "-enc ASCII7 \"" + pdf + "\" -").Contains(a_mark)) found = pdf;
 			return found != null;
 		}, 30);
 		Xunit.Assert.True(found != null, "no PDF from the printer with " + a_mark);
