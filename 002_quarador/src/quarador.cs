@@ -1223,14 +1223,17 @@ namespace quarador
 		{
 			if (!Utils.test_image_file (a_fn)) return false;
 
-	       	// The current bitmaps are kept so they can be put back if the new image cannot be
-	       	// copied or loaded.
+	       	// The current bitmaps, background file and flag are kept so they can be put back if
+	       	// the new image cannot be copied or loaded.
 	       	Bitmap bmzoom = Utils.CurrentOptions.xl.ZoomedImage;
 			Bitmap bmorig = Utils.CurrentOptions.xl.bmorig;
+			bool bg = Utils.CurrentOptions.xl.HasBackground;
+			byte[] old_img = null;
 			try {
 				Utils.CurrentOptions.xl.ZoomedImage	=
 				Utils.CurrentOptions.xl.bmorig	= null;
 
+				if (File.Exists (Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img")) old_img = File.ReadAllBytes (Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img");
 				if (File.Exists (Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img")) File.Delete (Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img");
 				FileAttributes fa = File.GetAttributes (a_fn);
 		
@@ -1256,6 +1259,8 @@ namespace quarador
 			catch (Exception) {
 				Utils.CurrentOptions.xl.bmorig	= bmorig;
 				Utils.CurrentOptions.xl.ZoomedImage	= bmzoom;
+				Utils.CurrentOptions.xl.HasBackground = bg;
+				if (old_img != null) File.WriteAllBytes (Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img", old_img);
 				return false;
 			}
 			return true;
@@ -1474,6 +1479,7 @@ namespace quarador
 				// per screen pixel.
 				Utils.CurrentOptions.xl.bmorig.SetResolution(g.DpiX,g.DpiY);
 				if (Utils.CurrentOptions.xl.ZoomedImage != null) Utils.CurrentOptions.xl.ZoomedImage.SetResolution(g.DpiX,g.DpiY);
+				g.Dispose();
 
 			}
 			if (Utils.CurrentOptions.xl.bmorig != null) Utils.CurrentOptions.xl.zoom (img_panel);
@@ -1536,10 +1542,9 @@ namespace quarador
 			string a = Utils.CurrentOptions.xl.xname;
 			if (!layout_name()) return;
 			// layout_save writes the image only when image_changed is set, so an unchanged
-			// background has to be copied under the new name here. File.Copy throws if an image of
-			// that name already exists.
-			if (Utils.CurrentOptions.xl.HasBackground && !image_changed) {
-				File.Copy (Utils.datapath+"/"+a+".img", Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img");
+			// background has to be copied under a new name here, replacing an image of that name.
+			if (Utils.CurrentOptions.xl.HasBackground && !image_changed && a != Utils.CurrentOptions.xl.xname) {
+				File.Copy (Utils.datapath+"/"+a+".img", Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img", true);
 				FileAttributes fa = FileAttributes.Archive;
 				File.SetAttributes (Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img", fa);
 			}	
@@ -1877,6 +1882,7 @@ namespace quarador
 				int h = Utils.CurrentOptions.xl.ZoomPercent*Math.Abs(s_y0 - m_y0)/100;	
 				Rectangle r = new Rectangle (x0,y0,w,h);
 				g.DrawRectangle(p,r);
+				p.Dispose();
 			}
 		}
 
@@ -2016,17 +2022,17 @@ namespace quarador
 			if (result == DialogResult.OK) {
 				String fn = ExportDialog.FileName;
 				// The export folder receives the lite viewer, its config, library and help page.
-				// The layout is renamed to layout.xml and layout.img. File.Copy does not
-				// overwrite, so exporting into a folder that already holds these files throws.
+				// The layout is renamed to layout.xml and layout.img. An earlier export into the
+				// same folder is replaced.
 				Directory.CreateDirectory(fn);
 				Directory.CreateDirectory(fn+"/layout");
 				Directory.CreateDirectory(fn+"/help");
-				File.Copy (Utils.exepath+"/lite/miraformviewlite.exe", fn+"/miraformviewlite.exe");
-				File.Copy (Utils.exepath+"/lite/miraformviewlite.exe.config", fn+"/miraformviewlite.exe.config");
-				File.Copy (Utils.exepath+"/lite/ixraren.dll", fn+"/ixraren.dll");
-				File.Copy (Utils.exepath+"/lite/help/miraformviewerlite.htm", fn+"/help/miraformviewerlite.htm");
-				File.Copy (Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".xml", fn+"/layout/layout.xml");
-				if (Utils.CurrentOptions.xl.HasBackground) File.Copy (Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img", fn+"/layout/layout.img");
+				File.Copy (Utils.exepath+"/lite/miraformviewlite.exe", fn+"/miraformviewlite.exe", true);
+				File.Copy (Utils.exepath+"/lite/miraformviewlite.exe.config", fn+"/miraformviewlite.exe.config", true);
+				File.Copy (Utils.exepath+"/lite/ixraren.dll", fn+"/ixraren.dll", true);
+				File.Copy (Utils.exepath+"/lite/help/miraformviewerlite.htm", fn+"/help/miraformviewerlite.htm", true);
+				File.Copy (Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".xml", fn+"/layout/layout.xml", true);
+				if (Utils.CurrentOptions.xl.HasBackground) File.Copy (Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img", fn+"/layout/layout.img", true);
 			}
 
 			Environment.CurrentDirectory = Utils.exepath;
@@ -2296,7 +2302,10 @@ namespace quarador
 					if (acquired_bmp != null) {
 						String tpath = Utils.exepath + "/scanned.png";
 						util_image.SavePNG (acquired_bmp, tpath);
-	     				import_image (tpath);
+	     				if (!import_image (tpath)) {
+							Utils.ShowOk ("'"+tpath+"' is not a valid image file");
+							break;
+						}
 						changed = true;
 						invalidate ();
 						// A scanned background replaces the image, so the undo history is cleared
