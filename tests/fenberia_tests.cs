@@ -27,8 +27,20 @@ public class fenberia_tests
 			Assert.Equal("1.05", Utils.to_inch(105));
 			Assert.Equal("12.34", Utils.to_inch(1234));
 			Assert.Equal(125, Utils.from_inch("1.25"));
+			Assert.Equal(105, Utils.from_inch(Utils.to_inch(105)));
 			Assert.Equal(0, Utils.from_inch("x"));
 		}
 		finally { System.Threading.Thread.CurrentThread.CurrentCulture = c; }
+	}
+
+	[Fact]
+	public void csv_row_doubles_a_quote_in_a_field()
+	{
+		string dir = fx.begin();
+		xfield f = new xfield();
+		f.text = "say \"hi\"";
+		Utils.CurrentOptions.xl.xitems.Add(f);
+		Utils.CurrentOptions.xl.save_csv(dir + "/out.csv");
+		Assert.Equal("\"say \"\"hi\"\"\",", File.ReadAllText(dir + "/out.csv").TrimEnd());
 	}
 }

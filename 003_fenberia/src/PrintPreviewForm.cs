@@ -121,7 +121,7 @@ namespace fenberia
             this.c_zoom.Name = "c_zoom";
             this.c_zoom.Size = new System.Drawing.Size(80, 21);
             this.c_zoom.TabIndex = 3;
-            this.c_zoom.Text = "Auto";
+            this.c_zoom.Text = "100%";
             this.c_zoom.SelectedIndexChanged += new System.EventHandler(this.c_zoom_SelectedIndexChanged);
             // 
             // label1
@@ -399,7 +399,7 @@ namespace fenberia
 				s_alert = "Numeric value required";
 			}
 
-			if(val < a_min) 
+			if(ret && val < a_min) 
 			{ 
 				ret = false; 
 				s_alert = "Value out of range"; 

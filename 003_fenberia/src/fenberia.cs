@@ -188,7 +188,7 @@ namespace fenberia
 			// FileMode.Create truncates an existing options.xml. Closing the writer also closes
 			// this stream.
 			Stream stream = new FileStream("options.xml",FileMode.Create);
-			XmlWriter writer = new XmlTextWriter(stream,System.Text.Encoding.ASCII);
+			XmlWriter writer = new XmlTextWriter(stream,System.Text.Encoding.UTF8);
 			xs.Serialize(writer,CurrentOptions);
 
 			writer.Close();
@@ -735,9 +735,9 @@ namespace fenberia
 
 			val *= 100;
 
-			// The cast truncates toward zero, so "1.239" becomes 123. Float rounding can also drop
-			// a hundredth.
-			int res = (int)val;
+			// Rounded to the nearest hundredth, so "1.239" becomes 124 and "1.05", which in float
+			// times 100 falls just below 105, stays 105.
+			int res = (int)Math.Round(val);
 			return res;
 		}
 		/// <summary>
@@ -790,13 +790,14 @@ namespace fenberia
 			{
 				if (System.IO.File.Exists(a_fn))
 				{
-					System.IO.FileStream fs = System.IO.File.OpenRead(a_fn);
 					// Constructing the Bitmap is the check itself: an unreadable image throws and
-					// returns false. If it throws, the stream is not closed.
-					Bitmap bm  = new Bitmap(fs);
-					// Under Mono data that is no image still makes a Bitmap, whose size then throws.
-					Size size = bm.Size;
-					fs.Close();
+					// returns false. Stream and bitmap are closed either way.
+					using (System.IO.FileStream fs = System.IO.File.OpenRead(a_fn))
+					using (Bitmap bm  = new Bitmap(fs))
+					{
+						// Under Mono data that is no image still makes a Bitmap, whose size then throws.
+						Size size = bm.Size;
+					}
 				}
 				else
 					return false;
@@ -870,8 +871,8 @@ namespace fenberia
 			eps.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, lCompression);
 			ImageCodecInfo ici = GetEncoderInfo("image/jpeg");
 			System.IO.FileStream fs = System.IO.File.Create(szFileName);
-			image.Save(fs, ici, eps);
-			fs.Close();
+			try { image.Save(fs, ici, eps); }
+			finally { fs.Close(); }
 		}
 		#endregion SaveJPGWithCompressionSetting
 
@@ -879,8 +880,8 @@ namespace fenberia
 		static public void SavePNG(System.Drawing.Image image, string szFileName)
 		{
 			System.IO.FileStream fs = System.IO.File.Create(szFileName);
-			image.Save(fs, ImageFormat.Png);
-			fs.Close();
+			try { image.Save(fs, ImageFormat.Png); }
+			finally { fs.Close(); }
 		}
 		#endregion Save PNG
 
@@ -909,6 +910,8 @@ namespace fenberia
 			g.DrawString(a_copyright,drawFont,brush,new PointF(a_x0-1,a_y0+1));
 			g.DrawString(a_copyright,drawFont,brush,new PointF(a_x0+1,a_y0-1));
 			g.DrawString(a_copyright,drawFont,brush,new PointF(a_x0+1,a_y0+1));
+			brush.Dispose();
+			drawFont.Dispose();
 			
 			//draw the main text on top
 			clr = Color.FromArgb(127,0,0,127);
@@ -916,6 +919,8 @@ namespace fenberia
 			brush = new SolidBrush(clr);
 			drawFont = new Font("Arial", a_font_size, drawFontStyle );
 			g.DrawString(a_copyright,drawFont,brush,new PointF(a_x0,a_y0));
+			brush.Dispose();
+			drawFont.Dispose();
 		} 
 
 		#endregion Applying Copyright

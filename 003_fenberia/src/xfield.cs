@@ -40,7 +40,7 @@ namespace fenberia
             tb.ForeColor = this.color;
             tb.BringToFront();
 
-            if (xcontrol != null) a_panel.Controls.Remove(xcontrol);
+            if (xcontrol != null) { a_panel.Controls.Remove(xcontrol); xcontrol.Dispose(); }
             a_panel.Controls.Add(tb);
             xcontrol = tb;
         }
@@ -53,8 +53,8 @@ namespace fenberia
         public override string to_csv()
         {
             // Each field yields one quoted value followed by a comma, so values from several
-            // fields join into one CSV row.
-            return "\"" + text + "\"," ;
+            // fields join into one CSV row. A quote in the text is doubled.
+            return "\"" + text.Replace("\"", "\"\"") + "\"," ;
         }
 
         public override Object Clone()

@@ -125,6 +125,7 @@ namespace fenberia
             StringFormat sf = new StringFormat();
             sf.Alignment = Utils.horizontal_to_string(m_align);
             g.DrawString(text, f, xbrush, r, sf);
+            xbrush.Dispose(); f.Dispose(); sf.Dispose();
         } // print
 
         public virtual void draw(Graphics g, int a_zoom, bool draw_box)
@@ -159,6 +160,7 @@ namespace fenberia
                 draw_small_box(g, xf, yh, p);
 
                 draw_big_box(g, xc, ye, xf, yh, p);
+                p.Dispose();
             }
 
             RectangleF r = new RectangleF(xc, ye, xf - xc, yh - ye);
@@ -170,6 +172,7 @@ namespace fenberia
             StringFormat sf = new StringFormat();
             sf.Alignment = Utils.horizontal_to_string(m_align);
             g.DrawString(text, f, xbrush, r, sf);
+            xbrush.Dispose(); f.Dispose(); sf.Dispose();
         }
         private void draw_big_box(Graphics g, int a_x0, int a_y0, int a_x1, int a_y1, Pen pen)
         {
@@ -233,7 +236,7 @@ namespace fenberia
             label1.ForeColor = this.color;
             // Any control from an earlier call is removed first, so repeated calls leave one
             // control per item on the panel.
-            if (xcontrol != null) a_panel.Controls.Remove(xcontrol);
+            if (xcontrol != null) { a_panel.Controls.Remove(xcontrol); xcontrol.Dispose(); }
             a_panel.Controls.Add(label1);
             xcontrol = label1;
         }

@@ -148,20 +148,22 @@ namespace fenberia
 				
 				if (File.Exists(ifile))
 				{
-					FileStream fs = File.OpenRead(ifile);
+					// A bitmap reads from its stream as long as it lives: it gets one of its own,
+					// and the file is not held open.
+					MemoryStream fs = new MemoryStream(File.ReadAllBytes(ifile));
 					// Both fields point to the same bitmap until zoom replaces ZoomedImage at a
 					// percentage other than 100.
 					ZoomedImage = bmorig = new System.Drawing.Bitmap(fs);
 					// Under Mono a picture of 24 bits a pixel (a JPEG) aborts RotateFlip once drawn
 					// and hides a label's text: a 32-bit copy is kept instead.
 					if (Path.DirectorySeparatorChar == '/' && bmorig.PixelFormat == PixelFormat.Format24bppRgb) ZoomedImage = bmorig = new Bitmap(bmorig);
-					fs.Close();
 					System.Drawing.Graphics g = img_panel.CreateGraphics();
 					
 					// The image is set to the panel's screen DPI so it draws one image pixel per
 					// screen pixel.
 					bmorig.SetResolution(g.DpiX,g.DpiY);
 					ZoomedImage.SetResolution(g.DpiX,g.DpiY);
+					g.Dispose();
 				}
 				// zoom runs even when no file was found. With no image loaded it throws, and the
 				// catch returns false.
@@ -210,6 +212,7 @@ namespace fenberia
 				g.Clear(Color.White);
 				Rectangle dest = new Rectangle(0,0,ZoomedWidth,ZoomedHeight);
 				g.DrawImage(bmorig,dest);
+				g.Dispose();
 			}
 			else
 			{
@@ -643,6 +646,7 @@ namespace fenberia
 
 			g.Dispose();
 			util_image.SaveJPGWithCompressionSetting(bb,tmp_file,80);
+			bb.Dispose();
 			lib.Start(tmp_file,bmorig.Width,bmorig.Height);
 
 			foreach(iitem xi in xitems)
@@ -717,14 +721,15 @@ namespace fenberia
 			x.HasBackground = HasBackground;
 			x.scale = scale;
 			x.path = (string) path.Clone();
-			// The background bitmap, zoomed image, print document and licence library object are
-			// shared with the copy, not duplicated. Rotating either layout's image changes both.
+			// The background bitmap, zoomed image, print document with the page and printer
+			// settings it prints by, and licence library object are shared with the copy, not
+			// duplicated. Rotating either layout's image changes both.
 			x.bmorig = bmorig;
 			x.ZoomedImage = ZoomedImage;
 			x.ZoomedWidth = ZoomedWidth;
 			x.ZoomedHeight = ZoomedHeight;
-			x.PageSetup = (PageSettings) PageSetup.Clone();
-			x.PrinterConfig = (PrinterSettings) PrinterConfig.Clone();
+			x.PageSetup = PageSetup;
+			x.PrinterConfig = PrinterConfig;
 			x.PrintDoc = PrintDoc;
 			x.lib = lib;
 			x.print_page = print_page;
