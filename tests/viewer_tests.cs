@@ -95,6 +95,10 @@ public class viewer_tests
 		Assert.Equal(4, dt.Rows.Count);
 		Assert.Equal("Record 1 of 4", records(v));
 		Assert.Equal("Name", box(0).Text);
+		// Load, then Cancel in the file dialog, keeps the records
+		fx.when_open(f => f.GetType().Name == "DialogForm", f => f.DialogResult = DialogResult.Cancel);
+		fx.call(v, "do_load");
+		Assert.Equal(4, dt.Rows.Count);
 
 		((CheckBox)fx.get(v, "c_firstline")).Checked = true;
 		Assert.Equal("Record 1 of 3", records(v));

@@ -1128,8 +1128,7 @@ namespace quaradorview
 		private void do_save()
 		{
 			save_record();
-			save_csv(csv_file);
-			csv_changed=false;
+			if (save_csv(csv_file)) csv_changed=false;
 		}
 
 		private void d_new_Click(object sender, System.EventArgs e)
@@ -1145,14 +1144,13 @@ namespace quaradorview
 
 		private void do_load()
 		{
-			dt.Clear();
-
-			// prompt for input file
+			// prompt for input file; the records are kept until one is chosen
 			openFileDialog1.Multiselect = false;
 			openFileDialog1.Title = "Select Comma Delimited file";
 			openFileDialog1.Filter = "Comma Delimited Files (*.CSV)|*.csv";
 
 			if (openFileDialog1.ShowDialog()== DialogResult.OK) {
+				dt.Clear();
 				csv_file=openFileDialog1.FileName;
 				if (! load_csv(csv_file)) {
 					Utils.ShowOk("'"+csv_file+"' is not a valid CSV file");
@@ -1256,6 +1254,7 @@ namespace quaradorview
 				}
 			} catch (System.Exception) {
 				Utils.ShowOk("Cannot save to file '"+fn_out+"'");
+				return false;
 			} finally {
 				if (sw_output != null)
 					sw_output.Close();
