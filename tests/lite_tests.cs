@@ -106,6 +106,11 @@ public class lite_tests
 		Assert.Equal(12, f.font.Size);
 		Assert.True(f.font.Bold);
 		Assert.Equal(Color.FromArgb(255, 1, 2, 3), f.color);
+		// written back, the colour is kept
+		System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+		ixraren.xfield back = new ixraren.xfield();
+		back.from_xml(f.to_xml(doc));
+		Assert.Equal(f.color, back.color);
 		Assert.Equal(HorizontalAlignment.Right, f.TextAlignment);
 		Assert.IsType<ixraren.xlabel>(xl.xitems[1]);
 	}

@@ -106,7 +106,7 @@ namespace ixraren
 			this.c_zoom.Name = "c_zoom";
 			this.c_zoom.Size = new System.Drawing.Size(80, 21);
 			this.c_zoom.TabIndex = 3;
-			this.c_zoom.Text = "Auto";
+			this.c_zoom.Text = "100%";
 			this.c_zoom.SelectedIndexChanged += new System.EventHandler(this.c_zoom_SelectedIndexChanged);
 			// 
 			// label1

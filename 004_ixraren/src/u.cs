@@ -154,7 +154,7 @@ namespace ixraren
 		{
 			float val = 0;
 			float.TryParse (a_val, out val);
-			return (int)(val * 100);
+			return (int)Math.Round (val * 100);
 		}
 	}
 }

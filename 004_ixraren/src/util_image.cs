@@ -39,8 +39,8 @@ namespace ixraren
 			eps.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, lCompression);
 			ImageCodecInfo ici = GetEncoderInfo("image/jpeg");
 			System.IO.FileStream fs = System.IO.File.Create(szFileName);
-			image.Save(fs, ici, eps);
-			fs.Close();
+			try { image.Save(fs, ici, eps); }
+			finally { fs.Close(); }
 		}
 		public static void apply_copyright(Graphics g, string a_copyright, int a_x0, int a_y0, int a_font_size)
 		{
@@ -56,6 +56,8 @@ namespace ixraren
 			g.DrawString(a_copyright, m_font, m_brush, new PointF(a_x0 - 1, a_y0 + 1));
 			g.DrawString(a_copyright, m_font, m_brush, new PointF(a_x0 + 1, a_y0 - 1));
 			g.DrawString(a_copyright, m_font, m_brush, new PointF(a_x0 + 1, a_y0 + 1));
+			m_brush.Dispose();
+			m_font.Dispose();
 	
             // The dark blue text is drawn last, at the unshifted point, so it sits on top of the
             // halo.
@@ -63,6 +65,8 @@ namespace ixraren
 			m_brush = new SolidBrush(m_color);
 			m_font = new Font("Arial", a_font_size, m_style);
 			g.DrawString(a_copyright, m_font, m_brush, new PointF(a_x0 + 0, a_y0 + 0));
+			m_brush.Dispose();
+			m_font.Dispose();
 		}
 	}
 }

@@ -38,7 +38,7 @@ namespace ixraren
 			lt.ForeColor = color;
 			lt.BringToFront ();
 
-			if (xcontrol != null) a_panel.Controls.Remove (xcontrol);
+			if (xcontrol != null) { a_panel.Controls.Remove (xcontrol); xcontrol.Dispose (); }
 			a_panel.Controls.Add (lt);
 			xcontrol = lt;
 		}

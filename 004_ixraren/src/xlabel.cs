@@ -42,8 +42,7 @@ namespace ixraren
 			}
 		}
 		/// <summary>
-		/// Writes the same text, font, rect and align that from_xml reads back; color is not
-		/// written here.
+		/// Writes the same text, font, rect, color and align that from_xml reads back.
 		/// </summary>
 		public virtual XmlNode to_xml (XmlDocument doc)
 		{
@@ -72,6 +71,13 @@ namespace ixraren
 			br.SetAttribute ("Width", rect.Width.ToString ());
 			br.SetAttribute ("Height", rect.Height.ToString ());
 			b.AppendChild (br);
+
+			XmlElement bc = doc.CreateElement ("color");
+			bc.SetAttribute ("A", color.A.ToString ());
+			bc.SetAttribute ("R", color.R.ToString ());
+			bc.SetAttribute ("G", color.G.ToString ());
+			bc.SetAttribute ("B", color.B.ToString ());
+			b.AppendChild (bc);
 			b.SetAttribute ("align", m_align.ToString ());
 			return b;
 		}
@@ -94,6 +100,7 @@ namespace ixraren
 			System.Drawing.StringFormat sf = new System.Drawing.StringFormat ();
 			sf.Alignment = u.horizontal_to_string (m_align);
 			g.DrawString (text, nt, brush, rt, sf);
+			brush.Dispose (); nt.Dispose (); sf.Dispose ();
 		}
 		/// <summary>
 		/// Zoom 20 stands for 1:1; X 100 at zoom 40 is drawn at 200.
@@ -123,6 +130,7 @@ namespace ixraren
 			System.Drawing.StringFormat sf = new System.Drawing.StringFormat ();
 			sf.Alignment = u.horizontal_to_string (m_align);
 			g.DrawString (text, nt, brush, rt, sf);
+			m_pen.Dispose (); brush.Dispose (); nt.Dispose (); sf.Dispose ();
     }
 		private void draw_big_box (Graphics g, int a_x0, int a_y0, int a_x1, int a_y1, Pen pen)
 		{
@@ -185,7 +193,7 @@ namespace ixraren
 			lt.BackColor = Color.Transparent;
 			lt.TextAlign = u.horizontal_to_content (m_align);
 			lt.ForeColor = color;
-			if (xcontrol != null) a_panel.Controls.Remove (xcontrol);
+			if (xcontrol != null) { a_panel.Controls.Remove (xcontrol); xcontrol.Dispose (); }
 			a_panel.Controls.Add (lt);
 			xcontrol = lt;
 		}

@@ -54,14 +54,16 @@ namespace ixraren
 			{
 				if (System.IO.File.Exists (path + "/" + xname + ".img"))
 				{
-					System.IO.FileStream fs = System.IO.File.OpenRead (path + "/" + xname + ".img");
+					// A bitmap reads from its stream as long as it lives: it gets one of its own, and
+					// the file is not held open.
+					System.IO.MemoryStream fs = new System.IO.MemoryStream (System.IO.File.ReadAllBytes (path + "/" + xname + ".img"));
 					bmzoom = bmorig = new Bitmap (fs); 
-					fs.Close ();
 					Graphics g = img_panel.CreateGraphics ();
 					// Matching the screen DPI makes the image draw at its pixel size instead of
 					// its stored resolution.
 					bmorig.SetResolution (g.DpiX, g.DpiY);
 					bmzoom.SetResolution (g.DpiX, g.DpiY);
+					g.Dispose ();
 				}
 				else
 				{
@@ -92,6 +94,7 @@ namespace ixraren
 				g.Clear (Color.White);
 				Rectangle dr = new Rectangle (0, 0, bm_x, bm_y);
 				g.DrawImage (bmorig, dr);
+				g.Dispose ();
 		    }
 			else
 			{
@@ -159,8 +162,8 @@ namespace ixraren
 		}
 		#region iitem
 		/// <summary>
-		/// Items, margins, fonts and settings are copied, but both bitmaps and the print document
-		/// are shared with the original.
+		/// Items, margins and fonts are copied, but both bitmaps and the print document, with the
+		/// page and printer settings it prints by, are shared with the original.
 		/// </summary>
 		public virtual object Clone ()
 		{
@@ -179,8 +182,8 @@ namespace ixraren
 			it.bmzoom = bmzoom;
 			it.bm_x = bm_x;
 			it.bm_y = bm_y;
-			it.pgs = (PageSettings)pgs.Clone ();
-			it.prs = (PrinterSettings)prs.Clone ();
+			it.pgs = pgs;
+			it.prs = prs;
 			it.pd = pd;
 			it.m_print_bg = m_print_bg;
 			return it;
