@@ -72,6 +72,10 @@ public class designer_tests
 		Assert.False((bool)fx.call(q, "import_image", dir + "/bad.png"));
 		Assert.Equal(200, xl.bmorig.Width);
 		using (Bitmap bm = new Bitmap(dir + "/layout/form.img")) Assert.Equal(200, bm.Width);
+		// the layout's own picture picked again cannot be copied onto itself: the file stays
+		Assert.False((bool)fx.call(q, "import_image", dir + "/layout/form.img"));
+		Assert.True(xl.HasBackground);
+		using (Bitmap bm = new Bitmap(dir + "/layout/form.img")) Assert.Equal(200, bm.Width);
 	}
 
 	[Fact]
@@ -352,6 +356,12 @@ public class designer_tests
 		fx.call(q, "l_save_as_Click", q, EventArgs.Empty);
 		Assert.True(File.Exists(dir + "/layout/copy.xml"));
 		Assert.True(File.Exists(dir + "/layout/copy.img"));
+		// again under the name it has now, and under a name whose picture is there already
+		fx.answer<LayoutNameForm>(f => f.t_name.Text = "copy");
+		fx.call(q, "l_save_as_Click", q, EventArgs.Empty);
+		fx.answer<LayoutNameForm>(f => f.t_name.Text = "form");
+		fx.call(q, "l_save_as_Click", q, EventArgs.Empty);
+		using (Bitmap bm = new Bitmap(dir + "/layout/copy.img")) Assert.Equal(400, bm.Width);
 	}
 
 	static Rectangle on_page(iitem it)
@@ -412,6 +422,12 @@ public class designer_tests
 		Assert.Single(p);
 		text_in_box(p[0], f);
 		Assert.True(pages.ink(p[0], pages.on_page(new Rectangle(250, 160, 100, 20), xl.margins, xl.scale)).IsEmpty);
+
+		// a page set up after the undo is the one printed and saved
+		dialogs.ok("andscape");
+		fx.call(q, "p_setup_Click", q, EventArgs.Empty);
+		Assert.True(xl.PageSetup.Landscape);
+		Assert.True(xl.PrintDoc.DefaultPageSettings.Landscape);
 	}
 
 	[Fact]
@@ -483,6 +499,9 @@ public class designer_tests
 		fx.call(q, "f_export_layout_Click", q, EventArgs.Empty);
 		foreach (string f in new string[] { "miraformviewlite.exe", "miraformviewlite.exe.config", "ixraren.dll", "help/miraformviewerlite.htm", "layout/layout.xml", "layout/layout.img" })
 			Assert.True(File.Exists(dir + "/runnable/" + f), f);
+		// exported again into the same folder, over the first
+		dialogs.file(dir + "/runnable");
+		fx.call(q, "f_export_layout_Click", q, EventArgs.Empty);
 
 		System.Diagnostics.Process p = System.Diagnostics.Process.Start("mono", "\"" + dir + "/runnable/miraformviewlite.exe\"");
 		try
