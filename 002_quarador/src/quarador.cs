@@ -1233,8 +1233,10 @@ namespace quarador
 				Utils.CurrentOptions.xl.ZoomedImage	=
 				Utils.CurrentOptions.xl.bmorig	= null;
 
-				if (File.Exists (Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img")) old_img = File.ReadAllBytes (Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img");
-				if (File.Exists (Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img")) File.Delete (Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img");
+				if (File.Exists (Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img")) {
+					old_img = File.ReadAllBytes (Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img");
+					File.Delete (Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img");
+				}
 				FileAttributes fa = File.GetAttributes (a_fn);
 		
 				if ((fa | FileAttributes.ReadOnly) != 0) {
