@@ -25,7 +25,7 @@ public class designer_tests
 
 	static iitem item(iitem it, int x, int y, int w, int h, bool sel)
 	{
-		it.Bounds = new Rectangle(x, y, w, h);
+		it.rect = new Rectangle(x, y, w, h);
 		it.IsSelected = sel;
 		xl.xitems.Add(it);
 		return it;
@@ -133,10 +133,10 @@ public class designer_tests
 		Assert.Equal(2, xl.xitems.Count);
 		iitem f = (iitem)xl.xitems[0], l = (iitem)xl.xitems[1];
 		Assert.Equal(2, f.get_xtype());
-		Assert.Equal(new Rectangle(50, 50, 101, 31), f.Bounds);
+		Assert.Equal(new Rectangle(50, 50, 101, 31), f.rect);
 		Assert.Equal(-1, f.xorder);
 		Assert.Equal(1, l.get_xtype());
-		Assert.Equal(new Rectangle(200, 200, 61, 21), l.Bounds);
+		Assert.Equal(new Rectangle(200, 200, 61, 21), l.rect);
 		Assert.Equal('N', q.mode);
 	}
 
@@ -152,7 +152,7 @@ public class designer_tests
 		// a click inside an item selects it alone, and dragging it moves it
 		drag(q, 60, 60, 70, 65);
 		Assert.True(a.IsSelected);
-		Assert.Equal(new Rectangle(60, 55, 40, 20), a.Bounds);
+		Assert.Equal(new Rectangle(60, 55, 40, 20), a.rect);
 
 		// a click on empty space clears, and the band picks up what it touches
 		fx.call(q, "img_panel_MouseDown", q, fx.mouse(20, 20));
@@ -186,8 +186,8 @@ public class designer_tests
 		fx.set(q, "m_x0", 0);
 		fx.set(q, "m_y0", 0);
 		fx.call(q, "do_move", 10, 5);
-		Assert.Equal(new Rectangle(x, y, w, h), it.Bounds);
-		Assert.Equal(new Rectangle(10, 10, 20, 20), other.Bounds);
+		Assert.Equal(new Rectangle(x, y, w, h), it.rect);
+		Assert.Equal(new Rectangle(10, 10, 20, 20), other.rect);
 	}
 
 	[Fact]
@@ -198,21 +198,21 @@ public class designer_tests
 		iitem it = item(new xfield(), 100, 100, 50, 40, true);
 		fx.set(q, "c_type", 0);
 		fx.call(q, "do_move", -500, -500);
-		Assert.Equal(new Point(1, 1), it.Bounds.Location);
+		Assert.Equal(new Point(1, 1), it.rect.Location);
 
-		it.Bounds = new Rectangle(370, 280, 50, 40);
+		it.rect = new Rectangle(370, 280, 50, 40);
 		fx.call(q, "do_move", (int)fx.get(q, "m_x0"), (int)fx.get(q, "m_y0"));
-		Assert.Equal(new Rectangle(370, 280, 29, 19), it.Bounds);
+		Assert.Equal(new Rectangle(370, 280, 29, 19), it.rect);
 
-		it.Bounds = new Rectangle(100, 100, 5, 5);
+		it.rect = new Rectangle(100, 100, 5, 5);
 		fx.set(q, "c_type", 7);
 		fx.set(q, "m_x0", 0);
 		fx.call(q, "do_move", -4, (int)fx.get(q, "m_y0"));
-		Assert.Equal(5, it.Bounds.Width);
+		Assert.Equal(5, it.rect.Width);
 		fx.set(q, "c_type", 5);
 		fx.set(q, "m_x0", 0);
 		fx.call(q, "do_move", 3, (int)fx.get(q, "m_y0"));
-		Assert.Equal(new Rectangle(103, 100, 2, 5), it.Bounds);
+		Assert.Equal(new Rectangle(103, 100, 2, 5), it.rect);
 	}
 
 	[Fact]
@@ -249,21 +249,21 @@ public class designer_tests
 		iitem a = item(new xfield(), 100, 50, 40, 20, true);
 		iitem b = item(new xfield(), 150, 90, 60, 30, false);
 		button(q, "align_toolBar_ButtonClick", "al");
-		Assert.Equal(150, b.Bounds.X);
+		Assert.Equal(150, b.rect.X);
 		b.IsSelected = true;
 		button(q, "align_toolBar_ButtonClick", "al");
-		Assert.Equal(100, b.Bounds.X);
+		Assert.Equal(100, b.rect.X);
 		Assert.True(Utils.CurrentOptions.undo.CanUndo());
 		fx.call(q, "e_sw_Click", q, EventArgs.Empty);
-		Assert.Equal(60, a.Bounds.Width);
+		Assert.Equal(60, a.rect.Width);
 		fx.call(q, "e_ab_Click", q, EventArgs.Empty);
-		Assert.Equal(120, a.Bounds.Bottom);
+		Assert.Equal(120, a.rect.Bottom);
 
 		// the widest reaches past the picture's right edge: it is cut back to the edge
-		a.Bounds = new Rectangle(380, 50, 40, 20);
+		a.rect = new Rectangle(380, 50, 40, 20);
 		fx.call(q, "e_sw_Click", q, EventArgs.Empty);
-		Assert.Equal(399, a.Bounds.Right);
-		Assert.Equal(60, b.Bounds.Width);
+		Assert.Equal(399, a.rect.Right);
+		Assert.Equal(60, b.rect.Width);
 	}
 
 	[Fact]
@@ -294,10 +294,10 @@ public class designer_tests
 		iitem a = item(new xfield(), 100, 200, 50, 30, false);
 		fx.call(q, "e_cw_Click", q, EventArgs.Empty);
 		Assert.Equal(new Size(300, 400), xl.bmorig.Size);
-		Assert.Equal(new Rectangle(70, 100, 30, 50), a.Bounds);
+		Assert.Equal(new Rectangle(70, 100, 30, 50), a.rect);
 		button(q, "toolBar1_ButtonClick", "ccw");
 		Assert.Equal(new Size(400, 300), xl.bmorig.Size);
-		Assert.Equal(new Rectangle(100, 200, 50, 30), a.Bounds);
+		Assert.Equal(new Rectangle(100, 200, 50, 30), a.rect);
 	}
 
 	[Fact]
@@ -310,7 +310,7 @@ public class designer_tests
 		Assert.Equal(200, xl.ZoomedImage.Width);
 		q.mode = 'F';
 		fx.call(q, "img_panel_MouseDown", q, fx.mouse(25, 30));
-		Assert.Equal(new Point(50, 60), ((iitem)xl.xitems[0]).Bounds.Location);
+		Assert.Equal(new Point(50, 60), ((iitem)xl.xitems[0]).rect.Location);
 		fx.call(q, "z_150_Click", q, EventArgs.Empty);
 		Assert.Equal(600, xl.ZoomedImage.Width);
 	}
@@ -326,7 +326,7 @@ public class designer_tests
 		Assert.Empty(xl.xitems);
 		fx.call(q, "e_redo_Click", q, EventArgs.Empty);
 		Assert.Single(xl.xitems);
-		Assert.Equal(new Rectangle(50, 50, 101, 31), ((iitem)xl.xitems[0]).Bounds);
+		Assert.Equal(new Rectangle(50, 50, 101, 31), ((iitem)xl.xitems[0]).rect);
 
 		// a new edit after an undo ends what could be redone
 		fx.call(q, "e_undo_Click", q, EventArgs.Empty);
@@ -366,7 +366,7 @@ public class designer_tests
 
 	static Rectangle on_page(iitem it)
 	{
-		return pages.on_page(it.Bounds, xl.margins, xl.scale);
+		return pages.on_page(it.rect, xl.margins, xl.scale);
 	}
 
 	static void text_in_box(Bitmap a_page, xlabel it)
@@ -416,7 +416,7 @@ public class designer_tests
 		drag(q, 60, 65, 260, 165);
 		fx.call(q, "e_undo_Click", q, EventArgs.Empty);
 		xlabel f = (xlabel)xl.xitems[0];
-		Assert.Equal(new Point(50, 60), f.Bounds.Location);
+		Assert.Equal(new Point(50, 60), f.rect.Location);
 
 		Bitmap[] p = pages.render(xl.PrintDoc, () => fx.call(q, "print", false));
 		Assert.Single(p);
@@ -444,7 +444,7 @@ public class designer_tests
 		fx.call(q, "r_export_pdf_Click", q, EventArgs.Empty);
 		// a page unit is a picture pixel: the field's text stands in its box as high as the label's
 		Bitmap page = pages.of_pdf(dir + "/form.pdf", 72)[0];
-		Rectangle field = pages.ink(page, f.Bounds), label = pages.ink(page, l.Bounds);
+		Rectangle field = pages.ink(page, f.rect), label = pages.ink(page, l.rect);
 		Assert.False(field.IsEmpty, "no field text in the PDF");
 		Assert.InRange(field.Height, label.Height - 1, label.Height + 1);
 		Assert.True(files.wait(() => File.Exists(opened) && File.ReadAllText(opened).Contains("form.pdf")));

@@ -83,7 +83,7 @@ public class lite_tests
 		fl.PrintBackground = false;
 		fl.margins = new System.Drawing.Printing.Margins(50, 60, 70, 80);
 		fenberia.xfield ff = new fenberia.xfield();
-		ff.Bounds = new Rectangle(10, 20, 30, 40);
+		ff.rect = new Rectangle(10, 20, 30, 40);
 		ff.text = "text";
 		ff.font = new Font("Arial", 12, FontStyle.Bold);
 		ff.color = Color.FromArgb(255, 1, 2, 3);

@@ -23,12 +23,12 @@ public class viewer_tests
 		for (int i = 0; i < 3; i++)
 		{
 			xfield f = new xfield();
-			f.Bounds = new Rectangle(20 + 180 * (i / 2), 20 + 40 * (i % 2), 100, 20);
+			f.rect = new Rectangle(20 + 180 * (i / 2), 20 + 40 * (i % 2), 100, 20);
 			f.xorder = order[i];
 			xl.xitems.Add(f);
 		}
 		xlabel l = new xlabel();
-		l.Bounds = new Rectangle(20, 100, 100, 20);
+		l.rect = new Rectangle(20, 100, 100, 20);
 		l.text = "label";
 		xl.xitems.Add(l);
 		Utils.save_layout(xl);
@@ -205,7 +205,7 @@ public class viewer_tests
 	// where item i of tile a_tile stands on a printed page
 	static Rectangle on_page(int i, int a_tile)
 	{
-		Rectangle r = ((iitem)xl.xitems[i]).Bounds;
+		Rectangle r = ((iitem)xl.xitems[i]).rect;
 		r.Offset(a_tile * xl.bmorig.Width, 0);
 		return pages.on_page(r, xl.margins, xl.scale);
 	}

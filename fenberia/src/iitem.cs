@@ -11,11 +11,11 @@ namespace fenberia
 	public interface iitem : ICloneable
 	{
 		int		get_xtype(); // type of the object
-		Rectangle Bounds { get; set; }
+		Rectangle rect { get; set; }
 		bool	IsSelected { get; set; }
 		int		xorder { get; set;} // ordering, used for sorting
 		[System.ComponentModel.Browsable(false)]
-		Color	SelectionColor { get; }
+		Color	SelectedColor { get; }
 		[System.ComponentModel.Browsable(false)]
 		Color	c_box { get; }
 
@@ -28,9 +28,9 @@ namespace fenberia
 		string to_csv();
 
 		// draw
-		void Draw(Graphics g, int a_zoom, bool draw_box);
+		void draw(Graphics g, int a_zoom, bool draw_box);
 		/// <summary>
-		/// Draws at origin x0, y0 with the given scale, unlike Draw, which takes a zoom.
+		/// Draws at origin x0, y0 with the given scale, unlike draw, which takes a zoom.
 		/// </summary>
 		void print(Graphics g, int x0, int y0, int scalse);
 		int check(int x, int y);

@@ -7,7 +7,7 @@ using System.Xml;
 namespace fenberia
 {
     [Serializable()] 
-    public partial class xlabel : iitem, ICloneable
+    public class xlabel : iitem, ICloneable
     {
         protected const int HandleHalfSize = 3;
 
@@ -21,6 +21,20 @@ namespace fenberia
         protected int m_xorder;
         protected HorizontalAlignment m_align;
         protected Color m_color;
+
+        /// <summary>
+        /// New items take the layout's defaults, with empty text, and xorder -1, "not mapped to
+        /// a column".
+        /// </summary>
+        public xlabel()
+        {
+            tagname = "xlabel";
+            m_font = (Font)Utils.CurrentOptions.xl.default_font.Clone();
+            m_color = Color.FromArgb(Utils.CurrentOptions.xl.default_color.ToArgb());
+            m_text = "";
+            m_xorder = -1;
+            m_align = HorizontalAlignment.Left;
+        }
 
         /// <summary>
         /// The alignment attribute is read first, then each known child element. Child elements
@@ -273,6 +287,16 @@ namespace fenberia
         /// </summary>
         public virtual string to_csv() { return ""; }
         public virtual int get_xtype() { return 1; }
+        protected void CopyTo(xlabel x)
+        {
+            x.m_font = (Font)m_font.Clone();
+            x.m_rect = m_rect;
+            x.m_text = m_text;
+            x.m_sel = m_sel;
+            x.m_xorder = m_xorder;
+            x.m_align = m_align;
+            x.m_color = m_color;
+        }
         /// <summary>
         /// A new xlabel is created so the clone keeps the exact runtime type, and the field values
         /// are then copied by CopyTo.

@@ -419,17 +419,17 @@ namespace fenberia
 			//ищем самый правый выбранный
 			foreach(iitem xi in xitems)
 			{
-				if (xi.IsSelected) x = System.Math.Max(x,xi.Bounds.Right);
+				if (xi.IsSelected) x = System.Math.Max(x,xi.rect.Right);
 			}
 
 			foreach(iitem xi in xitems)
 			{
 				if (xi.IsSelected) 
 				{
-					int dd = x - xi.Bounds.Right;
-					Rectangle rr = xi.Bounds;
+					int dd = x - xi.rect.Right;
+					Rectangle rr = xi.rect;
 					rr.Offset(dd,0);
-					xi.Bounds = rr;
+					xi.rect = rr;
 				}
 			}
 		}
@@ -442,17 +442,17 @@ namespace fenberia
 			//ищем самый левый выбранный
 			foreach(iitem xi in xitems)
 			{
-				if (xi.IsSelected) x = System.Math.Min(x,xi.Bounds.X);
+				if (xi.IsSelected) x = System.Math.Min(x,xi.rect.X);
 			}
 
 			foreach(iitem xi in xitems)
 			{
 				if (xi.IsSelected)
 				{
-					int dd = xi.Bounds.X - x;
-					Rectangle rr = xi.Bounds;
+					int dd = xi.rect.X - x;
+					Rectangle rr = xi.rect;
 					rr.Offset(-dd,0);
-					xi.Bounds = rr;
+					xi.rect = rr;
 				}
 			}			
 		}
@@ -464,17 +464,17 @@ namespace fenberia
 			//ищем самый верхний выбранный
 			foreach(iitem xi in xitems)
 			{
-				if (xi.IsSelected) x = System.Math.Min(x,xi.Bounds.Y);
+				if (xi.IsSelected) x = System.Math.Min(x,xi.rect.Y);
 			}
 
 			foreach(iitem xi in xitems)
 			{
 				if (xi.IsSelected)
 				{
-					int dd = xi.Bounds.Y - x;
-					Rectangle rr = xi.Bounds;
+					int dd = xi.rect.Y - x;
+					Rectangle rr = xi.rect;
 					rr.Offset(0,-dd);
-					xi.Bounds = rr;
+					xi.rect = rr;
 				}
 			}			
 		}
@@ -485,17 +485,17 @@ namespace fenberia
 			//ищем самый нижний выбранный
 			foreach(iitem xi in xitems)
 			{
-				if (xi.IsSelected) x = System.Math.Max(x,xi.Bounds.Bottom);
+				if (xi.IsSelected) x = System.Math.Max(x,xi.rect.Bottom);
 			}
 
 			foreach(iitem xi in xitems)
 			{
 				if (xi.IsSelected)
 				{
-					int dd = x - xi.Bounds.Bottom;
-					Rectangle rr = xi.Bounds;
+					int dd = x - xi.rect.Bottom;
+					Rectangle rr = xi.rect;
 					rr.Offset(0,dd);
-					xi.Bounds = rr;
+					xi.rect = rr;
 				}
 			}			
 		}
@@ -507,18 +507,18 @@ namespace fenberia
 			//ищем самый широкий выбранный
 			foreach(iitem xi in xitems)
 			{
-				if (xi.IsSelected) x = System.Math.Max(x,xi.Bounds.Width);
+				if (xi.IsSelected) x = System.Math.Max(x,xi.rect.Width);
 			}
 
 			foreach(iitem xi in xitems)
 			{
 				if (xi.IsSelected)
 				{
-					Rectangle rr = xi.Bounds;
+					Rectangle rr = xi.rect;
 					rr.Width = x;
 					if (rr.Right >= bmorig.Width - 1)
 						rr.Width  -=  (1 + rr.Right - bmorig.Width);							
-					xi.Bounds = rr;
+					xi.rect = rr;
 				}
 			}			
 		}
@@ -529,16 +529,16 @@ namespace fenberia
 			//ищем самый узкий выбранный
 			foreach(iitem xi in xitems)
 			{
-				if (xi.IsSelected) x = System.Math.Min(x,xi.Bounds.Width);
+				if (xi.IsSelected) x = System.Math.Min(x,xi.rect.Width);
 			}
 
 			foreach(iitem xi in xitems)
 			{
 				if (xi.IsSelected)
 				{
-					Rectangle rr = xi.Bounds;
+					Rectangle rr = xi.rect;
 					rr.Width = x;
-					xi.Bounds = rr;
+					xi.rect = rr;
 				}
 			}					
 		}
@@ -551,19 +551,19 @@ namespace fenberia
 			//ищем самый высокий выбранный
 			foreach(iitem xi in xitems)
 			{
-				if (xi.IsSelected) x = System.Math.Max(x,xi.Bounds.Height);
+				if (xi.IsSelected) x = System.Math.Max(x,xi.rect.Height);
 			}
 
 			foreach(iitem xi in xitems)
 			{
 				if (xi.IsSelected)
 				{
-					Rectangle rr = xi.Bounds;
+					Rectangle rr = xi.rect;
 					rr.Height = x;
 					// This is the same clamp applied to the bottom edge against the image height.
 					if (rr.Bottom >= bmorig.Height - 1)
 						rr.Height  -=  (1 + rr.Bottom - bmorig.Height);										
-					xi.Bounds = rr;
+					xi.rect = rr;
 				}
 				}			
 		}
@@ -574,16 +574,16 @@ namespace fenberia
 			//ищем самый низкий выбранный
 			foreach(iitem xi in xitems)
 			{
-				if (xi.IsSelected) x = System.Math.Min(x,xi.Bounds.Height);
+				if (xi.IsSelected) x = System.Math.Min(x,xi.rect.Height);
 			}
 
 			foreach(iitem xi in xitems)
 			{
 				if (xi.IsSelected)
 				{
-					Rectangle rr = xi.Bounds;
+					Rectangle rr = xi.rect;
 					rr.Height = x;
-					xi.Bounds = rr;
+					xi.rect = rr;
 				}
 			}					
 		}
@@ -641,7 +641,7 @@ namespace fenberia
 			{
 				// Type 1 items are burned into the JPEG background. Type 2 fields are added
 				// separately as PDF text below.
-				if (xi.get_xtype()==1) xi.Draw(g,100,false);
+				if (xi.get_xtype()==1) xi.draw(g,100,false);
 			}
 
 			g.Dispose();

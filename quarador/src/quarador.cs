@@ -1620,7 +1620,7 @@ namespace quarador
 			else return;
 			
 			a_item.IsSelected = true;
-			a_item.Bounds = new Rectangle (x,y,1,1);
+			a_item.rect = new Rectangle (x,y,1,1);
 			m_x0 = x;
 			m_y0 = y;
 			Utils.CurrentOptions.xl.xitems.Add (a_item);
@@ -1712,7 +1712,7 @@ namespace quarador
 			// The rubber band only adds items and never deselects any while it is dragged. The
 			// property grid is refreshed only when something new was picked up.
 			foreach (iitem item in Utils.CurrentOptions.xl.xitems)  if (!item.IsSelected) {
-				if (item.Bounds.IntersectsWith(r1)) {
+				if (item.rect.IntersectsWith(r1)) {
 					item.IsSelected = true;
 					sel_changed = true;
 				}
@@ -1731,7 +1731,7 @@ namespace quarador
 					m_y0 = y;
 					continue;
 				}
-				Rectangle r = item.Bounds;
+				Rectangle r = item.rect;
 				switch (c_type) {
 					// c_type comes from item.check: 0 moves the item, 1 to 4 are the nw, ne, sw
 					// and se corners, 5 to 8 are the west, north, east and south edges.
@@ -1818,7 +1818,7 @@ namespace quarador
 				if (r.X+r.Width  >= iw-1) r.Width  = iw-1 - r.X;
 				if (r.Y+r.Height >= ih-1) r.Height = ih-1 - r.Y;
 
-				item.Bounds = r;
+				item.rect = r;
 			}
 			// The reference point moves to the current position so the next call applies only the
 			// new motion, not the whole drag again.
@@ -1870,7 +1870,7 @@ namespace quarador
    			iitem	item;
 			foreach (object i in Utils.CurrentOptions.xl.xitems) {
 				item = (iitem) i;
-				item.Draw (g,Utils.CurrentOptions.xl.ZoomPercent,true);
+				item.draw (g,Utils.CurrentOptions.xl.ZoomPercent,true);
 			}
 
 			if (selecting) {
