@@ -33,13 +33,13 @@ namespace miraformviewlite
 			help.MenuItems.Add ("Help", delegate {
 				// Mono hands no document to the desktop: xdg-open opens it there
 				string h = exepath + "/help/miraformviewerlite.htm";
-				if (!File.Exists (h)) u.mb_ok ("Cannot find help file " + h);
+				if (!File.Exists (h)) Utils.ShowOk ("Cannot find help file " + h);
 				else if (Path.DirectorySeparatorChar == '/') System.Diagnostics.Process.Start ("xdg-open", "\"" + h + "\"");
 				else System.Diagnostics.Process.Start (h);
 			});
 			Menu = new MainMenu (new MenuItem[] { file, help });
 
-			xlayout xl = u.load_layout (args.Length >= 2 ? args[0] : exepath + "/layout", args.Length >= 2 ? args[1] : "layout");
+			xlayout xl = Utils.load_layout (args.Length >= 2 ? args[0] : exepath + "/layout", args.Length >= 2 ? args[1] : "layout");
 			xl.pd.PrintPage += new System.Drawing.Printing.PrintPageEventHandler (xl.pd_PrintPage);
 			xl.load_image (img_panel);
 			// Under Mono a label shows no text over a picture of 24 bits a pixel, such as a JPEG:
@@ -54,33 +54,33 @@ namespace miraformviewlite
 
 		private void img_panel_Paint (object sender, PaintEventArgs e)
 		{
-			if (u.xo.xl.bmzoom != null && u.xo.xl.bg)
-				e.Graphics.DrawImageUnscaled (u.xo.xl.bmzoom, img_panel.AutoScrollPosition.X, img_panel.AutoScrollPosition.Y);
+			if (Utils.CurrentOptions.xl.bmzoom != null && Utils.CurrentOptions.xl.bg)
+				e.Graphics.DrawImageUnscaled (Utils.CurrentOptions.xl.bmzoom, img_panel.AutoScrollPosition.X, img_panel.AutoScrollPosition.Y);
 		}
 
 		// what was typed goes into the items before they are printed
 		private void form_to_xl ()
 		{
-			foreach (iitem it in u.xo.xl.xitems) it.from_form ();
+			foreach (iitem it in Utils.CurrentOptions.xl.xitems) it.from_form ();
 		}
 
 		// as in the viewer, nothing is printed while there is no picture
 		public void print_preview ()
 		{
-			if (u.xo.xl.bmorig == null) return;
+			if (Utils.CurrentOptions.xl.bmorig == null) return;
 			form_to_xl ();
 			PrintPreviewForm pp = new PrintPreviewForm ();
-			pp.PreviewControl.Document = u.xo.xl.pd;
+			pp.PreviewControl.Document = Utils.CurrentOptions.xl.pd;
 			pp.ShowDialog ();
 		}
 
 		public void print ()
 		{
-			if (u.xo.xl.bmorig == null) return;
+			if (Utils.CurrentOptions.xl.bmorig == null) return;
 			form_to_xl ();
 			// with Fit to Page on, printed at the scale that the preview shows
-			u.xo.xl.calc_scale ();
-			u.xo.xl.pd.Print ();
+			Utils.CurrentOptions.xl.calc_scale ();
+			Utils.CurrentOptions.xl.pd.Print ();
 		}
 
 		[STAThread]

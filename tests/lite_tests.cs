@@ -9,13 +9,13 @@ using miraformviewlite;
 
 public class lite_tests
 {
-	static ixraren.xlayout xl { get { return u.xo.xl; } }
+	static ixraren.xlayout xl { get { return Utils.CurrentOptions.xl; } }
 
 	// the lite viewer on a layout that the designer's library saved
 	static lite_form start(out string dir)
 	{
 		dir = viewer_tests.layout();
-		u.xo = new ixraren.Options();
+		Utils.CurrentOptions = new ixraren.Options();
 		return new lite_form(new string[] { dir + "/layout", "form" });
 	}
 
@@ -63,7 +63,7 @@ public class lite_tests
 	public void without_a_picture_print_preview_does_nothing()
 	{
 		string dir = viewer_tests.layout();
-		u.xo = new ixraren.Options();
+		Utils.CurrentOptions = new ixraren.Options();
 		lite_form f = new lite_form(new string[] { dir + "/layout", "missing" });
 		bool opened = false;
 		fx.answer<ixraren.PrintPreviewForm>(p => opened = true);
@@ -92,8 +92,8 @@ public class lite_tests
 		fl.xitems.Add(new fenberia.xlabel());
 		fenberia.Utils.save_layout(fl);
 
-		u.xo = new ixraren.Options();
-		u.load_layout(dir + "/layout", "form");
+		Utils.CurrentOptions = new ixraren.Options();
+		Utils.load_layout(dir + "/layout", "form");
 		Assert.True(xl.bg);
 		Assert.False(xl.fit);
 		Assert.False(xl.PrintBackground);
@@ -118,7 +118,7 @@ public class lite_tests
 	[Fact]
 	public void calc_scale_fits_the_picture_to_the_page_when_fit_is_on()
 	{
-		u.xo = new ixraren.Options();
+		Utils.CurrentOptions = new ixraren.Options();
 		xl.bmorig = new Bitmap(400, 300);
 		xl.pgs.PaperSize = new System.Drawing.Printing.PaperSize("test", 850, 1100);
 		xl.calc_scale();

@@ -230,16 +230,16 @@ namespace ixraren
 			// Turns off screen_to_xl while the fields are filled, because each Text assignment
 			// fires a TextChanged handler that would write partly loaded values back.
 			ui = false;
-			m_left.Text = u.to_inch(u.xo.xl.margins.Left);
-			m_right.Text = u.to_inch(u.xo.xl.margins.Right);
-			m_top.Text = u.to_inch(u.xo.xl.margins.Top);
-			m_bottom.Text = u.to_inch(u.xo.xl.margins.Bottom);
-			m_fit.Checked = u.xo.xl.fit;
+			m_left.Text = Utils.to_inch(Utils.CurrentOptions.xl.margins.Left);
+			m_right.Text = Utils.to_inch(Utils.CurrentOptions.xl.margins.Right);
+			m_top.Text = Utils.to_inch(Utils.CurrentOptions.xl.margins.Top);
+			m_bottom.Text = Utils.to_inch(Utils.CurrentOptions.xl.margins.Bottom);
+			m_fit.Checked = Utils.CurrentOptions.xl.fit;
 			// Recomputed before display so the scale box shows the value that fit produces.
-			u.xo.xl.calc_scale();
-			m_scale.Text = u.to_inch(u.xo.xl.scale);
+			Utils.CurrentOptions.xl.calc_scale();
+			m_scale.Text = Utils.to_inch(Utils.CurrentOptions.xl.scale);
 			// With fit on, the scale is computed, so the box is read-only.
-			m_scale.ReadOnly = u.xo.xl.fit;
+			m_scale.ReadOnly = Utils.CurrentOptions.xl.fit;
 			PreviewControl.InvalidatePreview();
 			ui = true;
 		}
@@ -247,25 +247,25 @@ namespace ixraren
 		{
 			if( ui )
 			{
-				u.xo.xl.margins.Left = u.from_inch(m_left.Text);
-				u.xo.xl.margins.Right = u.from_inch(m_right.Text);
-				u.xo.xl.margins.Top = u.from_inch(m_top.Text);
-				u.xo.xl.margins.Bottom = u.from_inch(m_bottom.Text);
-				u.xo.xl.fit= m_fit.Checked;
-				u.xo.xl.scale= u.from_inch(m_scale.Text);
+				Utils.CurrentOptions.xl.margins.Left = Utils.from_inch(m_left.Text);
+				Utils.CurrentOptions.xl.margins.Right = Utils.from_inch(m_right.Text);
+				Utils.CurrentOptions.xl.margins.Top = Utils.from_inch(m_top.Text);
+				Utils.CurrentOptions.xl.margins.Bottom = Utils.from_inch(m_bottom.Text);
+				Utils.CurrentOptions.xl.fit= m_fit.Checked;
+				Utils.CurrentOptions.xl.scale= Utils.from_inch(m_scale.Text);
 
 		        // A zero or negative scale falls back to 100.
-		        if(u.xo.xl.scale<=0)
+		        if(Utils.CurrentOptions.xl.scale<=0)
 				{
-					u.xo.xl.scale = 100;
-					m_scale.Text = u.to_inch(u.xo.xl.scale);
+					Utils.CurrentOptions.xl.scale = 100;
+					m_scale.Text = Utils.to_inch(Utils.CurrentOptions.xl.scale);
 				}
-				m_scale.ReadOnly = u.xo.xl.fit;
+				m_scale.ReadOnly = Utils.CurrentOptions.xl.fit;
 				// Fit overrides whatever scale was typed.
-				if(u.xo.xl.fit)
+				if(Utils.CurrentOptions.xl.fit)
 				{
-					u.xo.xl.calc_scale();
-					m_scale.Text = u.to_inch(u.xo.xl.scale);
+					Utils.CurrentOptions.xl.calc_scale();
+					m_scale.Text = Utils.to_inch(Utils.CurrentOptions.xl.scale);
 				}
 				
 				PreviewControl.InvalidatePreview();
@@ -275,7 +275,7 @@ namespace ixraren
 		private void b_print_Click(object sender, System.EventArgs e)
 		{
 			printer_controller();
-			u.xo.xl.pd.Print();
+			Utils.CurrentOptions.xl.pd.Print();
 		}
 
 		/// <summary>
@@ -286,7 +286,7 @@ namespace ixraren
 		private void printer_controller()
 		{
 			if (System.IO.Path.DirectorySeparatorChar == '/')
-				u.xo.xl.pd.PrintController = new StandardPrintController();
+				Utils.CurrentOptions.xl.pd.PrintController = new StandardPrintController();
 		}
 
 		protected override void OnClosed(System.EventArgs e)
@@ -327,7 +327,7 @@ namespace ixraren
 			}
 			if( !ok )
 			{
-				u.mb_ok(m);
+				Utils.ShowOk(m);
 			}
 			return ok;
 		}

@@ -17,13 +17,13 @@ namespace ixraren
 		    tagname = "xfield";
 		    // New fields take the layout default font so they have a font before from_xml or the
 		    // user sets one.
-		    font = u.xo.xl.DefaultFont;
+		    font = Utils.CurrentOptions.xl.DefaultFont;
         }
 		public override void add_to_panel (Panel a_panel)
 		{
 			TextBox lt = new TextBox ();
-			Rectangle rx = new Rectangle (rect.X * u.xo.zoom / 20, rect.Y * u.xo.zoom / 20, rect.Width * u.xo.zoom / 20, rect.Height * u.xo.zoom / 20);
-			float ow = 1.0F * font.Size * u.xo.zoom / 20.0F;
+			Rectangle rx = new Rectangle (rect.X * Utils.CurrentOptions.zoom / 20, rect.Y * Utils.CurrentOptions.zoom / 20, rect.Width * Utils.CurrentOptions.zoom / 20, rect.Height * Utils.CurrentOptions.zoom / 20);
+			float ow = 1.0F * font.Size * Utils.CurrentOptions.zoom / 20.0F;
 
 			Font tf = new Font (font.FontFamily, ow, font.Style, font.Unit, font.GdiCharSet, font.GdiVerticalFont);
 

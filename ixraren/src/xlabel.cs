@@ -32,13 +32,13 @@ namespace ixraren
 		/// </summary>
 		public virtual void from_xml (XmlNode a_node)
 		{
-			m_align = u.attr_to_align (a_node.Attributes["align"]);
+			m_align = Utils.attr_to_align (a_node.Attributes["align"]);
 			foreach (XmlNode it in a_node.ChildNodes)
 			{
 				if (it.Name == "text") text = it.InnerText;
-                    else if (it.Name == "font") font = u.attr_to_font (it.Attributes);
-                        else if (it.Name == "rect") rect = u.attr_to_rect (it.Attributes);
-                            else if (it.Name == "color") color = u.attr_to_color (it.Attributes);
+                    else if (it.Name == "font") font = Utils.attr_to_font (it.Attributes);
+                        else if (it.Name == "rect") rect = Utils.attr_to_rect (it.Attributes);
+                            else if (it.Name == "color") color = Utils.attr_to_color (it.Attributes);
 			}
 		}
 		/// <summary>
@@ -87,18 +87,18 @@ namespace ixraren
 		/// </summary>
 		public virtual void print (Graphics g)
 		{
-			int ax0 = u.xo.xl.margins.Left + rect.X * u.xo.xl.scale / 100;
-			int ay0 = u.xo.xl.margins.Top + rect.Y * u.xo.xl.scale / 100;
+			int ax0 = Utils.CurrentOptions.xl.margins.Left + rect.X * Utils.CurrentOptions.xl.scale / 100;
+			int ay0 = Utils.CurrentOptions.xl.margins.Top + rect.Y * Utils.CurrentOptions.xl.scale / 100;
 			// Width and height are scaled but not offset by the margins.
-			int ax1 = rect.Width * u.xo.xl.scale / 100;
-			int ay1 = rect.Height * u.xo.xl.scale / 100;
+			int ax1 = rect.Width * Utils.CurrentOptions.xl.scale / 100;
+			int ay1 = rect.Height * Utils.CurrentOptions.xl.scale / 100;
 			RectangleF rt = new RectangleF (ax0, ay0, ax1, ay1);
 			Brush brush = new SolidBrush (color);
 			// The font size is scaled with the same percentage so text keeps its proportion to the
 			// box.
-			Font nt = new Font (font.Name, font.Size * u.xo.xl.scale / 100f, font.Style);
+			Font nt = new Font (font.Name, font.Size * Utils.CurrentOptions.xl.scale / 100f, font.Style);
 			System.Drawing.StringFormat sf = new System.Drawing.StringFormat ();
-			sf.Alignment = u.horizontal_to_string (m_align);
+			sf.Alignment = Utils.horizontal_to_string (m_align);
 			g.DrawString (text, nt, brush, rt, sf);
 			brush.Dispose (); nt.Dispose (); sf.Dispose ();
 		}
@@ -123,12 +123,12 @@ namespace ixraren
 			draw_big_box (g, ax0, ay0, ax1, ay1, m_pen);
 			RectangleF rt = new RectangleF (ax0, ay0, ax1 - ax0, ay1 - ay0);
 			Brush brush = new SolidBrush (color);
-			// The text size follows u.xo.zoom rather than a_zoom, so the two must agree for text
-			// to fit its box.
-			float ow = 1.0F * font.Size * u.xo.zoom / 20.0F;
+			// The text size follows Utils.CurrentOptions.zoom rather than a_zoom, so the two must
+			// agree for text to fit its box.
+			float ow = 1.0F * font.Size * Utils.CurrentOptions.zoom / 20.0F;
 			Font nt = new Font (font.FontFamily, ow, font.Style, font.Unit, font.GdiCharSet, font.GdiVerticalFont);
 			System.Drawing.StringFormat sf = new System.Drawing.StringFormat ();
-			sf.Alignment = u.horizontal_to_string (m_align);
+			sf.Alignment = Utils.horizontal_to_string (m_align);
 			g.DrawString (text, nt, brush, rt, sf);
 			m_pen.Dispose (); brush.Dispose (); nt.Dispose (); sf.Dispose ();
     }
@@ -180,8 +180,8 @@ namespace ixraren
 		{
 			Label lt = new Label ();
 
-			Rectangle rx = new Rectangle (rect.X * u.xo.zoom / 20, rect.Y * u.xo.zoom / 20, rect.Width * u.xo.zoom / 20, rect.Height * u.xo.zoom / 20);
-			float ow = 1.0F * font.Size * u.xo.zoom / 20.0F;
+			Rectangle rx = new Rectangle (rect.X * Utils.CurrentOptions.zoom / 20, rect.Y * Utils.CurrentOptions.zoom / 20, rect.Width * Utils.CurrentOptions.zoom / 20, rect.Height * Utils.CurrentOptions.zoom / 20);
+			float ow = 1.0F * font.Size * Utils.CurrentOptions.zoom / 20.0F;
 			// The control font scales with zoom the same way as in draw, so the editor matches the
 			// outline.
 			Font tf = new Font (font.FontFamily, ow, font.Style, font.Unit, font.GdiCharSet, font.GdiVerticalFont);
@@ -191,7 +191,7 @@ namespace ixraren
 			lt.BorderStyle = BorderStyle.None;
 			lt.BringToFront ();
 			lt.BackColor = Color.Transparent;
-			lt.TextAlign = u.horizontal_to_content (m_align);
+			lt.TextAlign = Utils.horizontal_to_content (m_align);
 			lt.ForeColor = color;
 			if (xcontrol != null) { a_panel.Controls.Remove (xcontrol); xcontrol.Dispose (); }
 			a_panel.Controls.Add (lt);

@@ -85,10 +85,10 @@ namespace ixraren
 		/// </summary>
 		public void zoom (Panel img_panel)
 		{
-		    if (u.xo.zoom != 20)
+		    if (Utils.CurrentOptions.zoom != 20)
 			{
-				bm_x = bmorig.Width * u.xo.zoom / 20;
-				bm_y = bmorig.Height * u.xo.zoom / 20;
+				bm_x = bmorig.Width * Utils.CurrentOptions.zoom / 20;
+				bm_y = bmorig.Height * Utils.CurrentOptions.zoom / 20;
 				bmzoom = new Bitmap (bm_x, bm_y, PixelFormat.Format32bppArgb);
 				Graphics g = Graphics.FromImage (bmzoom);
 				g.Clear (Color.White);

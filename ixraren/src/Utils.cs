@@ -19,22 +19,22 @@ namespace ixraren
 	/// Utilities of the lite viewer's library: the current options, the layout read, and the
 	/// conversions its items use.
 	/// </summary>
-	public class u
+	public class Utils
 	{
-		public static Options xo = new Options ();
+		public static Options CurrentOptions = new Options ();
 
-		public static void mb_ok (string a_q)
+		public static void ShowOk (string a_q)
 		{
 			MessageBox.Show (a_q, "Gartalia Form", MessageBoxButtons.OK);
 		}
 
 		/// <summary>
-		/// Reads a_path/a_name.xml into xo.xl: the page settings of the Layout element and its
-		/// xfield and xlabel items. Attributes that are missing or unreadable keep their values.
+		/// Reads a_path/a_name.xml into CurrentOptions.xl: the page settings of the Layout element
+		/// and its xfield and xlabel items. Attributes that are missing or unreadable keep their values.
 		/// </summary>
 		public static xlayout load_layout (string a_path, string a_name)
 		{
-			xlayout xl = xo.xl;
+			xlayout xl = CurrentOptions.xl;
 			xl.path = a_path;
 			xl.xname = a_name;
 			string fn = a_path + "/" + a_name + ".xml";
