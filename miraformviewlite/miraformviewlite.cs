@@ -40,22 +40,22 @@ namespace miraformviewlite
 			Menu = new MainMenu (new MenuItem[] { file, help });
 
 			xlayout xl = Utils.load_layout (args.Length >= 2 ? args[0] : exepath + "/layout", args.Length >= 2 ? args[1] : "layout");
-			xl.pd.PrintPage += new System.Drawing.Printing.PrintPageEventHandler (xl.pd_PrintPage);
+			xl.PrintDoc.PrintPage += new System.Drawing.Printing.PrintPageEventHandler (xl.pd_PrintPage);
 			xl.load_image (img_panel);
 			// Under Mono a label shows no text over a picture of 24 bits a pixel, such as a JPEG:
 			// the picture is shown from a 32-bit copy, at the resolution that load_image gave it
-			if (xl.bmzoom != null)
+			if (xl.ZoomedImage != null)
 			{
-				xl.bmzoom = new Bitmap (xl.bmzoom);
-				xl.bmzoom.SetResolution (xl.bmorig.HorizontalResolution, xl.bmorig.VerticalResolution);
+				xl.ZoomedImage = new Bitmap (xl.ZoomedImage);
+				xl.ZoomedImage.SetResolution (xl.bmorig.HorizontalResolution, xl.bmorig.VerticalResolution);
 			}
 			foreach (iitem it in xl.xitems) it.add_to_panel (img_panel);
 		}
 
 		private void img_panel_Paint (object sender, PaintEventArgs e)
 		{
-			if (Utils.CurrentOptions.xl.bmzoom != null && Utils.CurrentOptions.xl.bg)
-				e.Graphics.DrawImageUnscaled (Utils.CurrentOptions.xl.bmzoom, img_panel.AutoScrollPosition.X, img_panel.AutoScrollPosition.Y);
+			if (Utils.CurrentOptions.xl.ZoomedImage != null && Utils.CurrentOptions.xl.HasBackground)
+				e.Graphics.DrawImageUnscaled (Utils.CurrentOptions.xl.ZoomedImage, img_panel.AutoScrollPosition.X, img_panel.AutoScrollPosition.Y);
 		}
 
 		// what was typed goes into the items before they are printed
@@ -70,7 +70,7 @@ namespace miraformviewlite
 			if (Utils.CurrentOptions.xl.bmorig == null) return;
 			form_to_xl ();
 			PrintPreviewForm pp = new PrintPreviewForm ();
-			pp.PreviewControl.Document = Utils.CurrentOptions.xl.pd;
+			pp.PreviewControl.Document = Utils.CurrentOptions.xl.PrintDoc;
 			pp.ShowDialog ();
 		}
 
@@ -80,7 +80,7 @@ namespace miraformviewlite
 			form_to_xl ();
 			// with Fit to Page on, printed at the scale that the preview shows
 			Utils.CurrentOptions.xl.calc_scale ();
-			Utils.CurrentOptions.xl.pd.Print ();
+			Utils.CurrentOptions.xl.PrintDoc.Print ();
 		}
 
 		[STAThread]

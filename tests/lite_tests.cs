@@ -94,7 +94,7 @@ public class lite_tests
 
 		Utils.CurrentOptions = new ixraren.Options();
 		Utils.load_layout(dir + "/layout", "form");
-		Assert.True(xl.bg);
+		Assert.True(xl.HasBackground);
 		Assert.False(xl.fit);
 		Assert.False(xl.PrintBackground);
 		Assert.Equal(80, xl.scale);
@@ -120,7 +120,7 @@ public class lite_tests
 	{
 		Utils.CurrentOptions = new ixraren.Options();
 		xl.bmorig = new Bitmap(400, 300);
-		xl.pgs.PaperSize = new System.Drawing.Printing.PaperSize("test", 850, 1100);
+		xl.PageSetup.PaperSize = new System.Drawing.Printing.PaperSize("test", 850, 1100);
 		xl.calc_scale();
 		Assert.Equal(162, xl.scale);
 		xl.bmorig = new Bitmap(300, 1000);

@@ -275,7 +275,7 @@ namespace ixraren
 		private void b_print_Click(object sender, System.EventArgs e)
 		{
 			printer_controller();
-			Utils.CurrentOptions.xl.pd.Print();
+			Utils.CurrentOptions.xl.PrintDoc.Print();
 		}
 
 		/// <summary>
@@ -286,7 +286,7 @@ namespace ixraren
 		private void printer_controller()
 		{
 			if (System.IO.Path.DirectorySeparatorChar == '/')
-				Utils.CurrentOptions.xl.pd.PrintController = new StandardPrintController();
+				Utils.CurrentOptions.xl.PrintDoc.PrintController = new StandardPrintController();
 		}
 
 		protected override void OnClosed(System.EventArgs e)

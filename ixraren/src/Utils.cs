@@ -44,7 +44,7 @@ namespace ixraren
 			doc.XmlResolver = null;
 			doc.Load (fn);
 			XmlElement el = doc.DocumentElement;
-			xl.bg = el.GetAttribute ("bg") == "True";
+			xl.HasBackground = el.GetAttribute ("bg") == "True";
 			xl.fit = el.GetAttribute ("fit") != "False";
 			xl.PrintBackground = el.GetAttribute ("PrintBackground") != "False";
 			xl.margins.Left = to_int (el.GetAttribute ("m_left"), xl.margins.Left);

@@ -24,32 +24,32 @@ namespace ixraren
 		public Margins margins = new Margins (100, 100, 100, 100);
 		public bool fit = true;
 		public Font default_font = new Font ("Arial", 10);
-		public bool bg = false;
+		public bool HasBackground = false;
 		public int scale = 100;
 		public string path = "";
 		public Bitmap bmorig = null;
-		public Bitmap bmzoom = null;
-		public PageSettings pgs = new PageSettings ();
-		public PrinterSettings prs = new PrinterSettings ();
-		public PrintDocument pd = new PrintDocument ();
+		public Bitmap ZoomedImage = null;
+		public PageSettings PageSetup = new PageSettings ();
+		public PrinterSettings PrinterConfig = new PrinterSettings ();
+		public PrintDocument PrintDoc = new PrintDocument ();
 		public bool m_print_bg = true;
 		/// <summary>
-		/// The print document shares these settings objects, so later changes to pgs or prs reach
-		/// pd.
+		/// The print document shares these settings objects, so later changes to PageSetup or
+		/// PrinterConfig reach PrintDoc.
 		/// </summary>
 		public xlayout ()
 		{
-			pd.PrinterSettings = prs;
-			pd.DefaultPageSettings = pgs;
+			PrintDoc.PrinterSettings = PrinterConfig;
+			PrintDoc.DefaultPageSettings = PageSetup;
 		}
 
 		/// <summary>
-		/// Loads path/xname.img only when bg is set; on any failure both bitmaps are cleared and
-		/// false is returned.
+		/// Loads path/xname.img only when HasBackground is set; on any failure both bitmaps are
+		/// cleared and false is returned.
 		/// </summary>
 		public bool load_image (Panel img_panel)
 		{
-		    if (bg == false) return false;
+		    if (HasBackground == false) return false;
 		    try
 			{
 				if (System.IO.File.Exists (path + "/" + xname + ".img"))
@@ -57,24 +57,24 @@ namespace ixraren
 					// A bitmap reads from its stream as long as it lives: it gets one of its own, and
 					// the file is not held open.
 					System.IO.MemoryStream fs = new System.IO.MemoryStream (System.IO.File.ReadAllBytes (path + "/" + xname + ".img"));
-					bmzoom = bmorig = new Bitmap (fs); 
+					ZoomedImage = bmorig = new Bitmap (fs); 
 					Graphics g = img_panel.CreateGraphics ();
 					// Matching the screen DPI makes the image draw at its pixel size instead of
 					// its stored resolution.
 					bmorig.SetResolution (g.DpiX, g.DpiY);
-					bmzoom.SetResolution (g.DpiX, g.DpiY);
+					ZoomedImage.SetResolution (g.DpiX, g.DpiY);
 					g.Dispose ();
 				}
 				else
 				{
-					bmzoom = bmorig = null;
+					ZoomedImage = bmorig = null;
 					return false;
 			    }
 				zoom (img_panel);
 		    }
 		    catch (Exception)
 			{
-				bmzoom = bmorig = null;
+				ZoomedImage = bmorig = null;
 				return false;
 		    }
 		    return true;
@@ -89,8 +89,8 @@ namespace ixraren
 			{
 				bm_x = bmorig.Width * Utils.CurrentOptions.zoom / 20;
 				bm_y = bmorig.Height * Utils.CurrentOptions.zoom / 20;
-				bmzoom = new Bitmap (bm_x, bm_y, PixelFormat.Format32bppArgb);
-				Graphics g = Graphics.FromImage (bmzoom);
+				ZoomedImage = new Bitmap (bm_x, bm_y, PixelFormat.Format32bppArgb);
+				Graphics g = Graphics.FromImage (ZoomedImage);
 				g.Clear (Color.White);
 				Rectangle dr = new Rectangle (0, 0, bm_x, bm_y);
 				g.DrawImage (bmorig, dr);
@@ -100,7 +100,7 @@ namespace ixraren
 			{
 				bm_x = bmorig.Width;
 				bm_y = bmorig.Height;
-				bmzoom = bmorig;
+				ZoomedImage = bmorig;
 		    }
 		    Size sz = new Size (bm_x, bm_y);
             img_panel.AutoScrollMinSize = sz;
@@ -114,14 +114,14 @@ namespace ixraren
 		    // Under Mono a printer's Graphics places text in points and shapes in hundredths of an
 		    // inch: as points scaled by 0.72 both are in hundredths of an inch, as on Windows. The
 		    // scale is set, not added, and a preview page is in hundredths of an inch already.
-		    if (Path.DirectorySeparatorChar == '/' && !pd.PrintController.IsPreview)
+		    if (Path.DirectorySeparatorChar == '/' && !PrintDoc.PrintController.IsPreview)
 			{
 				g.PageUnit = GraphicsUnit.Point;
 				g.Transform = new System.Drawing.Drawing2D.Matrix (0.72f, 0, 0, 0.72f, 0, 0);
 			}
 		    // The background is drawn only when an image is loaded, enabled for the layout and
 		    // chosen for printing.
-		    if (bmorig != null && this.bg && this.PrintBackground)
+		    if (bmorig != null && this.HasBackground && this.PrintBackground)
 			{
 				Rectangle dr = new Rectangle (
 					margins.Left,
@@ -147,8 +147,8 @@ namespace ixraren
 		{
 		    if (this.fit)
 			{
-				int page_x = pgs.PaperSize.Width - (margins.Left + margins.Right);
-				int page_y = pgs.PaperSize.Height - (margins.Top + margins.Bottom);
+				int page_x = PageSetup.PaperSize.Width - (margins.Left + margins.Right);
+				int page_y = PageSetup.PaperSize.Height - (margins.Top + margins.Bottom);
 				// Aspect ratios are compared as integers times 100 to stay in integer arithmetic.
 				if (bmorig.Width * 100 / bmorig.Height > page_x * 100 / page_y)
 				{
@@ -175,16 +175,16 @@ namespace ixraren
 			it.margins = (Margins)margins.Clone ();
 			it.fit = fit;
 			it.default_font = (Font)default_font.Clone ();
-			it.bg = bg;
+			it.HasBackground = HasBackground;
 			it.scale = scale;
 			it.path = (string)path.Clone ();
 			it.bmorig = bmorig;
-			it.bmzoom = bmzoom;
+			it.ZoomedImage = ZoomedImage;
 			it.bm_x = bm_x;
 			it.bm_y = bm_y;
-			it.pgs = pgs;
-			it.prs = prs;
-			it.pd = pd;
+			it.PageSetup = PageSetup;
+			it.PrinterConfig = PrinterConfig;
+			it.PrintDoc = PrintDoc;
 			it.m_print_bg = m_print_bg;
 			return it;
 		}
