@@ -21,7 +21,7 @@ namespace ixraren
 		/// Hidden from property grids.
 		/// </summary>
 		[System.ComponentModel.Browsable(false)]
-		System.Drawing.Color SelectionColor {get;}
+		System.Drawing.Color c_sel {get;}
 		[System.ComponentModel.Browsable(false)]
 		System.Drawing.Color c_box {get;}
 		Rectangle rect {get;set;}

@@ -7,7 +7,7 @@ using System.Drawing.Printing;
 namespace ixraren
 {
 	[Serializable]
-	public partial class xlabel : iitem, ICloneable
+	public class xlabel : iitem, ICloneable
 	{
 		public xlabel ()
 		{
@@ -114,13 +114,13 @@ namespace ixraren
 			int ay1 = (rect.Y + rect.Height) * a_zoom / 20;
 			// Selected items use c_sel and others c_box, which subclasses override for their own
 			// colors.
-			Color m_color = is_sel ? c_sel : c_box;
-			Pen m_pen = new Pen (m_color);
-			draw_small_box (g, ax0, ay0, m_pen);
-			draw_small_box (g, ax0, ay1, m_pen);
-			draw_small_box (g, ax1, ay0, m_pen);
-			draw_small_box (g, ax1, ay1, m_pen);
-			draw_big_box (g, ax0, ay0, ax1, ay1, m_pen);
+			Color c = is_sel ? c_sel : c_box;
+			Pen p = new Pen (c);
+			draw_small_box (g, ax0, ay0, p);
+			draw_small_box (g, ax0, ay1, p);
+			draw_small_box (g, ax1, ay0, p);
+			draw_small_box (g, ax1, ay1, p);
+			draw_big_box (g, ax0, ay0, ax1, ay1, p);
 			RectangleF rt = new RectangleF (ax0, ay0, ax1 - ax0, ay1 - ay0);
 			Brush brush = new SolidBrush (color);
 			// The text size follows Utils.CurrentOptions.zoom rather than a_zoom, so the two must
@@ -130,17 +130,17 @@ namespace ixraren
 			System.Drawing.StringFormat sf = new System.Drawing.StringFormat ();
 			sf.Alignment = Utils.horizontal_to_string (m_align);
 			g.DrawString (text, nt, brush, rt, sf);
-			m_pen.Dispose (); brush.Dispose (); nt.Dispose (); sf.Dispose ();
+			p.Dispose (); brush.Dispose (); nt.Dispose (); sf.Dispose ();
     }
 		private void draw_big_box (Graphics g, int a_x0, int a_y0, int a_x1, int a_y1, Pen pen)
 		{
-			Rectangle m_rect = new Rectangle (a_x0, a_y0, a_x1 - a_x0, a_y1 - a_y0);
-			g.DrawRectangle (pen, m_rect);
+			Rectangle r = new Rectangle (a_x0, a_y0, a_x1 - a_x0, a_y1 - a_y0);
+			g.DrawRectangle (pen, r);
 		}
 		private void draw_small_box (Graphics g, int a_x, int a_y, Pen pen)
 		{
-			Rectangle m_rect = new Rectangle (a_x - d, a_y - d, 2 * d, 2 * d);
-			g.DrawRectangle (pen, m_rect);
+			Rectangle r = new Rectangle (a_x - d, a_y - d, 2 * d, 2 * d);
+			g.DrawRectangle (pen, r);
 		}
 		/// <summary>
 		/// Hit test in unscaled layout coordinates. Returns 1 to 4 for corners, 5 to 8 for edges, 0
@@ -199,6 +199,14 @@ namespace ixraren
 		}
 		public virtual void from_form ()
 		{
+		}
+		protected void CopyTo (xlabel it)
+		{
+			it.m_font = m_font;
+			it.m_rect = m_rect;
+			it.m_text = m_text;
+			it.m_align = m_align;
+			it.m_color = m_color;
 		}
 		public virtual object Clone ()
 		{
