@@ -46,27 +46,27 @@ namespace ixraren
 		{
 			// Alpha 127 makes both layers half transparent, so the image stays visible under the
 			// mark.
-			Color m_color = Color.FromArgb(255 >> 1, 255, 255, 255);
-			Brush m_brush = new SolidBrush(m_color);
-			FontStyle m_style = FontStyle.Bold;
-			Font m_font = new Font("Arial", a_font_size, m_style);
+			Color clr = Color.FromArgb(127, 255, 255, 255);
+			Brush brush = new SolidBrush(clr);
+			FontStyle drawFontStyle = FontStyle.Bold;
+			Font drawFont = new Font("Arial", a_font_size, drawFontStyle);
 			// Four white copies offset by one pixel diagonally form a halo that keeps the dark
 			// text readable on any background.
-			g.DrawString(a_copyright, m_font, m_brush, new PointF(a_x0 - 1, a_y0 - 1));
-			g.DrawString(a_copyright, m_font, m_brush, new PointF(a_x0 - 1, a_y0 + 1));
-			g.DrawString(a_copyright, m_font, m_brush, new PointF(a_x0 + 1, a_y0 - 1));
-			g.DrawString(a_copyright, m_font, m_brush, new PointF(a_x0 + 1, a_y0 + 1));
-			m_brush.Dispose();
-			m_font.Dispose();
+			g.DrawString(a_copyright, drawFont, brush, new PointF(a_x0 - 1, a_y0 - 1));
+			g.DrawString(a_copyright, drawFont, brush, new PointF(a_x0 - 1, a_y0 + 1));
+			g.DrawString(a_copyright, drawFont, brush, new PointF(a_x0 + 1, a_y0 - 1));
+			g.DrawString(a_copyright, drawFont, brush, new PointF(a_x0 + 1, a_y0 + 1));
+			brush.Dispose();
+			drawFont.Dispose();
 	
             // The dark blue text is drawn last, at the unshifted point, so it sits on top of the
             // halo.
-            m_color = Color.FromArgb(255 >> 1, 0, 0, 127);
-			m_brush = new SolidBrush(m_color);
-			m_font = new Font("Arial", a_font_size, m_style);
-			g.DrawString(a_copyright, m_font, m_brush, new PointF(a_x0 + 0, a_y0 + 0));
-			m_brush.Dispose();
-			m_font.Dispose();
+            clr = Color.FromArgb(127, 0, 0, 127);
+			brush = new SolidBrush(clr);
+			drawFont = new Font("Arial", a_font_size, drawFontStyle);
+			g.DrawString(a_copyright, drawFont, brush, new PointF(a_x0, a_y0));
+			brush.Dispose();
+			drawFont.Dispose();
 		}
 	}
 }
