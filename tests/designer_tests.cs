@@ -126,9 +126,9 @@ public class designer_tests
 	{
 		string dir;
 		Quarador q = start(out dir);
-		button(q, "toolBar1_ButtonClick", "field");
+		button(q, "main_toolBar_ButtonClick", "field");
 		drag(q, 50, 50, 150, 80);
-		button(q, "toolBar1_ButtonClick", "label");
+		button(q, "main_toolBar_ButtonClick", "label");
 		drag(q, 200, 200, 260, 220);
 		Assert.Equal(2, xl.xitems.Count);
 		iitem f = (iitem)xl.xitems[0], l = (iitem)xl.xitems[1];
@@ -273,10 +273,10 @@ public class designer_tests
 		Quarador q = start(out dir);
 		xlabel a = (xlabel)item(new xfield(), 100, 50, 40, 20, true);
 		xlabel b = (xlabel)item(new xlabel(), 150, 90, 60, 30, false);
-		button(q, "toolBar1_ButtonClick", "tcenter");
+		button(q, "main_toolBar_ButtonClick", "tcenter");
 		Assert.Equal(HorizontalAlignment.Center, a.TextAlignment);
 		Assert.Equal(HorizontalAlignment.Left, b.TextAlignment);
-		button(q, "toolBar1_ButtonClick", "tright");
+		button(q, "main_toolBar_ButtonClick", "tright");
 		Assert.Equal(HorizontalAlignment.Right, a.TextAlignment);
 	}
 
@@ -295,7 +295,7 @@ public class designer_tests
 		fx.call(q, "e_cw_Click", q, EventArgs.Empty);
 		Assert.Equal(new Size(300, 400), xl.bmorig.Size);
 		Assert.Equal(new Rectangle(70, 100, 30, 50), a.rect);
-		button(q, "toolBar1_ButtonClick", "ccw");
+		button(q, "main_toolBar_ButtonClick", "ccw");
 		Assert.Equal(new Size(400, 300), xl.bmorig.Size);
 		Assert.Equal(new Rectangle(100, 200, 50, 30), a.rect);
 	}
@@ -519,7 +519,7 @@ public class designer_tests
 		string opened = files.browser(dir);
 		fx.set(typeof(Utils), "m_exepath", fx.bin);
 		fx.call(q, "h_help_Click", q, EventArgs.Empty);
-		fx.call(q, "menuItem10_Click", q, EventArgs.Empty);
+		fx.call(q, "h_adv_Click", q, EventArgs.Empty);
 		Assert.True(files.wait(() => File.Exists(opened) && File.ReadAllText(opened).Contains("help/quaradordesignera.htm") && File.ReadAllText(opened).Contains("help/quaradordesigner.htm")));
 
 		bool about = false;

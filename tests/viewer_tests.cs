@@ -354,7 +354,7 @@ public class viewer_tests
 		string opened = files.browser(dir);
 		fx.set(typeof(Utils), "m_exepath", fx.bin);
 		fx.call(v, "h_help_Click", v, EventArgs.Empty);
-		fx.call(v, "menuItem16_Click", v, EventArgs.Empty);
+		fx.call(v, "h_adv_Click", v, EventArgs.Empty);
 		Assert.True(files.wait(() => File.Exists(opened) && File.ReadAllText(opened).Contains("help/quaradorviewera.htm") && File.ReadAllText(opened).Contains("help/quaradorviewer.htm")));
 
 		bool about = false;

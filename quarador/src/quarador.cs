@@ -672,7 +672,7 @@ namespace quarador
             // 
             this.h_adv.Index = 1;
             this.h_adv.Text = "Gartalia Form Designed Advanced Topics";
-            this.h_adv.Click += new System.EventHandler(this.menuItem10_Click);
+            this.h_adv.Click += new System.EventHandler(this.h_adv_Click);
             // 
             // h_about
             // 
@@ -900,7 +900,7 @@ namespace quarador
             this.main_toolBar.ShowToolTips = true;
             this.main_toolBar.Size = new System.Drawing.Size(192, 121);
             this.main_toolBar.TabIndex = 0;
-            this.main_toolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.toolBar1_ButtonClick);
+            this.main_toolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.main_toolBar_ButtonClick);
             // 
             // b_new
             // 
@@ -1268,7 +1268,7 @@ namespace quarador
 			return true;
 		}
 
-		private void toolBar1_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
+		private void main_toolBar_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
 		{
 			if (e.Button.Tag.ToString() == "new") layout_new ();
 
@@ -2192,10 +2192,7 @@ namespace quarador
 			enable_align_toolbar (false);
 		}
 
-		/// <summary>
-		/// This handler is wired to the Advanced Topics help item.
-		/// </summary>
-		private void menuItem10_Click(object sender, System.EventArgs e)
+		private void h_adv_Click(object sender, System.EventArgs e)
 		{
 			Utils.show_help ("quaradordesignera.htm");
 		}

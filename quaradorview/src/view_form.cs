@@ -428,7 +428,7 @@ namespace quaradorview
 			// 
 			this.h_adv.Index = 1;
 			this.h_adv.Text = "Gartalia Form Viewer Advanced Topics";
-			this.h_adv.Click += new System.EventHandler(this.menuItem16_Click);
+			this.h_adv.Click += new System.EventHandler(this.h_adv_Click);
 			// 
 			// h_about
 			// 
@@ -682,7 +682,7 @@ namespace quaradorview
 			this.r_toolBar.ShowToolTips = true;
 			this.r_toolBar.Size = new System.Drawing.Size(150, 28);
 			this.r_toolBar.TabIndex = 7;
-			this.r_toolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.toolBar1_ButtonClick);
+			this.r_toolBar.ButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.r_toolBar_ButtonClick);
 			// 
 			// b_rfirst
 			// 
@@ -1338,7 +1338,7 @@ namespace quaradorview
 			show_current_record();
 		}
 
-		private void toolBar1_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
+		private void r_toolBar_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
 		{
 			navigate(e.Button.Tag.ToString());
 		}
@@ -1693,7 +1693,7 @@ namespace quaradorview
 			xl.register();
 		}
 
-		private void menuItem16_Click(object sender, System.EventArgs e)
+		private void h_adv_Click(object sender, System.EventArgs e)
 		{
 			Utils.show_help("quaradorviewera.htm");
 		}
