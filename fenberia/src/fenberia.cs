@@ -647,7 +647,7 @@ namespace fenberia
 					if (m.Groups[3].ToString() == "xml")
 					{
 						sn = m.Groups[2].ToString();
-						l.Add((object)sn);
+						l.Add(sn);
 					}
 				}
 			}

@@ -26,7 +26,7 @@ namespace fenberia
                 rect.Y * Utils.CurrentOptions.xl.ZoomPercent / 100, 
                 rect.Width * Utils.CurrentOptions.xl.ZoomPercent / 100, 
                 rect.Height * Utils.CurrentOptions.xl.ZoomPercent / 100);
-            float x_font_size = (float)(font.Size * (Utils.CurrentOptions.xl.ZoomPercent)) / 100;
+            float x_font_size = font.Size * Utils.CurrentOptions.xl.ZoomPercent / 100;
             System.Drawing.Font xfont = new System.Drawing.Font(font.FontFamily, x_font_size, font.Style, font.Unit, font.GdiCharSet, font.GdiVerticalFont);
 
             // The TextBox is made multiline so it can take the full stored height. A single-line

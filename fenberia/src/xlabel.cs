@@ -122,14 +122,12 @@ namespace fenberia
 
             VRECTPro xrect = new VRECTProClass();
             xrect.Set(rect.X, rect.Y, rect.Width, rect.Height);
-            object xxrect = xrect;
 
             VRECTPro ypos = new VRECTProClass();
-            object xypos = ypos;
 
             // Here ypos receives the page-space rectangle for the given origin and scale percent.
             // Only its output is read afterwards.
-            Utils.CurrentOptions.xl.lib.print(x0, y0, xxrect, scale, xypos);
+            Utils.CurrentOptions.xl.lib.print(x0, y0, xrect, scale, ypos);
 
             RectangleF r = new RectangleF(ypos.x, ypos.y, ypos.Width, ypos.Height);
 
@@ -146,20 +144,18 @@ namespace fenberia
         {
             VRECTPro xrect = new VRECTProClass();
             xrect.Set(rect.X, rect.Y, rect.Width, rect.Height);
-            object xxrect = xrect;
 
             VRECTPro ypos = new VRECTProClass();
-            object xypos = ypos;
 
             // The values written back into ypos are used as corner coordinates, not sizes: Width
             // is the right edge and Height the bottom edge, so the text rectangle below is built
             // from their differences.
-            Utils.CurrentOptions.xl.lib.draw(xxrect, a_zoom, xypos);
+            Utils.CurrentOptions.xl.lib.draw(xrect, a_zoom, ypos);
 
-            int xc = ypos.x;
-            int ye = ypos.y;
-            int xf = ypos.Width;
-            int yh = ypos.Height;
+            int x0 = ypos.x;
+            int y0 = ypos.y;
+            int x1 = ypos.Width;
+            int y1 = ypos.Height;
 
             if (draw_box)
             {
@@ -168,20 +164,20 @@ namespace fenberia
 
                 // The four handles sit on the corners (left,top), (left,bottom), (right,top) and
                 // (right,bottom), each centred on its corner point.
-                draw_small_box(g, xc, ye, p);
-                draw_small_box(g, xc, yh, p);
-                draw_small_box(g, xf, ye, p);
-                draw_small_box(g, xf, yh, p);
+                draw_small_box(g, x0, y0, p);
+                draw_small_box(g, x0, y1, p);
+                draw_small_box(g, x1, y0, p);
+                draw_small_box(g, x1, y1, p);
 
-                draw_big_box(g, xc, ye, xf, yh, p);
+                draw_big_box(g, x0, y0, x1, y1, p);
                 p.Dispose();
             }
 
-            RectangleF r = new RectangleF(xc, ye, xf - xc, yh - ye);
+            RectangleF r = new RectangleF(x0, y0, x1 - x0, y1 - y0);
             Brush xbrush = new SolidBrush(color);
             // The font is scaled by the global zoom percent, so a 10 pt font at zoom 150 is drawn
             // at 15 pt. The font's unit, charset and vertical flag are kept.
-            float x_font_size = (float)(font.Size * (Utils.CurrentOptions.xl.ZoomPercent)) / 100;
+            float x_font_size = font.Size * Utils.CurrentOptions.xl.ZoomPercent / 100;
             System.Drawing.Font f = new System.Drawing.Font(font.FontFamily, x_font_size, font.Style, font.Unit, font.GdiCharSet, font.GdiVerticalFont);
             StringFormat sf = new StringFormat();
             sf.Alignment = Utils.horizontal_to_string(m_align);
@@ -220,10 +216,8 @@ namespace fenberia
         {
             VRECTPro xrect = new VRECTProClass();
             xrect.Set(rect.X, rect.Y, rect.Width, rect.Height);
-            object xxrect = xrect;
 
-            int r = Utils.CurrentOptions.xl.lib.check(x, y, xxrect);
-            return r;
+            return Utils.CurrentOptions.xl.lib.check(x, y, xrect);
         }
         public virtual void add_to_panel(Panel a_panel)
         {
@@ -236,7 +230,7 @@ namespace fenberia
                 rect.Y * Utils.CurrentOptions.xl.ZoomPercent / 100, 
                 rect.Width * Utils.CurrentOptions.xl.ZoomPercent / 100, 
                 rect.Height * Utils.CurrentOptions.xl.ZoomPercent / 100);
-            float x_font_size = (float)(font.Size * (Utils.CurrentOptions.xl.ZoomPercent)) / 100;
+            float x_font_size = font.Size * Utils.CurrentOptions.xl.ZoomPercent / 100;
             System.Drawing.Font xfont = new System.Drawing.Font(font.FontFamily, x_font_size, font.Style, font.Unit, font.GdiCharSet, font.GdiVerticalFont);
 
             label1.Bounds = r;

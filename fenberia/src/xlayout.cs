@@ -358,10 +358,9 @@ namespace fenberia
 			{
 				VRECTPro r = new VRECTProClass();
 				r.Set(margins.Left,margins.Top,margins.Right,margins.Bottom);	
-				object obj = r;
 				// The library picks the scale for the whole tiled block, so the image size is
 				// multiplied by the tile counts.
-				scale = lib.scale(PageSetup.PaperSize.Width,PageSetup.PaperSize.Height,obj,bmorig.Width*repeat_x,bmorig.Height*repeat_y);
+				scale = lib.scale(PageSetup.PaperSize.Width,PageSetup.PaperSize.Height,r,bmorig.Width*repeat_x,bmorig.Height*repeat_y);
 			}
 		}
 		public void save_csv(string fn_out)

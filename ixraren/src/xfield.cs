@@ -23,7 +23,7 @@ namespace ixraren
 		{
 			TextBox lt = new TextBox ();
 			Rectangle rx = new Rectangle (rect.X * Utils.CurrentOptions.zoom / 20, rect.Y * Utils.CurrentOptions.zoom / 20, rect.Width * Utils.CurrentOptions.zoom / 20, rect.Height * Utils.CurrentOptions.zoom / 20);
-			float ow = 1.0F * font.Size * Utils.CurrentOptions.zoom / 20.0F;
+			float ow = font.Size * Utils.CurrentOptions.zoom / 20.0F;
 
 			Font tf = new Font (font.FontFamily, ow, font.Style, font.Unit, font.GdiCharSet, font.GdiVerticalFont);
 

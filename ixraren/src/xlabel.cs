@@ -125,7 +125,7 @@ namespace ixraren
 			Brush brush = new SolidBrush (color);
 			// The text size follows Utils.CurrentOptions.zoom rather than a_zoom, so the two must
 			// agree for text to fit its box.
-			float ow = 1.0F * font.Size * Utils.CurrentOptions.zoom / 20.0F;
+			float ow = font.Size * Utils.CurrentOptions.zoom / 20.0F;
 			Font nt = new Font (font.FontFamily, ow, font.Style, font.Unit, font.GdiCharSet, font.GdiVerticalFont);
 			System.Drawing.StringFormat sf = new System.Drawing.StringFormat ();
 			sf.Alignment = Utils.horizontal_to_string (m_align);
@@ -181,7 +181,7 @@ namespace ixraren
 			Label lt = new Label ();
 
 			Rectangle rx = new Rectangle (rect.X * Utils.CurrentOptions.zoom / 20, rect.Y * Utils.CurrentOptions.zoom / 20, rect.Width * Utils.CurrentOptions.zoom / 20, rect.Height * Utils.CurrentOptions.zoom / 20);
-			float ow = 1.0F * font.Size * Utils.CurrentOptions.zoom / 20.0F;
+			float ow = font.Size * Utils.CurrentOptions.zoom / 20.0F;
 			// The control font scales with zoom the same way as in draw, so the editor matches the
 			// outline.
 			Font tf = new Font (font.FontFamily, ow, font.Style, font.Unit, font.GdiCharSet, font.GdiVerticalFont);

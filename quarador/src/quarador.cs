@@ -1541,14 +1541,13 @@ namespace quarador
 
 		private void l_save_as_Click(object sender, System.EventArgs e)
 		{
-			string a = Utils.CurrentOptions.xl.xname;
+			string old_name = Utils.CurrentOptions.xl.xname;
 			if (!layout_name()) return;
 			// layout_save writes the image only when image_changed is set, so an unchanged
 			// background has to be copied under a new name here, replacing an image of that name.
-			if (Utils.CurrentOptions.xl.HasBackground && !image_changed && a != Utils.CurrentOptions.xl.xname) {
-				File.Copy (Utils.datapath+"/"+a+".img", Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img", true);
-				FileAttributes fa = FileAttributes.Archive;
-				File.SetAttributes (Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img", fa);
+			if (Utils.CurrentOptions.xl.HasBackground && !image_changed && old_name != Utils.CurrentOptions.xl.xname) {
+				File.Copy (Utils.datapath+"/"+old_name+".img", Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img", true);
+				File.SetAttributes (Utils.datapath+"/"+Utils.CurrentOptions.xl.xname+".img", FileAttributes.Archive);
 			}	
 			layout_save();
 		}
@@ -1807,8 +1806,8 @@ namespace quarador
 				if (r.X < 1) r.X = 1;
 				if (r.Y < 1) r.Y = 1;
 
-				int iw = ((System.Drawing.Image)Utils.CurrentOptions.xl.bmorig).Width;
-				int ih = ((System.Drawing.Image)Utils.CurrentOptions.xl.bmorig).Height;
+				int iw = Utils.CurrentOptions.xl.bmorig.Width;
+				int ih = Utils.CurrentOptions.xl.bmorig.Height;
 
 				if (r.X > iw-2) r.X = iw-2;
 				if (r.Y > ih-2) r.Y = ih-2;
@@ -1936,8 +1935,7 @@ namespace quarador
 				Environment.CurrentDirectory = Utils.exepath;
 				// Both arguments are quoted so a data path or layout name containing spaces
 				// reaches the viewer as one argument each.
-				string u1 =Utils.exepath+ "/miraformview.exe";
-				System.Diagnostics.Process.Start (u1, "\""+Utils.datapath+"\" "+"\""+Utils.CurrentOptions.xl.xname+"\"");
+				System.Diagnostics.Process.Start (Utils.exepath+"/miraformview.exe", "\""+Utils.datapath+"\" "+"\""+Utils.CurrentOptions.xl.xname+"\"");
 			}
 		}
 		private void save_and_run_lite()
@@ -1945,8 +1943,7 @@ namespace quarador
 			if (Utils.CurrentOptions.xl.xname == "") Utils.ShowOk ("Please create or load a form");
 			else {
 				layout_save();
-				string u1 =Utils.exepath+ "/lite/miraformviewlite.exe";
-				System.Diagnostics.Process.Start (u1, "\""+Utils.datapath+"\" "+"\""+Utils.CurrentOptions.xl.xname+"\"");
+				System.Diagnostics.Process.Start (Utils.exepath+"/lite/miraformviewlite.exe", "\""+Utils.datapath+"\" "+"\""+Utils.CurrentOptions.xl.xname+"\"");
 			}
 		}
 		
@@ -2295,9 +2292,8 @@ namespace quarador
 					ArrayList	pics = tw.TransferPictures();
 					EndingScan();
 					tw.CloseSrc();
-					int i = 0;
-					IntPtr img = (IntPtr)pics[i];
-					acquired_bmp = TwainLib.Twain.Dib2Bitmap(img);
+					IntPtr dib = (IntPtr)pics[0];
+					acquired_bmp = TwainLib.Twain.Dib2Bitmap(dib);
 					if (acquired_bmp != null) {
 						String tpath = Utils.exepath + "/scanned.png";
 						util_image.SavePNG (acquired_bmp, tpath);

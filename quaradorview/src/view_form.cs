@@ -1218,7 +1218,7 @@ namespace quaradorview
 			}
 			sr_input.Close();
 			sr_input_stream.Close();
-			current_record=(int)((c_firstline.Checked) ? 1 : 0);
+			current_record=(c_firstline.Checked) ? 1 : 0;
 			populate_listbox();
 			update_l_records();
 			show_current_record();
@@ -1289,7 +1289,7 @@ namespace quaradorview
 			// 0 to dt.Rows.Count-1
 			// the local position depends on "first line is
 			// header" checkbox
-			int first_record=(int)((c_firstline.Checked) ? 1 : 0);	// lowest record
+			int first_record=(c_firstline.Checked) ? 1 : 0;	// lowest record
 			int last_record =dt.Rows.Count-1;			// highest record
 			if (last_record<0)
 				last_record=0;
