@@ -438,7 +438,7 @@ namespace fenberia
 			string ff="Arial";
 			float sz=10;
 			FontStyle fs=FontStyle.Regular;
-			GraphicsUnit fb=GraphicsUnit.Point;
+			GraphicsUnit unit=GraphicsUnit.Point;
 			byte gdi=0;
 			bool gv=false;
 
@@ -483,25 +483,25 @@ namespace fenberia
 							switch (pa.Value)
 							{
 								case "Display":
-									fb = GraphicsUnit.Display;
+									unit = GraphicsUnit.Display;
 									break;
 								case "Document":
-									fb = GraphicsUnit.Document;
+									unit = GraphicsUnit.Document;
 									break;
 								case "Inch":
-									fb = GraphicsUnit.Inch;
+									unit = GraphicsUnit.Inch;
 									break;
 								case "Millimeter":
-									fb = GraphicsUnit.Millimeter;
+									unit = GraphicsUnit.Millimeter;
 									break;
 								case "Pixel":
-									fb = GraphicsUnit.Pixel;
+									unit = GraphicsUnit.Pixel;
 									break;
 								case "Point":
-									fb = GraphicsUnit.Point;
+									unit = GraphicsUnit.Point;
 									break;
 								case "World":
-									fb = GraphicsUnit.World;
+									unit = GraphicsUnit.World;
 									break;
 							}
 							break;
@@ -510,7 +510,7 @@ namespace fenberia
 				catch (Exception) {}
 			}
 
-			font = new Font(ff,sz,fs,fb,gdi,gv);
+			font = new Font(ff,sz,fs,unit,gdi,gv);
 
 			return font;
 
