@@ -297,7 +297,7 @@ namespace fenberia
             this.Controls.Add(this.PreviewControl);
             this.DockPadding.Top = 48;
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
-            this.Name = "xpp";
+            this.Name = "PrintPreviewForm";
             this.Text = "Gartalia Form Print Preview";
             ((System.ComponentModel.ISupportInitialize)(this.m_repeat_x)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.m_repeat_y)).EndInit();
