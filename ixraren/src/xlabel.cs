@@ -90,9 +90,9 @@ namespace ixraren
 			int ax0 = Utils.CurrentOptions.xl.margins.Left + rect.X * Utils.CurrentOptions.xl.scale / 100;
 			int ay0 = Utils.CurrentOptions.xl.margins.Top + rect.Y * Utils.CurrentOptions.xl.scale / 100;
 			// Width and height are scaled but not offset by the margins.
-			int ax1 = rect.Width * Utils.CurrentOptions.xl.scale / 100;
-			int ay1 = rect.Height * Utils.CurrentOptions.xl.scale / 100;
-			RectangleF rt = new RectangleF (ax0, ay0, ax1, ay1);
+			int aw = rect.Width * Utils.CurrentOptions.xl.scale / 100;
+			int ah = rect.Height * Utils.CurrentOptions.xl.scale / 100;
+			RectangleF rt = new RectangleF (ax0, ay0, aw, ah);
 			Brush brush = new SolidBrush (color);
 			// The font size is scaled with the same percentage so text keeps its proportion to the
 			// box.
