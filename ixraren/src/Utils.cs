@@ -30,7 +30,8 @@ namespace ixraren
 
 		/// <summary>
 		/// Reads a_path/a_name.xml into CurrentOptions.xl: the page settings of the Layout element
-		/// and its xfield and xlabel items. Attributes that are missing or unreadable keep their values.
+		/// and its xfield and xlabel items. Attributes that are missing or unreadable keep their
+		/// values.
 		/// </summary>
 		public static xlayout load_layout (string a_path, string a_name)
 		{

@@ -1150,7 +1150,6 @@ namespace quaradorview
 			openFileDialog1.Filter = "Comma Delimited Files (*.CSV)|*.csv";
 
 			if (openFileDialog1.ShowDialog()== DialogResult.OK) {
-				dt.Clear();
 				csv_file=openFileDialog1.FileName;
 				if (! load_csv(csv_file)) {
 					Utils.ShowOk("'"+csv_file+"' is not a valid CSV file");
